@@ -1040,7 +1040,7 @@ namespace BraleTec.Cmd
             {
                 // The dictionary is reused across rounds, so it must be emptied before each pick.
                 pickEles.Clear();
-                var linkfilter = new PipeAndRevitLinkInstanceFilter();
+                var linkfilter = new LocateElemsFilter();
                 List<BuiltInCategory> builtIns = new List<BuiltInCategory>();
                 builtIns.Add(BuiltInCategory.OST_PipeCurves);
                 SelectionLinkAndPipeFilter selectionFilter4 = new SelectionLinkAndPipeFilter(m_Doc, builtIns);
@@ -1101,7 +1101,7 @@ namespace BraleTec.Cmd
                     }
                     else if (references.Where(t => m_CurUIDoc.Document.GetElement(t) is RevitLinkInstance).Count() == references.Count)
                     {
-                        SelectionSpecificLinkFilter selectionFilter5 = new SelectionSpecificLinkFilter(m_Doc, listDoc, builtIns);
+                        GetCurves selectionFilter5 = new GetCurves(m_Doc, listDoc, builtIns);
                         // The second pick is limited to pipes inside the collected link documents.
                         var references1 = m_CurUIDoc.Selection.PickObjects(Autodesk.Revit.UI.Selection.ObjectType.LinkedElement, selectionFilter5, "link中管道选择：请选择管道(左键确定选择，右键续运行)");
                         foreach (var reference1 in references1)

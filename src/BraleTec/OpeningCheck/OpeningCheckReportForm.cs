@@ -10,9 +10,9 @@ using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.DB.IFC;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using System.Xml;
-using HongYe.Revit;
-using HongYe.LIB;
-using HongYe.LIB.HYControls;
+using WelviVio.Revit;
+using WelviVio.LIB;
+using WelviVio.LIB.HYControls;
 using HYOpeningCommon.Public;
 using HYOpeningCommon.DbOpening;
 using HYOpeningCommon.DataEnum;
@@ -80,7 +80,7 @@ namespace BraleTec.OpeningCheck
             dKoffshowY = 1;
             // sPath must be set before SetFormLocation reads it and before FormClosed writes the
             // position back.
-            sPath = HongYe.LIB.Product.UserDataLocation + "OpeningReportFormLocation.xml";
+            sPath = WelviVio.LIB.Product.UserDataLocation + "OpeningReportFormLocation.xml";
             InitializeComponent();
 
             SetFormLocation(sPath);
