@@ -1092,8 +1092,8 @@ namespace BraleTec.ConfigForm
                     foreach (DataGridViewRow row in dataGridLocationInformation.Rows)
                     {
                         nAll += 1;
-                        // With 1-based counting, this also includes row opNum.
-                        if (nAll >= opNum)
+                        // With 1-based counting, the own rows are those after row opNum.
+                        if (nAll > opNum)
                         {
                             zjRow(row);
                         }
@@ -1136,8 +1136,8 @@ namespace BraleTec.ConfigForm
                 {
                     foreach (DataGridViewRow row in dataGridLocationInformation.Rows)
                     {
-                        // With 0-based counting, this skips index opNum.
-                        if (nAll > opNum)
+                        // With 0-based counting, the own rows start at index opNum.
+                        if (nAll >= opNum)
                         {
                             row.Cells[0].Value = true;
                         }
@@ -1208,7 +1208,7 @@ namespace BraleTec.ConfigForm
                     foreach (DataGridViewRow row in dataIoo.Rows)
                     {
                         nAll += 1;
-                        if (nAll >= opNum)
+                        if (nAll > opNum)
                         {
                             zjRow(row);
                         }
@@ -1250,7 +1250,7 @@ namespace BraleTec.ConfigForm
                 {
                     foreach (DataGridViewRow row in dataIoo.Rows)
                     {
-                        if (nAll > opNum)
+                        if (nAll >= opNum)
                         {
                             row.Cells[0].Value = true;
                         }

@@ -1,0 +1,109 @@
+// Stand-in for the Autodesk Revit API: extensible storage (schemas registered for the session, entities on elements).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RX = Autodesk.Revit.Exceptions;
+
+namespace Autodesk.Revit.DB.ExtensibleStorage
+{
+    public partial class Schema
+    {
+        static readonly Dictionary<Guid, Schema> s_schemas = new Dictionary<Guid, Schema>();
+        readonly List<Field> m_fields = new List<Field>();
+
+        internal Schema(Guid guid, string name, IEnumerable<FieldBuilder> fields)
+        {
+            GUID = guid;
+            SchemaName = name;
+            foreach (var f in fields) m_fields.Add(new Field(f.m_name, f.m_type));
+        }
+
+        public Guid GUID { get; }
+        public string SchemaName { get; }
+        public static Schema Lookup(Guid guid) { lock (s_schemas) return s_schemas.TryGetValue(guid, out var s) ? s : null; }
+        public Field GetField(string fieldName) => m_fields.FirstOrDefault(f => f.FieldName == fieldName);
+        public IList<Field> ListFields() => m_fields.ToList();
+
+        internal static Schema Register(Schema schema)
+        {
+            lock (s_schemas)
+            {
+                if (s_schemas.TryGetValue(schema.GUID, out var old)) return old;
+                s_schemas[schema.GUID] = schema;
+                return schema;
+            }
+        }
+    }
+
+    public partial class Field
+    {
+        internal Field(string name, Type type) { FieldName = name; ValueType = type; }
+        public string FieldName { get; }
+        public Type ValueType { get; }
+    }
+
+    public partial class FieldBuilder
+    {
+        internal readonly string m_name;
+        internal readonly Type m_type;
+        internal FieldBuilder(string name, Type type) { m_name = name; m_type = type; }
+    }
+
+    public partial class SchemaBuilder
+    {
+        readonly Guid m_guid;
+        readonly List<FieldBuilder> m_fields = new List<FieldBuilder>();
+        string m_name = "";
+        public SchemaBuilder(Guid guid) { m_guid = guid; }
+        public SchemaBuilder SetSchemaName(string schemaName) { m_name = schemaName; return this; }
+        public FieldBuilder AddSimpleField(string fieldName, Type fieldType)
+        {
+            var f = new FieldBuilder(fieldName, fieldType);
+            m_fields.Add(f);
+            return f;
+        }
+        /// <summary>Registers the schema for the session (an already registered GUID gives the existing schema).</summary>
+        public Schema Finish() => Schema.Register(new Schema(m_guid, m_name, m_fields));
+    }
+
+    public partial class Entity
+    {
+        readonly Schema m_schema;
+        readonly Dictionary<string, object> m_values = new Dictionary<string, object>();
+
+        /// <summary>An invalid (empty) entity: SchemaGUID is Guid.Empty.</summary>
+        internal Entity() { }
+        public Entity(Schema schema) { m_schema = schema; }
+        public Entity(Guid guid) { m_schema = Schema.Lookup(guid) ?? throw new RX.ArgumentException("No schema with GUID " + guid + "."); }
+
+        public Schema Schema => m_schema;
+        public Guid SchemaGUID => m_schema?.GUID ?? Guid.Empty;
+        public bool IsValid() => m_schema != null;
+
+        internal Entity Copy()
+        {
+            var e = new Entity(m_schema);
+            foreach (var kv in m_values) e.m_values[kv.Key] = kv.Value;
+            return e;
+        }
+
+        public FieldType Get<FieldType>(Field field) => Get<FieldType>(Name(field));
+        public FieldType Get<FieldType>(string fieldName)
+        {
+            if (!IsValid()) throw new RX.InvalidOperationException("The entity is not valid.");
+            if (m_schema.GetField(fieldName) == null) throw new RX.ArgumentException("The schema has no field " + fieldName + ".");
+            if (m_values.TryGetValue(fieldName, out var v)) return (FieldType)v;
+            return typeof(FieldType) == typeof(string) ? (FieldType)(object)"" : default(FieldType);
+        }
+
+        public void Set<FieldType>(Field field, FieldType value) => Set(Name(field), value);
+        public void Set<FieldType>(string fieldName, FieldType value)
+        {
+            if (!IsValid()) throw new RX.InvalidOperationException("The entity is not valid.");
+            if (m_schema.GetField(fieldName) == null) throw new RX.ArgumentException("The schema has no field " + fieldName + ".");
+            m_values[fieldName] = value;
+        }
+
+        static string Name(Field field) => field?.FieldName ?? throw new ArgumentNullException(nameof(field));
+    }
+}
