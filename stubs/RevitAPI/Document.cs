@@ -336,6 +336,7 @@ namespace Autodesk.Revit.DB
         readonly bool m_inverted;
         public BoundingBoxIntersectsFilter(Outline outline) : this(outline, false) { }
         public BoundingBoxIntersectsFilter(Outline outline, bool inverted) { m_outline = outline; m_inverted = inverted; }
+        public Outline GetBoundingBox() => m_outline;
         internal override bool Pass(Element element)
         {
             var b = element.ComputeBox();
@@ -350,6 +351,7 @@ namespace Autodesk.Revit.DB
         readonly bool m_inverted;
         public ElementIntersectsSolidFilter(Solid solid) : this(solid, false) { }
         public ElementIntersectsSolidFilter(Solid solid, bool inverted) { m_solid = solid; m_inverted = inverted; }
+        public Solid GetSolid() => m_solid;
         internal override bool Pass(Element element)
         {
             var b = element.ComputeBox();

@@ -69,7 +69,7 @@ namespace HYRevitCode.ElementSearchUtility.LinkDocumentSuite
         public List<LinkDocumentResultBean> ToBeans()
         {
             List<LinkDocumentResultBean> beans = new List<LinkDocumentResultBean>();
-            foreach (Element element in Collect(m_doc))
+            foreach (Element element in Collect(m_doc, m_lstFilter))
             {
                 beans.Add(new LinkDocumentResultBean(element, null));
             }
@@ -80,10 +80,10 @@ namespace HYRevitCode.ElementSearchUtility.LinkDocumentSuite
                 {
                     continue;
                 }
-                // The filters are in host coordinates. The stand-in's filters carry no readable
-                // outline, so they cannot be moved into the link's coordinates; they are tested
-                // on the link's elements as they are (right for a link placed at the origin).
-                foreach (Element element in Collect(linkDoc))
+                // The filters are in host coordinates; their boxes are moved into the link's own
+                // coordinates before the link's elements are tested.
+                Transform toLink = instance.GetTotalTransform().Inverse;
+                foreach (Element element in Collect(linkDoc, m_lstFilter.Select(filter => ToLink(filter, toLink)).ToList()))
                 {
                     beans.Add(new LinkDocumentResultBean(element, instance));
                 }
@@ -91,7 +91,27 @@ namespace HYRevitCode.ElementSearchUtility.LinkDocumentSuite
             return beans;
         }
 
-        private List<Element> Collect(Document doc)
+        /// <summary>
+        /// 把宿主坐标下的包围盒过滤器换到链接文档坐标
+        /// </summary>
+        private static ElementFilter ToLink(ElementFilter filter, Transform toLink)
+        {
+            Outline outline = filter is BoundingBoxIntersectsFilter ? ((BoundingBoxIntersectsFilter)filter).GetBoundingBox() : null;
+            if (filter is ElementIntersectsSolidFilter)
+            {
+                BoundingBoxXYZ box = ((ElementIntersectsSolidFilter)filter).GetSolid().GetBoundingBox();
+                outline = new Outline(box.Min, box.Max);
+            }
+            if (outline == null)
+            {
+                return filter;
+            }
+            XYZ a = toLink.OfPoint(outline.MinimumPoint);
+            XYZ b = toLink.OfPoint(outline.MaximumPoint);
+            return new BoundingBoxIntersectsFilter(new Outline(new XYZ(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Min(a.Z, b.Z)), new XYZ(Math.Max(a.X, b.X), Math.Max(a.Y, b.Y), Math.Max(a.Z, b.Z))));
+        }
+
+        private List<Element> Collect(Document doc, List<ElementFilter> filters)
         {
             FilteredElementCollector collector = new FilteredElementCollector(doc).WhereElementIsNotElementType();
             if (m_category.HasValue)
@@ -102,7 +122,7 @@ namespace HYRevitCode.ElementSearchUtility.LinkDocumentSuite
             {
                 collector = collector.OfClass(m_type);
             }
-            return collector.Where(element => m_lstFilter.All(filter => filter.PassesFilter(element))).ToList();
+            return collector.Where(element => filters.All(filter => filter.PassesFilter(element))).ToList();
         }
     }
 
