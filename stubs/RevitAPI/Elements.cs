@@ -191,7 +191,7 @@ namespace Autodesk.Revit.DB
         public BoundingBoxXYZ get_BoundingBox(View view) => ComputeBox();
 
         public Entity GetEntity(Schema schema) =>
-            m_entities.TryGetValue(schema.GUID, out var e) ? e.Copy() : new Entity();
+            m_entities.TryGetValue(schema.GUID, out var e) && !e.Schema.m_erased ? e.Copy() : new Entity();
 
         public void SetEntity(Entity entity)
         {

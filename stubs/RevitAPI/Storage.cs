@@ -10,6 +10,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
     {
         static readonly Dictionary<Guid, Schema> s_schemas = new Dictionary<Guid, Schema>();
         readonly List<Field> m_fields = new List<Field>();
+        internal bool m_erased;
 
         internal Schema(Guid guid, string name, IEnumerable<FieldBuilder> fields)
         {
@@ -23,6 +24,13 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public static Schema Lookup(Guid guid) { lock (s_schemas) return s_schemas.TryGetValue(guid, out var s) ? s : null; }
         public Field GetField(string fieldName) => m_fields.FirstOrDefault(f => f.FieldName == fieldName);
         public IList<Field> ListFields() => m_fields.ToList();
+
+        /// <summary>Removes the schema from the session; entities of it are no longer found on any element.</summary>
+        public static void EraseSchemaAndAllEntities(Schema schema, bool overrideWriteAccessWithUserPermission)
+        {
+            lock (s_schemas) s_schemas.Remove(schema.GUID);
+            schema.m_erased = true;
+        }
 
         internal static Schema Register(Schema schema)
         {

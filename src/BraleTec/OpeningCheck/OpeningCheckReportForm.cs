@@ -608,6 +608,7 @@ namespace BraleTec.OpeningCheck
             this.m_dgHostDesignInput.TabIndex = 4;
             this.m_dgHostDesignInput.TabStop = false;
             this.m_dgHostDesignInput.CellMouseDoubleClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.DgHostDesignInputCellDoubleClick);
+            this.m_dgHostDesignInput.SelectionChanged += new System.EventHandler(this.MDgHostDesignInputSelectionChanged);
             // 
             // Column1
             // 
