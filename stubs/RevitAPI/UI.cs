@@ -153,13 +153,16 @@ namespace Autodesk.Revit.UI.Selection
 
         internal Selection(Autodesk.Revit.UI.UIDocument uidoc) { m_uidoc = uidoc; }
 
-        /// <summary>Stand-in only: queues the next answer (Reference, IList&lt;Reference&gt; or PickedBox).</summary>
+        /// <summary>Stand-in only: queues the next answer (Reference, IList&lt;Reference&gt;, PickedBox or Action).</summary>
         public void QueueAnswer(object answer) => m_answers.Enqueue(answer);
 
+        /// <summary>An Action answer is the user's hand on a modeless form during the pick; the form then ends the pick
+        /// as Esc does (as CasingPipeAddForm does through KeyEsc).</summary>
         T Next<T>() where T : class
         {
-            var a = m_answers.Count > 0 ? m_answers.Dequeue() as T : null;
-            return a ?? throw new RX.OperationCanceledException();
+            var a = m_answers.Count > 0 ? m_answers.Dequeue() : null;
+            (a as Action)?.Invoke();
+            return a as T ?? throw new RX.OperationCanceledException();
         }
 
         bool Allowed(Reference r, ObjectType type, ISelectionFilter filter)
