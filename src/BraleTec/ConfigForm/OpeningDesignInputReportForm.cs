@@ -251,7 +251,8 @@ namespace BraleTec.ConfigForm
             this.dataGridLocationInformation.Columns[7].Width = Convert.ToInt32(110 * m_fRevitScreenXzoom);
             this.dataGridLocationInformation.Columns[8].Width = Convert.ToInt32(110 * m_fRevitScreenXzoom);
             this.dataGridLocationInformation.Columns[9].Width = Convert.ToInt32(110 * m_fRevitScreenXzoom);
-            this.dataGridLocationInformation.Columns[10].Width = Convert.ToInt32(0 * m_fRevitScreenXzoom);
+            // .NET raises a width below MinimumWidth to it; Mono throws, so the raise is written out.
+            this.dataGridLocationInformation.Columns[10].Width = Math.Max(Convert.ToInt32(0 * m_fRevitScreenXzoom), this.dataGridLocationInformation.Columns[10].MinimumWidth);
             this.dataGridLocationInformation.Columns[11].Width = Convert.ToInt32(802 * m_fRevitScreenXzoom);
         }
 
