@@ -25,7 +25,7 @@ using static RevitHost.SampleModel;
 
 namespace BraleTec.Tests
 {
-    public class DesignInputTests
+    public partial class DesignInputTests
     {
         /// <summary>What the user saw: the report's rows (cell texts) and the records behind them, and messages shown.</summary>
         private sealed class Seen
