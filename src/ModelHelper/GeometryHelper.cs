@@ -345,7 +345,7 @@ namespace ModelHelper
             }
             else if (profile is OpeningProfileCircle)
             {
-                profile.m_dPoleSize = ((profile as OpeningProfileCircle).m_dCutDiameter + extend).ToString();
+                profile.m_dPoleSize = ((profile as OpeningProfileCircle).m_dCutDiameter + extend).ToString("R");
             }
         }
 
@@ -487,7 +487,7 @@ namespace ModelHelper
                 square.m_cutElement = circle.m_cutElement;
                 XYZ u = source.m_profile.m_directionProfile;
                 square.m_angle = u == null || Math.Abs(u.Z) > 1 - 1e-9 ? 0 : XYZ.BasisX.AngleOnPlaneTo(new XYZ(u.X, u.Y, 0), XYZ.BasisZ);
-                square.m_dPoleSize = width + "X" + width;
+                square.m_dPoleSize = width.ToString("R") + "X" + width.ToString("R");
                 profile = square;
             }
             // Ducts through floors are rectangular from the start (MepFloorOpeningCreator), so a
@@ -498,7 +498,7 @@ namespace ModelHelper
                 OpeningProfileCircle round = new OpeningProfileCircle();
                 round.m_dCutDiameter = rect.m_cutHeight;
                 round.m_cutElement = rect.m_cutElement;
-                round.m_dPoleSize = width.ToString();
+                round.m_dPoleSize = width.ToString("R");
                 profile = round;
             }
             else

@@ -117,11 +117,13 @@ namespace libxl
 
         public Format addFormat() { return new Format(m_book.CreateCellStyle()); }
 
-        /// <summary>Writes the workbook to the file (overwriting it); throws when it cannot be written.</summary>
+        /// <summary>Writes the workbook to the file (overwriting it); throws when it cannot be written, leaving a file in use as it was.</summary>
         public void save(string filename)
         {
-            using (FileStream stream = new FileStream(filename, FileMode.Create, FileAccess.Write))
+            // Mono truncates a file opened with FileMode.Create before it finds it in use: empty it only once it is open.
+            using (FileStream stream = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.Write))
             {
+                stream.SetLength(0);
                 m_book.Write(stream);
             }
         }

@@ -628,10 +628,11 @@ namespace BraleTec.ConfigForm
                     DbOpeningBase dbo = dataGridLocationInformation.Rows[currentRow].Tag as DbOpeningBase;
                     ModelHelper.GeometryHelper.SetDimension(ref dbo, curUIDoc.Document);
 
-                    // When checkTrans is 1, every row is replaced by a converted copy. The old
-                    // entry is removed from the master list and the copy is appended, so the list
-                    // order changes.
-                    if (OpeningProfileBase.PublicPageData.checkTrans == 1)
+                    // When checkTrans is 1, a round opening at or above the threshold is replaced
+                    // by a rectangular copy; when it is 0, a converted rectangle is replaced by a
+                    // round one again. The old entry is removed from the master list and the copy
+                    // is appended, so the list order changes.
+                    if (OpeningProfileBase.PublicPageData.checkTrans == 1 || dbo.m_profile is OpeningProfileRect)
                     {
                         DbOpeningBase dboNew = null;
                         if (ModelHelper.GeometryHelper.copyDbo(dbo, ref dboNew, curUIDoc.Document))
@@ -667,15 +668,6 @@ namespace BraleTec.ConfigForm
                     catch { }
 
                     string openingSize = string.Empty;
-
-                    //从transtoRect转换过来的开口，再转回去
-                    if (0 == OpeningProfileBase.PublicPageData.checkTrans &&
-                        dbo.m_profile is OpeningProfileRect)
-                    {
-                        DbOpeningBase dboNew = null;
-                        ModelHelper.GeometryHelper.copyDbo(dbo, ref dboNew, curUIDoc.Document);
-                        dbo = dboNew;
-                    }
 
                     // A circular wall opening with checkTrans 0 keeps its stored pole size in
                     // feet, converted to millimetres, instead of a recomputed size.
