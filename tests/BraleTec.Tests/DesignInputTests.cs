@@ -35,17 +35,23 @@ namespace BraleTec.Tests
             public List<DbOpeningBase> Records = new List<DbOpeningBase>();
             public string Locked = string.Empty;
             public string Message;
+            /// <summary>What the re-entry (reselect or add-on) returned, and the add-on pass run after its check.</summary>
+            public Result? Again;
+            public Seen Next;
         }
 
         /// <summary>
-        /// Execute's body after the licence check, in its order (the reselect and add-on passes left out): the user
-        /// chooses the range button <paramref name="range"/> in OpeningSelectForm, the picks queued on the host answer,
-        /// <paramref name="hand"/> works the report, whose rows are read before it is closed.
+        /// Execute's body after the licence check, in its order: the user chooses the range button <paramref name="range"/>
+        /// in OpeningSelectForm (skipped in an add-on pass of <paramref name="cmd"/>), the picks queued on the host answer,
+        /// <paramref name="hand"/> works the report, whose rows are read before it is closed. A reselect or add-on re-entry
+        /// stops at the licence check; for an add-on the body after the check is run again on the same command.
         /// </summary>
-        private static Seen Run(Host host, string range, Action<OpeningDesignInputReportForm> hand = null, Action beforePreview = null)
+        private static Seen Run(Host host, string range, Action<OpeningDesignInputReportForm> hand = null, Action beforePreview = null, CmdOpeningDesignInput cmd = null)
         {
             Seen seen = new Seen();
-            CmdOpeningDesignInput cmd = new CmdOpeningDesignInput();
+            cmd = cmd ?? new CmdOpeningDesignInput();
+            string messages = string.Empty;
+            ElementSet elements = new ElementSet();
             ExternalCommandData cmdData = host.CmdData;
             UIDocument uIDocument = cmdData.Application.ActiveUIDocument;
             Host.SetField(cmd, "m_documentOfRevit", uIDocument.Document);
@@ -53,8 +59,21 @@ namespace BraleTec.Tests
             cmdData.Application.Application.FailuresProcessing += hideWaringKit.OnFailuresProcessing;
 
             OpeningSelectForm openingSelectForm = new OpeningSelectForm();
-            Host.WhenShown<OpeningSelectForm>(f => { Host.Field<RadioButton>(f, range).Checked = true; Host.Click(f, "btnOK"); });
-            openingSelectForm.ShowDialog();
+            if (CmdOpeningDesignInput.m_isadditional)
+            {
+                openingSelectForm.IsSelectObjects = true;
+                openingSelectForm.DialogResult = DialogResult.OK;
+                Host.SetField(cmd, "tagselect", 0);
+                foreach (string list in new[] { "m_LinkedListOpeningWithBeam", "m_LinkedOpeningWithWall", "m_LinkedListOpeningWithFloor", "m_LinkedListOpeningWithWall" })
+                {
+                    Host.Field<LinkedList<DbOpeningBase>>(cmd, list).Clear();
+                }
+            }
+            else
+            {
+                Host.WhenShown<OpeningSelectForm>(f => { Host.Field<RadioButton>(f, range).Checked = true; Host.Click(f, "btnOK"); });
+                openingSelectForm.ShowDialog();
+            }
             seen.Result = Result.Succeeded;
             if (openingSelectForm.DialogResult != DialogResult.OK)
             {
@@ -112,6 +131,16 @@ namespace BraleTec.Tests
             }
             PreViewScene previewScene = new PreViewScene(projectDoc, graphicsStyle.Id, 0.32808398950131235);
             Autodesk.Revit.DB.View viewCurrent = projectDoc.ActiveView;
+            if (CmdOpeningDesignInput.m_isadditional)
+            {
+                LinkedList<DbOpeningBase> all = Host.Field<LinkedList<DbOpeningBase>>(cmd, "m_LinkedListOpeningAll");
+                foreach (DbOpeningBase dbopbase in lstNeedOpening)
+                {
+                    if (!all.Any(m => m.m_profile.m_position.IsAlmostEqualTo(dbopbase.m_profile.m_position)))
+                        all.AddLast(dbopbase);
+                }
+                lstNeedOpening = new LinkedList<DbOpeningBase>(all);
+            }
             Host.Field<MEPData>(cmd, "m_mepData").Combine(mepData);
 
             using (TransactionGroup tGroup = new TransactionGroup(projectDoc))
@@ -148,7 +177,7 @@ namespace BraleTec.Tests
                             f.Close();
                         }
                     });
-                    Host.Call(cmd, "ShowFormSetOpening", lstNeedOpening, cmdData, string.Empty, new ElementSet(), eSelectModel, tGroup, openingSelectForm);
+                    Host.Call(cmd, "ShowFormSetOpening", lstNeedOpening, cmdData, messages, elements, eSelectModel, tGroup, openingSelectForm);
                 }
                 catch (Exception)
                 {
@@ -170,6 +199,24 @@ namespace BraleTec.Tests
                         uIDocument.ActiveView = viewCurrent;
                     }
                     ExceptionLog.CloseLogFile();
+                    if (CmdOpeningDesignInput.m_isreselect)
+                    {
+                        CmdOpeningDesignInput.m_isreselect = false;
+                        if (tGroup.IsValidObject && tGroup.HasStarted())
+                        {
+                            tGroup.Commit();
+                        }
+                        seen.Again = new CmdOpeningDesignInput().Execute(cmdData, ref messages, elements);
+                    }
+                    if (CmdOpeningDesignInput.m_isadditional)
+                    {
+                        if (tGroup.IsValidObject && tGroup.HasStarted())
+                        {
+                            tGroup.Commit();
+                        }
+                        seen.Again = cmd.Execute(cmdData, ref messages, elements);
+                        seen.Next = Run(host, range, hand, beforePreview, cmd);
+                    }
                 }
             }
             return seen;
