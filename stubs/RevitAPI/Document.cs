@@ -54,7 +54,6 @@ namespace Autodesk.Revit.DB
         }
 
         public string Title { get; }
-        public string PathName => Title + ".rvt";
         public View ActiveView { get; set; }
         public bool IsLinked => m_isLinked;
         public bool IsWorkshared => m_workshared;
@@ -228,7 +227,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed, Error }
+    public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed }
 
     public partial class Transaction : IDisposable
     {
@@ -391,14 +390,10 @@ namespace Autodesk.Revit.DB
 
         FilteredElementCollector Add(Func<Element, bool> test) { m_tests.Add(test); return this; }
         public FilteredElementCollector OfCategory(BuiltInCategory category) => Add(e => e.Bic == category);
-        public FilteredElementCollector OfCategoryId(ElementId categoryId) => Add(e => e.Bic.HasValue && (int)e.Bic.Value == categoryId.IntegerValue);
         public FilteredElementCollector OfClass(Type type) => Add(type.IsInstanceOfType);
         public FilteredElementCollector WhereElementIsNotElementType() => Add(e => !e.IsElementType);
-        public FilteredElementCollector WhereElementIsElementType() => Add(e => e.IsElementType);
         public FilteredElementCollector WherePasses(ElementFilter filter) => Add(filter.Pass);
         public IList<Element> ToElements() => this.ToList();
-        public ICollection<ElementId> ToElementIds() => this.Select(e => e.Id).ToList();
-        public Element FirstElement() => this.FirstOrDefault();
         public int GetElementCount() => this.Count();
 
         public IEnumerator<Element> GetEnumerator() =>

@@ -85,8 +85,8 @@ namespace Autodesk.Revit.DB
     public enum BuiltInCategory
     {
         OST_Floors, OST_GenericModel, OST_StructuralFraming, OST_PipeCurves, OST_DuctCurves, OST_CableTray, OST_Conduit,
-        OST_Walls, OST_Levels, OST_Grids, OST_Lines, OST_MechanicalEquipment, OST_PlumbingFixtures, OST_PipeAccessory,
-        OST_Columns, OST_StructuralColumns, OST_RvtLinks, OST_Views,
+        OST_Walls, OST_Levels, OST_Grids, OST_MechanicalEquipment,
+        OST_RvtLinks, OST_Views,
     }
 
     public enum BuiltInParameter
@@ -126,9 +126,7 @@ namespace Autodesk.Revit.DB
         public bool IsReadOnly => m_get != null && m_set == null;
         public bool HasValue => Value != null && !(Value is string s && s.Length == 0);
         public double AsDouble() => Value is double d ? d : Value is int i ? i : 0;
-        public int AsInteger() => Value is int i ? i : 0;
         public string AsString() => m_type == StorageType.String ? (Value as string ?? "") : null;
-        public ElementId AsElementId() => Value as ElementId ?? ElementId.InvalidElementId;
 
         /// <summary>Lengths show as whole millimetres, as with the default project units.</summary>
         public string AsValueString()
@@ -198,12 +196,6 @@ namespace Autodesk.Revit.DB
             m_doc.CheckModifiable();
             if (!entity.IsValid()) throw new RX.ArgumentException("The entity is not valid.");
             m_entities[entity.SchemaGUID] = entity.Copy();
-        }
-
-        public bool DeleteEntity(Schema schema)
-        {
-            m_doc.CheckModifiable();
-            return m_entities.Remove(schema.GUID);
         }
 
         internal Parameter AddParam(BuiltInParameter? bip, string name, StorageType type, object value)
@@ -304,7 +296,6 @@ namespace Autodesk.Revit.DB
         internal readonly List<ElementId> m_symbolIds = new List<ElementId>();
         internal readonly List<Tuple<string, StorageType, object>> m_instanceParams = new List<Tuple<string, StorageType, object>>();
         internal Family() { }
-        public Category FamilyCategory => Category.Get(m_bic);
         public ISet<ElementId> GetFamilySymbolIds() => new HashSet<ElementId>(m_symbolIds);
         public bool IsInPlace { get; set; }
     }
@@ -333,7 +324,6 @@ namespace Autodesk.Revit.DB
         public Element Host => m_host;
 
         public XYZ HandOrientation => m_location is LocationCurve lc ? Horizontal(lc.Curve).Item1 : Rotated(XYZ.BasisX);
-        public XYZ FacingOrientation => m_location is LocationCurve lc ? Horizontal(lc.Curve).Item2 : Rotated(XYZ.BasisY);
 
         XYZ Rotated(XYZ v) => Transform.CreateRotationAtPoint(XYZ.BasisZ, ((LocationPoint)m_location).Rotation, XYZ.Zero).OfVector(v);
 
@@ -493,13 +483,11 @@ namespace Autodesk.Revit.DB
     public partial class Wall : Element
     {
         internal WallType m_type;
-        internal bool m_flipped;
         internal Wall() { }
         internal override BuiltInCategory? Bic => BuiltInCategory.OST_Walls;
         public WallType WallType => m_type;
         public bool IsStackedWallMember => false;
         public double Width => m_type.Width;
-        public bool Flipped => m_flipped;
 
         /// <summary>A wall of the default 200 mm type, 3000 mm high.</summary>
         public static Wall Create(Document document, Curve curve, ElementId levelId, bool structural)
@@ -513,7 +501,7 @@ namespace Autodesk.Revit.DB
         public static Wall Create(Document document, Curve curve, ElementId wallTypeId, ElementId levelId, double height, double offset, bool flip, bool structural)
         {
             document.CheckModifiable();
-            var w = new Wall { m_type = (WallType)document.GetElement(wallTypeId), m_levelId = levelId, m_flipped = flip };
+            var w = new Wall { m_type = (WallType)document.GetElement(wallTypeId), m_levelId = levelId };
             w.m_name = w.m_type.Name;
             w.m_location = new LocationCurve(w, curve);
             w.AddComputed(BuiltInParameter.WALL_ATTR_WIDTH_PARAM, "Width", StorageType.Double, () => w.Width);
@@ -580,20 +568,14 @@ namespace Autodesk.Revit.DB
 
     public partial class GraphicsStyle : Element
     {
-        internal Color m_color;
-        internal int m_lineWeight;
-        internal Category m_styleCategory;
         internal GraphicsStyle() { }
-        public Color Color => m_color;
-        public int LineWeight => m_lineWeight;
-        public Category GraphicsStyleCategory => m_styleCategory;
 
+        /// <summary>A named line style (the stand-in draws nothing, so colour and weight are not kept).</summary>
         public static GraphicsStyle Create(Document document, string name, Color color, int lineWeight)
         {
             document.CheckModifiable();
-            var s = new GraphicsStyle { m_name = name, m_color = color, m_lineWeight = lineWeight };
+            var s = new GraphicsStyle { m_name = name };
             document.AddElement(s);
-            s.m_styleCategory = new Category(s.Id, name);
             return s;
         }
     }
@@ -688,7 +670,6 @@ namespace Autodesk.Revit.DB
         public ConnectorType ConnectorType => ConnectorType.End;
         public ConnectorProfileType Shape => m_owner.m_round ? ConnectorProfileType.Round : ConnectorProfileType.Rectangular;
         public XYZ Origin => m_owner.Line.GetEndPoint(m_end);
-        public Element Owner => m_owner;
     }
 
     public partial class ConnectorSet : IEnumerable

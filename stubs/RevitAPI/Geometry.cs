@@ -29,8 +29,6 @@ namespace Autodesk.Revit.DB
         public XYZ Add(XYZ source) => this + source;
         public XYZ Subtract(XYZ source) => this - source;
         public XYZ Multiply(double value) => this * value;
-        public XYZ Divide(double value) => this / value;
-        public XYZ Negate() => -this;
         public double DotProduct(XYZ source) => X * source.X + Y * source.Y + Z * source.Z;
         public XYZ CrossProduct(XYZ source) => new XYZ(Y * source.Z - Z * source.Y, Z * source.X - X * source.Z, X * source.Y - Y * source.X);
         public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
@@ -105,9 +103,7 @@ namespace Autodesk.Revit.DB
     public partial class Solid : GeometryObject
     {
         internal XYZ m_min, m_max;
-        internal double m_volume;
         internal Solid() { }
-        public double Volume => m_volume;
         public BoundingBoxXYZ GetBoundingBox() => new BoundingBoxXYZ { Min = m_min, Max = m_max };
         internal override IEnumerable<XYZ> BoxPoints() { yield return m_min; yield return m_max; }
     }
@@ -353,17 +349,7 @@ namespace Autodesk.Revit.DB
             XYZ step = extrusionDir.Normalize() * extrusionDist;
             var pts = profileLoops.SelectMany(l => l.Points()).ToList();
             var all = pts.Concat(pts.Select(p => p + step)).ToList();
-            double area = 0;
-            for (int i = 0; i < profileLoops.Count; i++)
-            {
-                // Newell's vector area of the loop, projected on the extrusion direction.
-                var lp = profileLoops[i].Points().ToList();
-                XYZ va = XYZ.Zero;
-                for (int j = 0; j < lp.Count; j++) va = va + lp[j].CrossProduct(lp[(j + 1) % lp.Count]);
-                double a = Math.Abs(va.DotProduct(extrusionDir.Normalize())) / 2;
-                area += i == 0 ? a : -a;
-            }
-            return new Solid { m_min = Box.Min(all), m_max = Box.Max(all), m_volume = Math.Abs(area * extrusionDist) };
+            return new Solid { m_min = Box.Min(all), m_max = Box.Max(all) };
         }
     }
 
@@ -399,10 +385,7 @@ namespace Autodesk.Revit.DB
 
     public partial class Color
     {
-        public Color(byte red, byte green, byte blue) { Red = red; Green = green; Blue = blue; }
-        public byte Red { get; }
-        public byte Green { get; }
-        public byte Blue { get; }
+        public Color(byte red, byte green, byte blue) { }
     }
 
     /// <summary>Box helpers (internal).</summary>

@@ -23,7 +23,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public string SchemaName { get; }
         public static Schema Lookup(Guid guid) { lock (s_schemas) return s_schemas.TryGetValue(guid, out var s) ? s : null; }
         public Field GetField(string fieldName) => m_fields.FirstOrDefault(f => f.FieldName == fieldName);
-        public IList<Field> ListFields() => m_fields.ToList();
 
         /// <summary>Removes the schema from the session; entities of it are no longer found on any element.</summary>
         public static void EraseSchemaAndAllEntities(Schema schema, bool overrideWriteAccessWithUserPermission)
