@@ -232,17 +232,15 @@ namespace Autodesk.Revit.DB
     public partial class Transaction : IDisposable
     {
         readonly Document m_doc;
-        string m_name;
         TransactionStatus m_status = TransactionStatus.Uninitialized;
         Snapshot m_snapshot;
 
-        public Transaction(Document document) : this(document, "") { }
-        public Transaction(Document document, string name) { m_doc = document; m_name = name; }
-        public string GetName() => m_name;
+        public Transaction(Document document) { m_doc = document; }
+        public Transaction(Document document, string name) : this(document) { }
         public TransactionStatus GetStatus() => m_status;
         public bool HasStarted() => m_status == TransactionStatus.Started;
 
-        public TransactionStatus Start(string transactionName) { m_name = transactionName; return Start(); }
+        public TransactionStatus Start(string transactionName) => Start();
         public TransactionStatus Start()
         {
             if (m_status == TransactionStatus.Started || m_doc.m_tx != null)
@@ -264,43 +262,21 @@ namespace Autodesk.Revit.DB
         public void Dispose() { if (m_status == TransactionStatus.Started) RollBack(); }
     }
 
-    public partial class SubTransaction : IDisposable
-    {
-        readonly Document m_doc;
-        TransactionStatus m_status = TransactionStatus.Uninitialized;
-        Snapshot m_snapshot;
-        public SubTransaction(Document document) { m_doc = document; }
-
-        public TransactionStatus Start()
-        {
-            if (m_doc.m_tx == null) throw new RX.InvalidOperationException("A sub-transaction needs an open transaction.");
-            m_snapshot = new Snapshot(m_doc);
-            return m_status = TransactionStatus.Started;
-        }
-
-        public TransactionStatus Commit() => m_status = TransactionStatus.Committed;
-        public TransactionStatus RollBack() { m_snapshot.Restore(); return m_status = TransactionStatus.RolledBack; }
-        public void Dispose() { if (m_status == TransactionStatus.Started) RollBack(); }
-    }
-
     public partial class TransactionGroup : IDisposable
     {
         readonly Document m_doc;
-        string m_name;
         TransactionStatus m_status = TransactionStatus.Uninitialized;
         Snapshot m_snapshot;
         bool m_disposed;
 
         public TransactionGroup(Document document) { m_doc = document; }
         public bool IsValidObject => !m_disposed;
-        public string GetName() => m_name;
         public TransactionStatus GetStatus() => m_status;
         public bool HasStarted() => m_status == TransactionStatus.Started;
 
         public TransactionStatus Start(string transactionName)
         {
             if (m_status == TransactionStatus.Started) throw new RX.InvalidOperationException("The group is already started.");
-            m_name = transactionName;
             m_snapshot = new Snapshot(m_doc);
             return m_status = TransactionStatus.Started;
         }
@@ -356,27 +332,6 @@ namespace Autodesk.Revit.DB
             var b = element.ComputeBox();
             return (b != null && new Outline(m_solid.m_min, m_solid.m_max).Intersects(new Outline(b.Min, b.Max), 0)) != m_inverted;
         }
-    }
-
-    public partial class ElementCategoryFilter : ElementFilter
-    {
-        readonly BuiltInCategory m_bic;
-        public ElementCategoryFilter(BuiltInCategory category) { m_bic = category; }
-        internal override bool Pass(Element element) => element.Bic == m_bic;
-    }
-
-    public partial class ElementClassFilter : ElementFilter
-    {
-        readonly Type m_type;
-        public ElementClassFilter(Type type) { m_type = type; }
-        internal override bool Pass(Element element) => m_type.IsInstanceOfType(element);
-    }
-
-    public partial class LogicalOrFilter : ElementFilter
-    {
-        readonly List<ElementFilter> m_filters;
-        public LogicalOrFilter(ElementFilter filter1, ElementFilter filter2) { m_filters = new List<ElementFilter> { filter1, filter2 }; }
-        internal override bool Pass(Element element) => m_filters.Any(f => f.Pass(element));
     }
 
     public partial class FilteredElementCollector : IEnumerable<Element>

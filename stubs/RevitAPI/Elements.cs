@@ -70,7 +70,6 @@ namespace Autodesk.Revit.DB
         internal Category(ElementId id, string name) { Id = id; Name = name; }
         public ElementId Id { get; }
         public string Name { get; }
-        public static Category GetCategory(Document document, BuiltInCategory categoryId) => Get(categoryId);
         internal static Category Get(BuiltInCategory bic)
         {
             lock (s_builtIn)
@@ -93,8 +92,8 @@ namespace Autodesk.Revit.DB
     {
         RBS_CURVE_WIDTH_PARAM, FLOOR_ATTR_DEFAULT_THICKNESS_PARAM, FLOOR_HEIGHTABOVELEVEL_PARAM, RBS_PIPE_OUTER_DIAMETER, ROOM_HEIGHT,
         RBS_PIPE_DIAMETER_PARAM, RBS_CURVE_HEIGHT_PARAM, RBS_CURVE_DIAMETER_PARAM, RBS_OFFSET_PARAM, WALL_ATTR_WIDTH_PARAM,
-        INSTANCE_ELEVATION_PARAM, FAMILY_LEVEL_PARAM, SCHEDULE_LEVEL_PARAM, LEVEL_ELEV, ALL_MODEL_INSTANCE_COMMENTS,
-        WALL_USER_HEIGHT_PARAM, WALL_BASE_OFFSET, RBS_CABLETRAY_WIDTH_PARAM, RBS_CABLETRAY_HEIGHT_PARAM, RBS_CONDUIT_DIAMETER_PARAM,
+        LEVEL_ELEV,
+        WALL_USER_HEIGHT_PARAM, WALL_BASE_OFFSET, RBS_CABLETRAY_WIDTH_PARAM, RBS_CABLETRAY_HEIGHT_PARAM,
     }
 
     public enum ParameterType { Text }
@@ -124,7 +123,6 @@ namespace Autodesk.Revit.DB
         public Definition Definition => new Definition(m_name);
         public StorageType StorageType => m_type;
         public bool IsReadOnly => m_get != null && m_set == null;
-        public bool HasValue => Value != null && !(Value is string s && s.Length == 0);
         public double AsDouble() => Value is double d ? d : Value is int i ? i : 0;
         public string AsString() => m_type == StorageType.String ? (Value as string ?? "") : null;
 
@@ -135,14 +133,12 @@ namespace Autodesk.Revit.DB
             if (v == null) return "";
             if (v is double d) return Math.Round(d * 304.8).ToString(CultureInfo.InvariantCulture);
             if (v is int i) return i.ToString(CultureInfo.InvariantCulture);
-            if (v is ElementId id) return m_owner.Document?.GetElement(id)?.Name ?? id.ToString();
             return v.ToString();
         }
 
         public bool Set(double value) => m_type == StorageType.Double ? Put(value) : m_type == StorageType.Integer ? Put((int)Math.Round(value)) : false;
         public bool Set(int value) => m_type == StorageType.Integer ? Put(value) : m_type == StorageType.Double ? Put((double)value) : false;
         public bool Set(string value) => m_type == StorageType.String && Put(value);
-        public bool Set(ElementId value) => m_type == StorageType.ElementId && Put(value);
 
         bool Put(object value)
         {
@@ -242,7 +238,6 @@ namespace Autodesk.Revit.DB
         }
 
         internal Parameter AddLength(BuiltInParameter bip, string name, double value) => AddParam(bip, name, StorageType.Double, value);
-        internal void AddComments() => AddParam(BuiltInParameter.ALL_MODEL_INSTANCE_COMMENTS, "Comments", StorageType.String, "");
         internal const double Mm = 1 / 304.8;
     }
 
@@ -373,13 +368,6 @@ namespace Autodesk.Revit.DB
             XYZ low = point ?? (curve.GetEndPoint(0).Z <= curve.GetEndPoint(1).Z ? curve.GetEndPoint(0) : curve.GetEndPoint(1));
             fi.m_levelId = levelId ?? host?.m_levelId ?? doc.LevelBelow(low);
             foreach (var ip in symbol.m_family.m_instanceParams) fi.AddParam(null, ip.Item1, ip.Item2, ip.Item3);
-            fi.AddComments();
-            if (point != null)
-                fi.AddComputed(BuiltInParameter.INSTANCE_ELEVATION_PARAM, "Elevation from Level", StorageType.Double,
-                    () => ((LocationPoint)fi.m_location).m_point.Z - fi.LevelElevation,
-                    v => { var l = (LocationPoint)fi.m_location; l.m_point = new XYZ(l.m_point.X, l.m_point.Y, fi.LevelElevation + (double)v); });
-            fi.AddComputed(BuiltInParameter.FAMILY_LEVEL_PARAM, "Level", StorageType.ElementId, () => fi.m_levelId);
-            fi.AddComputed(BuiltInParameter.SCHEDULE_LEVEL_PARAM, "Schedule Level", StorageType.ElementId, () => fi.m_levelId);
             doc.AddElement(fi);
             return fi;
         }
@@ -450,7 +438,6 @@ namespace Autodesk.Revit.DB
             f.AddLength(BuiltInParameter.FLOOR_ATTR_DEFAULT_THICKNESS_PARAM, "Thickness", 200 * Mm);
             f.AddLength(BuiltInParameter.FLOOR_HEIGHTABOVELEVEL_PARAM, "Height Offset From Level", 0.0);
             f.AddComputed(BuiltInParameter.ROOM_HEIGHT, "Elevation at Top", StorageType.Double, () => f.Top);
-            f.AddComments();
             document.AddElement(f);
             return f;
         }
@@ -507,7 +494,6 @@ namespace Autodesk.Revit.DB
             w.AddComputed(BuiltInParameter.WALL_ATTR_WIDTH_PARAM, "Width", StorageType.Double, () => w.Width);
             w.AddLength(BuiltInParameter.WALL_USER_HEIGHT_PARAM, "Unconnected Height", height);
             w.AddLength(BuiltInParameter.WALL_BASE_OFFSET, "Base Offset", offset);
-            w.AddComments();
             document.AddElement(w);
             return w;
         }
@@ -591,7 +577,6 @@ namespace Autodesk.Revit.DB
         {
             document.CheckModifiable();
             var ds = new DirectShape { m_bic = (BuiltInCategory)categoryId.IntegerValue };
-            ds.AddComments();
             document.AddElement(ds);
             return ds;
         }
@@ -724,7 +709,6 @@ namespace Autodesk.Revit.DB
                 () => c.Line.GetEndPoint(0).Z - c.LevelElevation,
                 v => ((LocationCurve)c.m_location).m_curve = c.Line.CreateTransformed(Transform.CreateTranslation(
                     new XYZ(0, 0, c.LevelElevation + (double)v - c.Line.GetEndPoint(0).Z))));
-            c.AddComments();
             return c;
         }
 
@@ -776,10 +760,6 @@ namespace Autodesk.Revit.DB.Mechanical
     {
         internal Duct() { }
 
-        /// <summary>A rectangular 400 x 200 mm duct.</summary>
-        public static Duct Create(Document document, ElementId systemTypeId, ElementId ductTypeId, ElementId levelId, XYZ startPoint, XYZ endPoint) =>
-            Create(document, ConnectorProfileType.Rectangular, levelId, startPoint, endPoint);
-
         /// <summary>A duct of the given shape: rectangular 400 x 200 mm or round 300 mm.</summary>
         public static Duct Create(Document document, ConnectorProfileType shape, ElementId levelId, XYZ startPoint, XYZ endPoint)
         {
@@ -816,15 +796,5 @@ namespace Autodesk.Revit.DB.Electrical
     public partial class Conduit : MEPCurve
     {
         internal Conduit() { }
-
-        /// <summary>A 25 mm conduit.</summary>
-        public static Conduit Create(Document document, ElementId conduitTypeId, XYZ startPoint, XYZ endPoint, ElementId levelId)
-        {
-            var c = Make(new Conduit(), document, BuiltInCategory.OST_Conduit, levelId, startPoint, endPoint, true,
-                BuiltInParameter.RBS_CONDUIT_DIAMETER_PARAM, BuiltInParameter.RBS_CONDUIT_DIAMETER_PARAM, BuiltInParameter.RBS_CONDUIT_DIAMETER_PARAM,
-                25 * Element.Mm, 0, "Conduit");
-            document.AddElement(c);
-            return c;
-        }
     }
 }

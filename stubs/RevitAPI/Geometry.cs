@@ -135,7 +135,6 @@ namespace Autodesk.Revit.DB
         public abstract IntersectionResult Project(XYZ point);
         public abstract Curve CreateTransformed(Transform transform);
         internal abstract IList<XYZ> Tessellate();
-        public double Distance(XYZ point) => Project(point).Distance;
         internal override IEnumerable<XYZ> BoxPoints() => Tessellate();
 
         public SetComparisonResult Intersect(Curve curve, out IntersectionResultArray resultArray)

@@ -12,15 +12,13 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         readonly List<Field> m_fields = new List<Field>();
         internal bool m_erased;
 
-        internal Schema(Guid guid, string name, IEnumerable<FieldBuilder> fields)
+        internal Schema(Guid guid, IEnumerable<FieldBuilder> fields)
         {
             GUID = guid;
-            SchemaName = name;
-            foreach (var f in fields) m_fields.Add(new Field(f.m_name, f.m_type));
+            foreach (var f in fields) m_fields.Add(new Field(f.m_name));
         }
 
         public Guid GUID { get; }
-        public string SchemaName { get; }
         public static Schema Lookup(Guid guid) { lock (s_schemas) return s_schemas.TryGetValue(guid, out var s) ? s : null; }
         public Field GetField(string fieldName) => m_fields.FirstOrDefault(f => f.FieldName == fieldName);
 
@@ -44,33 +42,30 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
     public partial class Field
     {
-        internal Field(string name, Type type) { FieldName = name; ValueType = type; }
+        internal Field(string name) { FieldName = name; }
         public string FieldName { get; }
-        public Type ValueType { get; }
     }
 
     public partial class FieldBuilder
     {
         internal readonly string m_name;
-        internal readonly Type m_type;
-        internal FieldBuilder(string name, Type type) { m_name = name; m_type = type; }
+        internal FieldBuilder(string name) { m_name = name; }
     }
 
     public partial class SchemaBuilder
     {
         readonly Guid m_guid;
         readonly List<FieldBuilder> m_fields = new List<FieldBuilder>();
-        string m_name = "";
         public SchemaBuilder(Guid guid) { m_guid = guid; }
-        public SchemaBuilder SetSchemaName(string schemaName) { m_name = schemaName; return this; }
+        public SchemaBuilder SetSchemaName(string schemaName) => this;
         public FieldBuilder AddSimpleField(string fieldName, Type fieldType)
         {
-            var f = new FieldBuilder(fieldName, fieldType);
+            var f = new FieldBuilder(fieldName);
             m_fields.Add(f);
             return f;
         }
         /// <summary>Registers the schema for the session (an already registered GUID gives the existing schema).</summary>
-        public Schema Finish() => Schema.Register(new Schema(m_guid, m_name, m_fields));
+        public Schema Finish() => Schema.Register(new Schema(m_guid, m_fields));
     }
 
     public partial class Entity
