@@ -10,6 +10,7 @@ using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using BraleTec.Cmd;
 using BraleTec.ConfigForm;
+using BraleTec.Public;
 using HYOpeningCommon.DataEnum;
 using HYOpeningCommon.DbOpening;
 using WelviVio.Controls;
@@ -146,19 +147,23 @@ namespace BraleTec.Tests
 
         /// <summary>
         /// 重选开口 closes the report, rolls the previews back and runs the command afresh, which stops at the licence
-        /// check. 增量开口 does the same on this command; after the check the user picks the first pipe's duplicate and
-        /// a new pipe: the report lists the earlier opening once and the new one.
+        /// check. 增量开口 does the same on this command: after the check, Esc at the pick gives the report of the earlier
+        /// openings (the selected equipment's among them) again; a remark is typed and a second add picks the first pipe's
+        /// duplicate and a new pipe: the report lists the earlier openings once, with the remark, and the new one, and the
+        /// command holds each element once.
         /// </summary>
         [Fact]
         public void ReselectAndAddRunTheCommandAgain()
         {
             Pipe first = null, copy = null, next = null;
+            FamilyInstance equip = null;
             Host host = NewModel((doc, level) =>
             {
                 AddWall(doc, level, 5000);
                 first = AddPipe(doc, level, P(1000, 1000, 2500), P(9000, 1000, 2500));
                 copy = AddPipe(doc, level, P(1000, 1000, 2500), P(9000, 1000, 2500));
                 next = AddPipe(doc, level, P(1000, 3000, 2500), P(9000, 3000, 2500));
+                equip = AddBox(doc, level, "OST_MechanicalEquipment", 800, 800, 600, P(5000, 6000, 1000));
             });
             host.Pick(new List<Reference> { new Reference(first) });
             bool flagged = false;
@@ -172,27 +177,41 @@ namespace BraleTec.Tests
             Assert.False(CmdOpeningDesignInput.m_isreselect);
             Assert.Equal(0, Previews(host.Doc));
 
-            host.Pick(new List<Reference> { new Reference(first) }, new List<Reference> { new Reference(copy), new Reference(next) });
-            int pass = 0, previews = 0;
+            host.UiDoc.Selection.SetElementIds(new List<ElementId> { equip.Id });
+            host.Pick(new List<Reference> { new Reference(first) });
+            CmdOpeningDesignInput cmd = new CmdOpeningDesignInput();
+            int pass = 0;
+            List<string> afterEsc = null;
             DbOpeningBase earlier = null;
             Seen add = Run(host, "rbObject", f =>
             {
-                if (pass++ > 0)
+                DataGridView grid = Host.Field<DataGridView>(f, "dataGridLocationInformation");
+                if (++pass == 1)
                 {
-                    previews = Previews(host.Doc);
-                    return;
+                    Host.Click(f, "btnAddNew");
                 }
-                earlier = (DbOpeningBase)Host.Field<DataGridView>(f, "dataGridLocationInformation").Rows[0].Tag;
-                Host.Click(f, "btnAddNew");
-                flagged = CmdOpeningDesignInput.m_isadditional && f.IsDisposed && Previews(host.Doc) == 1;
-            });
-            Assert.True(flagged);
+                else if (pass == 2)
+                {
+                    afterEsc = grid.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[4].Value)).ToList();
+                    earlier = (DbOpeningBase)grid.Rows[0].Tag;
+                    grid.Rows[0].Cells["Remark1"].Value = "预留套管";
+                    host.Pick(new List<Reference> { new Reference(copy), new Reference(next) });
+                    Host.Click(f, "btnAddNew");
+                    flagged = CmdOpeningDesignInput.m_isadditional && f.IsDisposed && Previews(host.Doc) == 2;
+                }
+            }, cmd: cmd);
             Assert.Equal(Result.Failed, add.Again);
+            Assert.Equal(new[] { "A+1000", "A+6000" }, afterEsc);
+            Assert.True(flagged);
             Assert.False(CmdOpeningDesignInput.m_isadditional);
-            Assert.Equal(new[] { "A+1000", "A+3000" }, add.Next.Rows.Select(r => r[4]).ToArray());
-            Assert.Same(earlier, add.Next.Records[0]);
-            Assert.Equal(next.UniqueId, add.Next.Records[1].m_strCutUniqueId);
-            Assert.Equal(2, previews);
+            Seen added = add.Next.Next;
+            Assert.Equal(new[] { "A+1000", "A+6000", "A+3000" }, added.Rows.Select(r => r[4]).ToArray());
+            Assert.Same(earlier, added.Records[0]);
+            Assert.Equal("预留套管", added.Rows[0][11]);
+            Assert.Equal(next.UniqueId, added.Records[2].m_strCutUniqueId);
+            MEPData held = Host.Field<MEPData>(cmd, "m_mepData");
+            Assert.Equal(new[] { first, copy, next }, held.m_lstPipe);
+            Assert.Equal(new[] { equip }, held.m_dictionaryEquip.Keys);
             Assert.Equal(0, Previews(host.Doc));
         }
 

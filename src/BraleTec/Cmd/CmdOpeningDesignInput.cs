@@ -913,13 +913,15 @@ namespace BraleTec.Cmd
             catch (Exception ex)
             {
                 // In additional mode, cancelling the pick is not an error: what was gathered
-                // before is merged back and collection goes on.
+                // before is handed to this pass and collection goes on; Execute then merges it
+                // back into m_mepData once.
                 if (m_isadditional)
                 {
                     m_isadditional = false;
                     if (ex is Autodesk.Revit.Exceptions.OperationCanceledException)
                     {
                         mepData.Combine(m_mepData);
+                        m_mepData = new MEPData();
                         return true;
                     }
                 }

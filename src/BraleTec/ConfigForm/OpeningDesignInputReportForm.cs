@@ -492,7 +492,11 @@ namespace BraleTec.ConfigForm
                     lstLinkBuildIdxs.Add(strNumber);
                 }
                 string remark = dbOp.m_strRemark;
+                // .NET raises no CellValueChanged while Rows.Add fills a new row; Mono does, before the row's
+                // Tag is set, so the handler is off for the add.
+                dgv.CellValueChanged -= dataGridLocationInformation_CellValueChanged;
                 dgv.Rows.Add(new object[] { true, dgv.RowCount, strNumber, axisX, axisY, hostObject, cutObject, floorPlan, cutSize, openingSize, designDate, remark });
+                dgv.CellValueChanged += dataGridLocationInformation_CellValueChanged;
                 // The displayed number is written back to the opening so that exports use the same
                 // number.
                 dbOp.m_strOpeningNumber = strNumber;
