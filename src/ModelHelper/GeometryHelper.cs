@@ -64,7 +64,11 @@ namespace ModelHelper
             }
             XYZ start = transform.OfPoint(locationCurve.Curve.GetEndPoint(0));
             XYZ end = transform.OfPoint(locationCurve.Curve.GetEndPoint(1));
-            return start.DistanceTo(end) < 1e-6 ? null : Line.CreateBound(start, end);
+            if (start.DistanceTo(end) < 1e-6)
+            {
+                return null;
+            }
+            return Line.CreateBound(start, end);
         }
 
         /// <summary>
@@ -73,26 +77,32 @@ namespace ModelHelper
         public static bool GetBox(Element element, Document doc, out XYZ min, out XYZ max)
         {
             min = max = null;
-            BoundingBoxXYZ box = element == null ? null : element.get_BoundingBox(null);
-            Transform transform = element == null ? null : GetTransform(element.Document, doc);
+            if (element == null)
+            {
+                return false;
+            }
+            BoundingBoxXYZ box = element.get_BoundingBox(null);
+            Transform transform = GetTransform(element.Document, doc);
             if (box == null || transform == null)
             {
                 return false;
             }
-            double[] lo = { double.MaxValue, double.MaxValue, double.MaxValue };
-            double[] hi = { double.MinValue, double.MinValue, double.MinValue };
+            double[] lower = { double.MaxValue, double.MaxValue, double.MaxValue };
+            double[] upper = { double.MinValue, double.MinValue, double.MinValue };
+            // Corner i takes Min or Max by its bits: bit 0 for X, bit 1 for Y, bit 2 for Z.
+            XYZ[] bounds = { box.Min, box.Max };
             for (int i = 0; i < 8; i++)
             {
-                XYZ p = transform.OfPoint(new XYZ((i & 1) == 0 ? box.Min.X : box.Max.X, (i & 2) == 0 ? box.Min.Y : box.Max.Y, (i & 4) == 0 ? box.Min.Z : box.Max.Z));
-                double[] c = { p.X, p.Y, p.Z };
+                XYZ corner = transform.OfPoint(new XYZ(bounds[i & 1].X, bounds[(i >> 1) & 1].Y, bounds[(i >> 2) & 1].Z));
+                double[] coordinates = { corner.X, corner.Y, corner.Z };
                 for (int k = 0; k < 3; k++)
                 {
-                    lo[k] = Math.Min(lo[k], c[k]);
-                    hi[k] = Math.Max(hi[k], c[k]);
+                    lower[k] = Math.Min(lower[k], coordinates[k]);
+                    upper[k] = Math.Max(upper[k], coordinates[k]);
                 }
             }
-            min = new XYZ(lo[0], lo[1], lo[2]);
-            max = new XYZ(hi[0], hi[1], hi[2]);
+            min = new XYZ(lower[0], lower[1], lower[2]);
+            max = new XYZ(upper[0], upper[1], upper[2]);
             return true;
         }
 
@@ -117,8 +127,12 @@ namespace ModelHelper
         /// </summary>
         public static Curve GetHostCurve(Element host, Document doc)
         {
-            LocationCurve locationCurve = host == null || host is Floor ? null : host.Location as LocationCurve;
-            Transform transform = locationCurve == null ? null : GetTransform(host.Document, doc);
+            if (host == null || host is Floor)
+            {
+                return null;
+            }
+            LocationCurve locationCurve = host.Location as LocationCurve;
+            Transform transform = GetTransform(host.Document, doc);
             if (locationCurve == null || locationCurve.Curve == null || transform == null)
             {
                 return null;
@@ -142,8 +156,16 @@ namespace ModelHelper
                 // An arc wall runs along the tangent: square to the radius in plan.
                 direction = XYZ.BasisZ.CrossProduct(point - (curve as Arc).Center);
             }
-            direction = direction == null ? null : new XYZ(direction.X, direction.Y, 0);
-            return direction == null || direction.GetLength() < 1e-9 ? null : direction.Normalize();
+            if (direction == null)
+            {
+                return null;
+            }
+            direction = new XYZ(direction.X, direction.Y, 0);
+            if (direction.GetLength() < 1e-9)
+            {
+                return null;
+            }
+            return direction.Normalize();
         }
 
         /// <summary>
@@ -279,12 +301,23 @@ namespace ModelHelper
             {
                 parameters.Direction = line.Direction.Normalize();
             }
+            else if (hostDirection == null)
+            {
+                parameters.Direction = XYZ.BasisZ;
+            }
             else
             {
-                parameters.Direction = hostDirection == null ? XYZ.BasisZ : XYZ.BasisZ.CrossProduct(hostDirection).Normalize();
+                parameters.Direction = XYZ.BasisZ.CrossProduct(hostDirection).Normalize();
             }
             XYZ flat = new XYZ(parameters.Direction.X, parameters.Direction.Y, 0);
-            parameters.Tolerance = flat.GetLength() < 1e-6 ? 0 : XYZ.BasisX.AngleOnPlaneTo(flat, XYZ.BasisZ);
+            if (flat.GetLength() < 1e-6)
+            {
+                parameters.Tolerance = 0;
+            }
+            else
+            {
+                parameters.Tolerance = XYZ.BasisX.AngleOnPlaneTo(flat, XYZ.BasisZ);
+            }
             parameters.Offset = hostDirection ?? new XYZ(Math.Cos(parameters.Tolerance), Math.Sin(parameters.Tolerance), 0);
 
             // Cut size: a round section gives its diameter (Elevation); rectangles their height
@@ -304,15 +337,21 @@ namespace ModelHelper
             else if (GetOverlap(cutElement, host, doc, out min, out max))
             {
                 XYZ size = max - min;
-                XYZ u = parameters.Offset;
-                parameters.TopOffset = Math.Abs(size.X * u.X) + Math.Abs(size.Y * u.Y);
-                parameters.BottomOffset = hostDirection != null ? size.Z : Math.Abs(size.X * u.Y) + Math.Abs(size.Y * u.X);
+                XYZ widthDirection = parameters.Offset;
+                parameters.TopOffset = Math.Abs(size.X * widthDirection.X) + Math.Abs(size.Y * widthDirection.Y);
+                if (hostDirection != null)
+                {
+                    parameters.BottomOffset = size.Z;
+                }
+                else
+                {
+                    parameters.BottomOffset = Math.Abs(size.X * widthDirection.Y) + Math.Abs(size.Y * widthDirection.X);
+                }
             }
 
             parameters.HostId = cutElement.Id.IntegerValue.ToString();
             parameters.HostName = cutElement.UniqueId;
             parameters.Remark = host.UniqueId;
-            parameters.LinkName = host.Document.Title;
             parameters.Angle = parameters.Thickness = GetHostThickness(host, doc);
             string axisX, axisY;
             GetAxisText(point, doc, out axisX, out axisY);
@@ -407,7 +446,14 @@ namespace ModelHelper
             if (rect.m_dPenetrationThickness <= 0)
             {
                 Element host = FindElement(doc, source.m_strHostUniqueId);
-                rect.m_dPenetrationThickness = source.m_dHostWidth > 0 || host == null ? source.m_dHostWidth : GetHostThickness(host, doc);
+                if (source.m_dHostWidth > 0 || host == null)
+                {
+                    rect.m_dPenetrationThickness = source.m_dHostWidth;
+                }
+                else
+                {
+                    rect.m_dPenetrationThickness = GetHostThickness(host, doc);
+                }
             }
         }
 
@@ -422,8 +468,19 @@ namespace ModelHelper
             }
             OpeningProfileRect rect = dbOpening.m_profile as OpeningProfileRect;
             OpeningProfileCircle circle = dbOpening.m_profile as OpeningProfileCircle;
-            width = rect != null ? rect.m_cutWidth : circle != null ? circle.m_dCutDiameter : 0;
-            height = rect != null ? rect.m_cutHeight : width;
+            if (rect != null)
+            {
+                width = rect.m_cutWidth;
+                height = rect.m_cutHeight;
+            }
+            else if (circle != null)
+            {
+                width = height = circle.m_dCutDiameter;
+            }
+            else
+            {
+                width = height = 0;
+            }
         }
 
         /// <summary>
@@ -432,7 +489,11 @@ namespace ModelHelper
         private static bool TryParsePoleSize(string poleSize, out double width, out double height)
         {
             width = height = 0;
-            string[] parts = string.IsNullOrEmpty(poleSize) ? new string[0] : poleSize.Split('X');
+            if (string.IsNullOrEmpty(poleSize))
+            {
+                return false;
+            }
+            string[] parts = poleSize.Split('X');
             return (parts.Length == 1 || parts.Length == 2) && double.TryParse(parts[0], out width) && double.TryParse(parts[parts.Length - 1], out height);
         }
         #endregion
@@ -485,8 +546,11 @@ namespace ModelHelper
                 OpeningProfileRect square = new OpeningProfileRect();
                 square.m_cutWidth = square.m_cutHeight = circle.m_dCutDiameter;
                 square.m_cutElement = circle.m_cutElement;
-                XYZ u = source.m_profile.m_directionProfile;
-                square.m_angle = u == null || Math.Abs(u.Z) > 1 - 1e-9 ? 0 : XYZ.BasisX.AngleOnPlaneTo(new XYZ(u.X, u.Y, 0), XYZ.BasisZ);
+                XYZ profileDirection = source.m_profile.m_directionProfile;
+                if (profileDirection != null && Math.Abs(profileDirection.Z) <= 1 - 1e-9)
+                {
+                    square.m_angle = XYZ.BasisX.AngleOnPlaneTo(new XYZ(profileDirection.X, profileDirection.Y, 0), XYZ.BasisZ);
+                }
                 square.m_dPoleSize = width.ToString("R") + "X" + width.ToString("R");
                 profile = square;
             }
@@ -505,10 +569,32 @@ namespace ModelHelper
             {
                 return false;
             }
-            DbOpeningBase result = source is DbCircleWallOpening ? new DbRectWallOpening() : source is DbRectWallOpening ? new DbCircleWallOpening()
-                : source is DbCircleFloorOpening ? new DbRectFloorOpening() : source is DbRectFloorOpening ? new DbCircleFloorOpening()
-                : source is DbCircleBeamOpening ? new DbRectBeamOpening() : source is DbRectBeamOpening ? (DbOpeningBase)new DbCircleBeamOpening() : null;
-            if (result == null)
+            DbOpeningBase result;
+            if (source is DbCircleWallOpening)
+            {
+                result = new DbRectWallOpening();
+            }
+            else if (source is DbRectWallOpening)
+            {
+                result = new DbCircleWallOpening();
+            }
+            else if (source is DbCircleFloorOpening)
+            {
+                result = new DbRectFloorOpening();
+            }
+            else if (source is DbRectFloorOpening)
+            {
+                result = new DbCircleFloorOpening();
+            }
+            else if (source is DbCircleBeamOpening)
+            {
+                result = new DbRectBeamOpening();
+            }
+            else if (source is DbRectBeamOpening)
+            {
+                result = new DbCircleBeamOpening();
+            }
+            else
             {
                 return false;
             }
@@ -580,12 +666,16 @@ namespace ModelHelper
             {
                 return;
             }
-            Level level = element.LevelId == null || element.LevelId == ElementId.InvalidElementId ? null : element.Document.GetElement(element.LevelId) as Level;
+            Level level = null;
+            if (element.LevelId != null && element.LevelId != ElementId.InvalidElementId)
+            {
+                level = element.Document.GetElement(element.LevelId) as Level;
+            }
             BoundingBoxXYZ box = element.get_BoundingBox(null);
             if (level == null && box != null)
             {
-                List<Level> levels = new FilteredElementCollector(element.Document).OfClass(typeof(Level)).Cast<Level>().OrderBy(l => l.Elevation).ToList();
-                level = levels.LastOrDefault(l => l.Elevation <= box.Min.Z + Tolerance) ?? levels.FirstOrDefault();
+                List<Level> levels = new FilteredElementCollector(element.Document).OfClass(typeof(Level)).Cast<Level>().OrderBy(candidate => candidate.Elevation).ToList();
+                level = levels.LastOrDefault(candidate => candidate.Elevation <= box.Min.Z + Tolerance) ?? levels.FirstOrDefault();
             }
             if (level != null)
             {
@@ -619,10 +709,28 @@ namespace ModelHelper
             return false;
         }
 
+        /// <summary>
+        /// 被剪切体类型：风管、水管、桥架、线管，其余为异形矩形
+        /// </summary>
         private static ECutObject GetCutObject(Element cutElement)
         {
-            return cutElement is Duct ? ECutObject.Duct : cutElement is Pipe ? ECutObject.Pipe : cutElement is CableTray ? ECutObject.CableTray
-                : cutElement is Conduit ? ECutObject.Conduit : ECutObject.异形矩形;
+            if (cutElement is Duct)
+            {
+                return ECutObject.Duct;
+            }
+            if (cutElement is Pipe)
+            {
+                return ECutObject.Pipe;
+            }
+            if (cutElement is CableTray)
+            {
+                return ECutObject.CableTray;
+            }
+            if (cutElement is Conduit)
+            {
+                return ECutObject.Conduit;
+            }
+            return ECutObject.异形矩形;
         }
 
         /// <summary>
@@ -634,15 +742,47 @@ namespace ModelHelper
             {
                 return ESpeciality.Duct;
             }
-            return cutElement is Pipe ? ESpeciality.Water : cutElement is CableTray || cutElement is Conduit ? ESpeciality.Elec : ESpeciality.Building;
+            if (cutElement is Pipe)
+            {
+                return ESpeciality.Water;
+            }
+            if (cutElement is CableTray || cutElement is Conduit)
+            {
+                return ESpeciality.Elec;
+            }
+            return ESpeciality.Building;
         }
 
+        /// <summary>
+        /// 载体类型：按记录的类别（墙、楼板、梁上的方洞或圆洞）；其他记录保留原值，未设时为其他物体
+        /// </summary>
         private static EHostObject GetHostObject(DbOpeningBase dbOpening)
         {
-            return dbOpening is DbRectWallOpening ? EHostObject.eWallOpening : dbOpening is DbCircleWallOpening ? EHostObject.eCWallOpening
-                : dbOpening is DbRectFloorOpening ? EHostObject.eFloorOpening : dbOpening is DbCircleFloorOpening ? EHostObject.eCFloorOpening
-                : dbOpening is DbRectBeamOpening || dbOpening is DbCircleBeamOpening ? EHostObject.ePFloorOpening
-                : dbOpening.m_eHostObject == EHostObject.None ? EHostObject.其他物体 : dbOpening.m_eHostObject;
+            if (dbOpening is DbRectWallOpening)
+            {
+                return EHostObject.eWallOpening;
+            }
+            if (dbOpening is DbCircleWallOpening)
+            {
+                return EHostObject.eCWallOpening;
+            }
+            if (dbOpening is DbRectFloorOpening)
+            {
+                return EHostObject.eFloorOpening;
+            }
+            if (dbOpening is DbCircleFloorOpening)
+            {
+                return EHostObject.eCFloorOpening;
+            }
+            if (dbOpening is DbRectBeamOpening || dbOpening is DbCircleBeamOpening)
+            {
+                return EHostObject.ePFloorOpening;
+            }
+            if (dbOpening.m_eHostObject == EHostObject.None)
+            {
+                return EHostObject.其他物体;
+            }
+            return dbOpening.m_eHostObject;
         }
 
         /// <summary>
@@ -656,8 +796,15 @@ namespace ModelHelper
                 return wall.WallType.Width;
             }
             FamilyInstance instance = host as FamilyInstance;
-            Parameter parameter = host is Floor ? host.get_Parameter(BuiltInParameter.FLOOR_ATTR_DEFAULT_THICKNESS_PARAM)
-                : instance != null && instance.Symbol != null ? instance.Symbol.LookupParameter("厚度") : null;
+            Parameter parameter = null;
+            if (host is Floor)
+            {
+                parameter = host.get_Parameter(BuiltInParameter.FLOOR_ATTR_DEFAULT_THICKNESS_PARAM);
+            }
+            else if (instance != null && instance.Symbol != null)
+            {
+                parameter = instance.Symbol.LookupParameter("厚度");
+            }
             if (parameter != null && parameter.StorageType == StorageType.Double && parameter.AsDouble() > 0)
             {
                 return parameter.AsDouble();
@@ -668,8 +815,12 @@ namespace ModelHelper
                 return 0;
             }
             XYZ size = max - min;
-            XYZ u = GetHostDirection(host, doc, (min + max) / 2);
-            return u == null ? size.Z : Math.Abs(size.X * u.Y) + Math.Abs(size.Y * u.X);
+            XYZ hostDirection = GetHostDirection(host, doc, (min + max) / 2);
+            if (hostDirection == null)
+            {
+                return size.Z;
+            }
+            return Math.Abs(size.X * hostDirection.Y) + Math.Abs(size.Y * hostDirection.X);
         }
 
         /// <summary>
@@ -711,12 +862,17 @@ namespace ModelHelper
                 XYZ direction = line.Direction;
                 bool alongY = Math.Abs(direction.Y) >= Math.Abs(direction.X);
                 XYZ normal = new XYZ(direction.Y, -direction.X, 0).Normalize();
-                if ((alongY ? normal.X : normal.Y) < 0)
+                if ((alongY && normal.X < 0) || (!alongY && normal.Y < 0))
                 {
                     normal = -normal;
                 }
                 double offset = (point - line.GetEndPoint(0)).DotProduct(normal);
-                string text = grid.Name + (offset < 0 ? "-" : "+") + Math.Round(AssistFunc.feetToMM(Math.Abs(offset)));
+                string sign = "+";
+                if (offset < 0)
+                {
+                    sign = "-";
+                }
+                string text = grid.Name + sign + Math.Round(AssistFunc.feetToMM(Math.Abs(offset)));
                 if (alongY && Math.Abs(offset) < bestX)
                 {
                     bestX = Math.Abs(offset);

@@ -35,61 +35,93 @@ namespace BraleTec.Composite
         /// </summary>
         public void CompositeDbOpening(ref LinkedList<DbOpeningBase> dbOpenings, ref bool bAddOpening)
         {
+            // TryParse leaves 0 when the tolerance is not a number.
             double tolerance;
-            tolerance = double.TryParse(OpeningProfileBase.PublicPageData.combineTolerance, out tolerance) ? AssistFunc.mmToFeet(tolerance) : 0;
-            List<DbOpeningBase> candidates = dbOpenings.Where(o => o != null && o.m_profile != null && o.m_profile.m_position != null
-                && !string.IsNullOrEmpty(o.m_strHostUniqueId) && o.m_eOpeningState == EOpeningState.Exist).ToList();
-            foreach (IGrouping<string, DbOpeningBase> group in candidates.GroupBy(o => o.m_strHostUniqueId))
+            if (double.TryParse(OpeningProfileBase.PublicPageData.combineTolerance, out tolerance))
+            {
+                tolerance = AssistFunc.mmToFeet(tolerance);
+            }
+            List<DbOpeningBase> candidates = dbOpenings.Where(opening => opening != null && opening.m_profile != null && opening.m_profile.m_position != null
+                && !string.IsNullOrEmpty(opening.m_strHostUniqueId) && opening.m_eOpeningState == EOpeningState.Exist).ToList();
+            foreach (IGrouping<string, DbOpeningBase> group in candidates.GroupBy(opening => opening.m_strHostUniqueId))
             {
                 List<DbOpeningBase> items = group.ToList();
                 if (items.Count < 2)
                 {
                     continue;
                 }
-                // The host plane's axes come from the first opening: u along its width, v across
-                // it in a floor, or vertical in a wall or beam.
-                XYZ u = items[0].m_profile.m_directionProfile;
-                u = u == null || new XYZ(u.X, u.Y, 0).GetLength() < 1e-6 ? XYZ.BasisX : new XYZ(u.X, u.Y, 0).Normalize();
-                bool floor = items[0].m_eHostObject == EHostObject.eFloorOpening || items[0].m_eHostObject == EHostObject.eCFloorOpening;
-                XYZ v = floor ? XYZ.BasisZ.CrossProduct(u).Normalize() : XYZ.BasisZ;
+                // The host plane's axes come from the first opening: the width axis along its
+                // width, the height axis across it in a floor, or vertical in a wall or beam.
+                XYZ widthAxis = items[0].m_profile.m_directionProfile;
+                if (widthAxis == null || new XYZ(widthAxis.X, widthAxis.Y, 0).GetLength() < 1e-6)
+                {
+                    widthAxis = XYZ.BasisX;
+                }
+                else
+                {
+                    widthAxis = new XYZ(widthAxis.X, widthAxis.Y, 0).Normalize();
+                }
+                XYZ heightAxis = XYZ.BasisZ;
+                if (items[0].m_eHostObject == EHostObject.eFloorOpening || items[0].m_eHostObject == EHostObject.eCFloorOpening)
+                {
+                    heightAxis = XYZ.BasisZ.CrossProduct(widthAxis).Normalize();
+                }
+                // Each opening's centre and half size along the two axes.
                 int count = items.Count;
-                double[] cu = new double[count], cv = new double[count], hu = new double[count], hv = new double[count];
+                double[] widthCenters = new double[count], heightCenters = new double[count], halfWidths = new double[count], halfHeights = new double[count];
                 int[] parent = Enumerable.Range(0, count).ToArray();
                 for (int i = 0; i < count; i++)
                 {
                     double width, height;
                     GeometryHelper.GetOpeningExtent(items[i], out width, out height);
-                    XYZ p = items[i].m_profile.m_directionProfile;
-                    bool turned = p != null && p.GetLength() > 1e-6 && Math.Abs(p.Normalize().DotProduct(u)) < Math.Sqrt(0.5);
-                    hu[i] = (turned ? height : width) / 2;
-                    hv[i] = (turned ? width : height) / 2;
-                    cu[i] = items[i].m_profile.m_position.DotProduct(u);
-                    cv[i] = items[i].m_profile.m_position.DotProduct(v);
+                    XYZ profileDirection = items[i].m_profile.m_directionProfile;
+                    // An opening turned across the width axis lays its height along it.
+                    if (profileDirection != null && profileDirection.GetLength() > 1e-6 && Math.Abs(profileDirection.Normalize().DotProduct(widthAxis)) < Math.Sqrt(0.5))
+                    {
+                        halfWidths[i] = height / 2;
+                        halfHeights[i] = width / 2;
+                    }
+                    else
+                    {
+                        halfWidths[i] = width / 2;
+                        halfHeights[i] = height / 2;
+                    }
+                    widthCenters[i] = items[i].m_profile.m_position.DotProduct(widthAxis);
+                    heightCenters[i] = items[i].m_profile.m_position.DotProduct(heightAxis);
                     for (int j = 0; j < i; j++)
                     {
-                        if (Math.Abs(cu[i] - cu[j]) - hu[i] - hu[j] <= tolerance && Math.Abs(cv[i] - cv[j]) - hv[i] - hv[j] <= tolerance)
+                        if (Math.Abs(widthCenters[i] - widthCenters[j]) - halfWidths[i] - halfWidths[j] <= tolerance
+                            && Math.Abs(heightCenters[i] - heightCenters[j]) - halfHeights[i] - halfHeights[j] <= tolerance)
                         {
                             parent[Find(parent, i)] = Find(parent, j);
                         }
                     }
                 }
-                foreach (List<int> cluster in Enumerable.Range(0, count).GroupBy(i => Find(parent, i)).Select(g => g.ToList()).Where(c => c.Count > 1))
+                foreach (List<int> cluster in Enumerable.Range(0, count).GroupBy(i => Find(parent, i)).Select(members => members.ToList()).Where(members => members.Count > 1))
                 {
-                    double uMin = cluster.Min(i => cu[i] - hu[i]), uMax = cluster.Max(i => cu[i] + hu[i]);
-                    double vMin = cluster.Min(i => cv[i] - hv[i]), vMax = cluster.Max(i => cv[i] + hv[i]);
+                    double widthMin = cluster.Min(i => widthCenters[i] - halfWidths[i]), widthMax = cluster.Max(i => widthCenters[i] + halfWidths[i]);
+                    double heightMin = cluster.Min(i => heightCenters[i] - halfHeights[i]), heightMax = cluster.Max(i => heightCenters[i] + halfHeights[i]);
                     DbOpeningBase first = items[cluster[0]];
                     OpeningProfileRect profile = new OpeningProfileRect();
                     DbCompositeOpening composite = new DbCompositeOpening();
                     GeometryHelper.CopyRecord(first, composite, profile);
-                    profile.m_position = first.m_profile.m_position + u * ((uMin + uMax) / 2 - cu[cluster[0]]) + v * ((vMin + vMax) / 2 - cv[cluster[0]]);
-                    profile.m_directionProfile = u;
+                    profile.m_position = first.m_profile.m_position + widthAxis * ((widthMin + widthMax) / 2 - widthCenters[cluster[0]])
+                        + heightAxis * ((heightMin + heightMax) / 2 - heightCenters[cluster[0]]);
+                    profile.m_directionProfile = widthAxis;
                     profile.m_dPenetrationThickness = cluster.Max(i => items[i].m_profile.m_dPenetrationThickness);
-                    profile.m_cutWidth = uMax - uMin;
-                    profile.m_cutHeight = vMax - vMin;
-                    profile.m_angle = XYZ.BasisX.AngleOnPlaneTo(u, XYZ.BasisZ);
+                    profile.m_cutWidth = widthMax - widthMin;
+                    profile.m_cutHeight = heightMax - heightMin;
+                    profile.m_angle = XYZ.BasisX.AngleOnPlaneTo(widthAxis, XYZ.BasisZ);
                     profile.m_dPoleSize = profile.m_cutWidth + "X" + profile.m_cutHeight;
-                    composite.m_eHostObject = first.m_eHostObject == EHostObject.eCWallOpening ? EHostObject.eWallOpening
-                        : first.m_eHostObject == EHostObject.eCFloorOpening ? EHostObject.eFloorOpening : first.m_eHostObject;
+                    // CopyRecord took the first opening's host kind; a composite is rectangular.
+                    if (first.m_eHostObject == EHostObject.eCWallOpening)
+                    {
+                        composite.m_eHostObject = EHostObject.eWallOpening;
+                    }
+                    else if (first.m_eHostObject == EHostObject.eCFloorOpening)
+                    {
+                        composite.m_eHostObject = EHostObject.eFloorOpening;
+                    }
                     composite.m_strCutElementId = string.Join(",", cluster.Select(i => items[i].m_strCutElementId).Distinct());
                     composite.m_strCutUniqueId = string.Join(",", cluster.Select(i => items[i].m_strCutUniqueId).Distinct());
                     composite.m_idModelGroup = null;
