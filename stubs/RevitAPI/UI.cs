@@ -144,7 +144,7 @@ namespace Autodesk.Revit.UI.Selection
         public XYZ Max { get; }
     }
 
-    /// <summary>The user's hand, scripted: the host queues answers; an empty queue or a wrong kind of answer is Esc.</summary>
+    /// <summary>The user's hand, scripted: the host queues answers; an empty queue, a wrong kind of answer or Esc pressed ends the pick.</summary>
     public partial class Selection
     {
         readonly Autodesk.Revit.UI.UIDocument m_uidoc;
@@ -156,13 +156,30 @@ namespace Autodesk.Revit.UI.Selection
         /// <summary>Stand-in only: queues the next answer (Reference, IList&lt;Reference&gt;, PickedBox or Action).</summary>
         public void QueueAnswer(object answer) => m_answers.Enqueue(answer);
 
-        /// <summary>An Action answer is the user's hand on a modeless form during the pick; the form then ends the pick
-        /// as Esc does (as CasingPipeAddForm does through KeyEsc).</summary>
+        /// <summary>Whether a pick is pending, and whether Esc reached Revit's window during it.</summary>
+        static bool s_picking, s_escPressed;
+
+        /// <summary>Stand-in only: the Esc key reaches Revit's main window (as the maker's KeyEsc sends it); it ends the
+        /// pending pick, if any.</summary>
+        public static void PressEsc() => s_escPressed = s_picking;
+
+        /// <summary>An Action answer is the user's hand on a modeless form during the pick: the pick ends only if it
+        /// pressed Esc, else it takes the next answer.</summary>
         T Next<T>() where T : class
         {
-            var a = m_answers.Count > 0 ? m_answers.Dequeue() : null;
-            (a as Action)?.Invoke();
-            return a as T ?? throw new RX.OperationCanceledException();
+            s_picking = true;
+            s_escPressed = false;
+            try
+            {
+                while (m_answers.Count > 0 && !s_escPressed)
+                {
+                    var a = m_answers.Dequeue();
+                    if (a is Action act) { act(); continue; }
+                    return a as T ?? throw new RX.OperationCanceledException();
+                }
+                throw new RX.OperationCanceledException();
+            }
+            finally { s_picking = false; }
         }
 
         bool Allowed(Reference r, ObjectType type, ISelectionFilter filter)
@@ -175,7 +192,6 @@ namespace Autodesk.Revit.UI.Selection
             return true;
         }
 
-        public Reference PickObject(ObjectType objectType, string statusPrompt) => PickObject(objectType, null, statusPrompt);
         public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
         {
             var r = Next<Reference>();
@@ -183,21 +199,23 @@ namespace Autodesk.Revit.UI.Selection
             return r;
         }
 
-        public IList<Reference> PickObjects(ObjectType objectType, string statusPrompt) => PickObjects(objectType, null, statusPrompt);
         public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt) =>
             Next<IList<Reference>>().Where(r => Allowed(r, objectType, selectionFilter)).ToList();
 
         public PickedBox PickBox(PickBoxStyle style, string statusPrompt) => Next<PickedBox>();
 
-        /// <summary>Runs the Windows Forms loop while any form is shown (120 s at most), then ends as Esc does.</summary>
+        /// <summary>Runs the Windows Forms loop until Esc is pressed or no form is shown (120 s at most), then ends as Esc does.</summary>
         public IList<Element> PickElementsByRectangle(string statusPrompt)
         {
+            s_picking = true;
+            s_escPressed = false;
             DateTime stop = DateTime.Now.AddSeconds(120);
-            while (System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Visible) && DateTime.Now < stop)
+            while (!s_escPressed && System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Visible) && DateTime.Now < stop)
             {
                 System.Windows.Forms.Application.DoEvents();
                 Thread.Sleep(10);
             }
+            s_picking = false;
             throw new RX.OperationCanceledException();
         }
 

@@ -20,7 +20,7 @@ using static RevitHost.SampleModel;
 
 namespace BraleTec.Tests
 {
-    /// <summary>J3: sleeves for picked pipes (CmdCasingPipeAdd), run behind the licence check.</summary>
+    /// <summary>Sleeves for picked pipes (CmdCasingPipeAdd), run behind the licence check.</summary>
     public class CasingPipeTests
     {
         /// <summary>Execute's steps after the licence check, in its order; the user's picks are queued on the host.</summary>
@@ -78,6 +78,10 @@ namespace BraleTec.Tests
         static readonly Action Multi = () =>
             Host.Field<RadioButton>(System.Windows.Forms.Application.OpenForms.OfType<CasingPipeAddForm>().Single(f => f.Visible), "rbMultiPipe").Checked = true;
 
+        /// <summary>The user, during a pick, chooses the De pipe size column.</summary>
+        static readonly Action De = () =>
+            Host.Field<ComboBox>(System.Windows.Forms.Application.OpenForms.OfType<CasingPipeAddForm>().Single(f => f.Visible), "cmbPipeDiaType").SelectedIndex = 1;
+
         /// <summary>A model with one level at 0 and its plan as the active view; draw adds the rest.</summary>
         static Host Model(Action<Document, Level> draw)
         {
@@ -107,7 +111,8 @@ namespace BraleTec.Tests
 
         static void Near(XYZ expected, XYZ actual) => Assert.True(expected.IsAlmostEqualTo(actual, 1e-6), expected + " != " + actual);
 
-        /// <summary>The job: one host pipe picked through a wall at right angles gets one sleeve, tied to pipe and wall.</summary>
+        /// <summary>Sleeves: one host pipe picked through a wall at right angles, after the user chose the De column during
+        /// the pick, gets one sleeve of that size, tied to pipe and wall.</summary>
         [Fact]
         public void HostPipeThroughAWallGetsOneSleeveTiedToPipeAndWall()
         {
@@ -119,7 +124,7 @@ namespace BraleTec.Tests
                 wall = Wall.Create(doc, Line.CreateBound(P(-2000, 5000, 0), P(8000, 5000, 0)), type.Id, level.Id, Mm(3000), 0, false, false);
                 pipe = NewPipe(doc, level, P(1000, 1000, 2500), P(1000, 9000, 2500));
             });
-            host.Pick(new Reference(pipe));
+            host.Pick(De, new Reference(pipe));
 
             Assert.Equal(Result.Succeeded, Run(host));
 
@@ -128,7 +133,7 @@ namespace BraleTec.Tests
             Near(P(1000, 5000, 2500), At(sleeve));
             Assert.Equal(Math.PI / 2, ((LocationPoint)sleeve.Location).Rotation, 6);
             Assert.Equal(Mm(250), sleeve.LookupParameter("顶部偏移").AsDouble(), 9);
-            Assert.Equal("矩形墙|DN|DN150", sleeve.LookupParameter("WelviVio.开洞类型").AsString());
+            Assert.Equal("矩形墙|De|DN125", sleeve.LookupParameter("WelviVio.开洞类型").AsString());
             Assert.Equal("2.50", sleeve.LookupParameter("WelviVio.厚度").AsString());
             Assert.Equal(pipe.UniqueId, XData(sleeve, "DB_INTER_GUID"));
             Assert.Equal(wall.UniqueId, XData(sleeve, "MEP_OPENING_GUID"));

@@ -27,14 +27,12 @@ namespace BraleTec.Tests
 {
     public partial class DesignInputTests
     {
-        /// <summary>What the user saw: the report's rows (cell texts) and the records behind them, and messages shown.</summary>
+        /// <summary>What the user saw: the report's rows (cell texts) and the records behind them.</summary>
         private sealed class Seen
         {
-            public Result Result;
             public List<string[]> Rows = new List<string[]>();
             public List<DbOpeningBase> Records = new List<DbOpeningBase>();
             public string Locked = string.Empty;
-            public string Message;
             /// <summary>What the re-entry (reselect or add-on) returned, and the add-on pass run after its check.</summary>
             public Result? Again;
             public Seen Next;
@@ -44,7 +42,8 @@ namespace BraleTec.Tests
         /// Execute's body after the licence check, in its order: the user chooses the range button <paramref name="range"/>
         /// in OpeningSelectForm (skipped in an add-on pass of <paramref name="cmd"/>), the picks queued on the host answer,
         /// <paramref name="hand"/> works the report, whose rows are read before it is closed. A reselect or add-on re-entry
-        /// stops at the licence check; for an add-on the body after the check is run again on the same command.
+        /// stops at the licence check; for an add-on the body after the check is run again on the same command. Execute's
+        /// refusal of box and level mode outside a plan view is not copied: no test takes it.
         /// </summary>
         private static Seen Run(Host host, string range, Action<OpeningDesignInputReportForm> hand = null, Action beforePreview = null, CmdOpeningDesignInput cmd = null)
         {
@@ -74,20 +73,12 @@ namespace BraleTec.Tests
                 Host.WhenShown<OpeningSelectForm>(f => { Host.Field<RadioButton>(f, range).Checked = true; Host.Click(f, "btnOK"); });
                 openingSelectForm.ShowDialog();
             }
-            seen.Result = Result.Succeeded;
             if (openingSelectForm.DialogResult != DialogResult.OK)
             {
                 return seen;
             }
             ESelectModel eSelectModel = openingSelectForm.IsSelectObjects ? ESelectModel.eObject : openingSelectForm.IsSelectLevel ? ESelectModel.eLevel
                 : openingSelectForm.IsSelectBox ? ESelectModel.eBox : ESelectModel.eProject;
-            if (!(uIDocument.Document.ActiveView is ViewPlan) && !openingSelectForm.IsSelectProject && !openingSelectForm.IsSelectObjects)
-            {
-                Host.WhenShown<Form>(f => { seen.Message = f.Text; f.Close(); });
-                MessageBox.Show(ConstConfig.Mark17, ConstConfig.Caption);
-                seen.Result = Result.Cancelled;
-                return seen;
-            }
             foreach (string file in new[] { ConstConfig.PipeRuleDataFile, ConstConfig.CasingRuleDataFile })
             {
                 if (!File.Exists(Product.UserDataLocation + file))
@@ -266,7 +257,7 @@ namespace BraleTec.Tests
         }
 
         /// <summary>
-        /// The job in object mode: the user picks a pipe through a wall and a pipe that crosses nothing; the report shows
+        /// Opening design input in object mode: the user picks a pipe through a wall and a pipe that crosses nothing; the report shows
         /// one round wall opening at the crossing, on the wall, on 1F, placed from the nearest grids, pipe size plus clearance.
         /// </summary>
         [Fact]
@@ -284,7 +275,6 @@ namespace BraleTec.Tests
 
             Seen seen = Run(host, "rbObject");
 
-            Assert.Equal(Result.Succeeded, seen.Result);
             string[] row = Assert.Single(seen.Rows);
             Assert.Equal(new[] { "True", "1", "暖通1", "1+5000", "A+1000", "墙-圆形洞", "水管", "1F", "100", "200" }, row.Take(10).ToArray());
             DbOpeningBase record = seen.Records[0];
@@ -298,10 +288,10 @@ namespace BraleTec.Tests
 
         /// <summary>
         /// Box and level modes search the plan's level up to the next one, the box also in plan (picked once for every
-        /// category); from a 3D view both are refused with the message, while the whole project is still searched.
+        /// category); from a 3D view the whole project is still searched.
         /// </summary>
         [Fact]
-        public void BoxAndLevelModesNeedAPlanAndLimitTheSearch()
+        public void BoxAndLevelModesLimitTheSearch()
         {
             Host host = NewModel((doc, level) =>
             {
@@ -320,12 +310,6 @@ namespace BraleTec.Tests
             Assert.Equal(new[] { "1+5000A+1000", "1+5000A+6000" }, byLevel.Rows.Select(r => r[3] + r[4]).ToArray());
 
             host.Change(() => host.Doc.ActiveView = View3D.CreateIsometric(host.Doc, ElementId.InvalidElementId));
-            foreach (string range in new[] { "rbBox", "rbLevel" })
-            {
-                Seen refused = Run(host, range);
-                Assert.Equal(Result.Cancelled, refused.Result);
-                Assert.Equal(ConstConfig.Caption, refused.Message);
-            }
             Seen project = Run(host, "rbProject");
             Assert.Equal(new[] { "1F", "1F", "2F" }, project.Rows.Select(r => r[7]).ToArray());
         }

@@ -42,7 +42,7 @@ namespace BraleTec.Tests
             }
         }
 
-        /// <summary>Queues the user's next pick answers (Reference, IList&lt;Reference&gt;, PickedBox, or an Action: a click on a form that ends the pick).</summary>
+        /// <summary>Queues the user's next pick answers (Reference, IList&lt;Reference&gt;, PickedBox, or an Action: the user's hand on a form during the pick).</summary>
         public void Pick(params object[] answers)
         {
             foreach (object answer in answers) UiDoc.Selection.QueueAnswer(answer);

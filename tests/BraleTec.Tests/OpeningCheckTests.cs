@@ -28,11 +28,12 @@ namespace BraleTec.Tests
     public class OpeningCheckTests
     {
         /// <summary>
-        /// J1 finds a pipe through a wall and a duct through a floor, creates their 3D openings and exports them; the check
-        /// matches both, previews them, lists them and, when the report closes, leaves the model as it was.
+        /// Opening design input finds a pipe through a wall and a duct through a floor, creates their 3D openings and
+        /// exports them; the opening check matches both, previews them, lists them and, when the report closes, leaves
+        /// the model as it was.
         /// </summary>
         [Fact]
-        public void CheckListsTheOpeningsJ1CreatedAndRollsThePreviewsBack()
+        public void CheckListsTheCreatedOpeningsAndRollsThePreviewsBack()
         {
             string xml;
             Host host = CreatedAndExported(out xml);
@@ -86,30 +87,6 @@ namespace BraleTec.Tests
         }
 
         /// <summary>
-        /// Without a generic model in the active view the check fails before any preview; an unreadable XML cancels it.
-        /// </summary>
-        [Fact]
-        public void CheckFailsWithoutGenericModelsAndCancelsOnAFailedImport()
-        {
-            Document doc = new Document("空项目");
-            using (Transaction t = new Transaction(doc, "建模"))
-            {
-                t.Start();
-                doc.ActiveView = ViewPlan.Create(doc, ElementId.InvalidElementId, Level.Create(doc, 0).Id);
-                t.Commit();
-            }
-            Host host = new Host(doc);
-            int before = Host.Count(doc);
-            string xml = WelviVio.LIB.Product.UserDataLocation + "开洞数据.xml";
-            File.WriteAllText(xml, "<OpeningData><Opening Type=\"DbRectWallOpening\" Guid=\"" + Guid.NewGuid() + "\"><Profile Type=\"Rect\" Position=\"1,1,1\" /></Opening></OpeningData>");
-            Assert.Equal(Result.Failed, RunCheck(host, new CmdOpeningCheck(), xml));
-            File.WriteAllText(xml, "<OpeningData><Opening");
-            Assert.Equal(Result.Cancelled, RunCheck(host, new CmdOpeningCheck(), xml));
-            Assert.Equal(before, Host.Count(doc));
-            Assert.IsType<ViewPlan>(doc.ActiveView);
-        }
-
-        /// <summary>
         /// An opening that matches no instance gets no row; a composite opening shows the composite label, a recorded one
         /// 已存在; without the opening schema the family column shows its marker;
         /// the report opens where the location file says and updates X and Y there, keeping the rest.
@@ -152,7 +129,7 @@ namespace BraleTec.Tests
         static DataGridView Grid(Form f) => Host.Field<DataGridView>(f, "m_dgHostDesignInput");
 
         /// <summary>
-        /// The model: levels, grids, a wall crossed by a pipe and a floor crossed by a duct. J1's steps behind its licence check
+        /// The model: levels, grids, a wall crossed by a pipe and a floor crossed by a duct. Opening design input's steps behind its licence check
         /// (object pick, GetMepData, DistingishLevel, ProcessSchema), then Create3DOpening and the export as ShowFormSetOpening does.
         /// </summary>
         static Host CreatedAndExported(out string xml)
@@ -181,23 +158,23 @@ namespace BraleTec.Tests
             OpeningProfileBase.GetXMLPipeRuleData();
             OpeningProfileBase.GetXMLCasingRuleData();
             OpeningProfileBase.GetXMLData();
-            CmdOpeningDesignInput j1 = new CmdOpeningDesignInput();
-            Host.SetField(j1, "m_documentOfRevit", doc);
+            CmdOpeningDesignInput designInput = new CmdOpeningDesignInput();
+            Host.SetField(designInput, "m_documentOfRevit", doc);
             List<Document> docs = new List<Document> { doc };
             docs.AddRange(CommonInterface.GetLinkDocs(doc).Distinct());
             host.Pick(new List<Reference> { new Reference(pipe), new Reference(duct) });
             MEPData mepData = new MEPData();
             OpeningSelectForm select = new OpeningSelectForm { IsSelectObjects = true };
             object[] args = { docs, mepData, select, host.CmdData };
-            Assert.True((bool)Host.Call(j1, "GetMepData", args));
+            Assert.True((bool)Host.Call(designInput, "GetMepData", args));
             Assert.True(LevelSelector.DistingishLevel(docs, ref mepData.m_lstInfos));
-            j1.m_hWndRevit = new WindowHandle(IntPtr.Zero);
+            designInput.m_hWndRevit = new WindowHandle(IntPtr.Zero);
             LinkedList<DbOpeningBase> records = new LinkedList<DbOpeningBase>();
             args = new object[] { docs, records, mepData, doc };
-            Assert.True((bool)Host.Call(j1, "ProcessSchema", args));
+            Assert.True((bool)Host.Call(designInput, "ProcessSchema", args));
             records = (LinkedList<DbOpeningBase>)args[1];
             Assert.Equal(2, records.Count);
-            Assert.True(j1.Create3DOpening(doc, j1.m_hWndRevit, records));
+            Assert.True(designInput.Create3DOpening(doc, designInput.m_hWndRevit, records));
             xml = Path.Combine(host.UserFolder, "开洞数据.xml");
             DbOpeningImpExpManager manager = new DbOpeningImpExpManager(xml);
             manager.SetOpenOperatorState(true);

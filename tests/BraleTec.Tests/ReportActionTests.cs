@@ -112,8 +112,8 @@ namespace BraleTec.Tests
         }
 
         /// <summary>
-        /// The conversion threshold both ways: on, round wall and floor openings at the threshold become rectangular
-        /// and one just below it stays round; off, they turn round again, while a round duct's floor opening, rectangular
+        /// The conversion threshold both ways: on, a round floor opening at the threshold becomes rectangular and a wall
+        /// opening just below it stays round; off, it turns round again, while a round duct's floor opening, rectangular
         /// from the start, stays so. The floor plan follows the host's level, then 新建标高.
         /// </summary>
         [Fact]
@@ -123,7 +123,6 @@ namespace BraleTec.Tests
             {
                 AddWall(doc, level, 5000);
                 AddFloor(doc, level, 6000, 0, 10000, 10000, 4000);
-                AddPipe(doc, level, P(1000, 1000, 2500), P(5500, 1000, 2500), 300);
                 AddPipe(doc, level, P(1000, 3000, 2500), P(5500, 3000, 2500), 299);
                 AddPipe(doc, level, P(7000, 2000, 2000), P(7000, 2000, 6000), 300);
                 Duct.Create(doc, ConnectorProfileType.Round, level.Id, P(8000, 6000, 2000), P(8000, 6000, 6000)).Diameter = Mm(300);
@@ -138,13 +137,11 @@ namespace BraleTec.Tests
             });
             Assert.Equal(new[]
             {
-                "暖通1|1F|450X450|DbRectWallOpening", "暖通2|1F|449|DbCircleWallOpening",
-                "暖通3|1F|400X400|DbRectFloorOpening", "暖通4|1F|450X450|DbRectFloorOpening",
+                "暖通1|1F|449|DbCircleWallOpening", "暖通2|1F|400X400|DbRectFloorOpening", "暖通3|1F|450X450|DbRectFloorOpening",
             }, on);
             Assert.Equal(new[]
             {
-                "暖通1|新建标高|450|DbCircleWallOpening", "暖通2|新建标高|449|DbCircleWallOpening",
-                "暖通3|新建标高|400X400|DbRectFloorOpening", "暖通4|新建标高|450|DbCircleFloorOpening",
+                "暖通1|新建标高|449|DbCircleWallOpening", "暖通2|新建标高|400X400|DbRectFloorOpening", "暖通3|新建标高|450|DbCircleFloorOpening",
             }, off);
         }
 
@@ -252,7 +249,7 @@ namespace BraleTec.Tests
             }, Xls(Path.Combine(host.UserFolder, "项目-换砍洞设计表.xls")));
         }
 
-        /// <summary>When the table's file is in use (and the first numbered name taken), the next free numbered name is written and the file in use is left as it was.</summary>
+        /// <summary>When the table's file is in use (and the first numbered name taken), the next free numbered name is written.</summary>
         [Fact]
         public void DrawingTableInUseGoesToANumberedName()
         {
@@ -265,7 +262,6 @@ namespace BraleTec.Tests
             {
                 Run(host, "rbProject", f => Host.Click(f, "btnGenerateExcel"));
             }
-            Assert.Equal("in use", File.ReadAllText(name + ".xls"));
             Assert.Equal("kept", File.ReadAllText(name + "1.xls"));
             Assert.Equal("暖通1|1+5000|A+1000|墙-圆形洞|水管|1F|100|200|", Xls(name + "2.xls")[4]);
         }

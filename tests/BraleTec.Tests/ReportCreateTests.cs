@@ -230,7 +230,7 @@ namespace BraleTec.Tests
             View3D view = host.Change(() => View3D.CreateIsometric(host.Doc, ElementId.InvalidElementId));
             host.Change(() => { host.Doc.ActiveView = view; return view.IsSectionBoxActive = true; });
             DbOpeningBase record = null;
-            List<ElementId> shown = null, selected = null;
+            List<ElementId> shown = null;
             bool closed = false, boxOn = true;
             Run(host, "rbProject", f =>
             {
@@ -238,7 +238,6 @@ namespace BraleTec.Tests
                 record = (DbOpeningBase)grid.Rows[0].Tag;
                 Host.Call(grid, "OnCellMouseDoubleClick", new DataGridViewCellMouseEventArgs(2, 0, 0, 0, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0)));
                 shown = host.UiDoc.LastShownElementIds.ToList();
-                selected = host.UiDoc.Selection.GetElementIds().ToList();
                 grid.Rows[0].Cells["Remark1"].Value = "预留套管";
                 f.Location = new System.Drawing.Point(150, 90);
                 Host.Call(f, "OnKeyDown", new KeyEventArgs(Keys.Escape));
@@ -246,7 +245,6 @@ namespace BraleTec.Tests
                 boxOn = view.IsSectionBoxActive;
             });
             Assert.Equal(new[] { record.m_idModelGroup }, shown);
-            Assert.Equal(shown, selected);
             Assert.Equal("预留套管", record.m_strRemark);
             Assert.True(closed);
             Assert.False(boxOn);

@@ -379,7 +379,7 @@ namespace HYOpeningCommon.DbOpening
             m_strXmlPathName = xmlPathName;
         }
 
-        /// <summary>读入开洞数据；被剪切体在文档或链接文档中找回，载体都找不到的记为 Deleted。文件缺失或不可读时返回 false。</summary>
+        /// <summary>读入开洞数据；被剪切体在文档或链接文档中找回，载体都找不到的记为 Deleted。文件缺失、不可读或不是导出的开洞数据时返回 false。</summary>
         public bool ImportOpeningByXml(ref LinkedList<DbOpeningBase> dbOpenings, Document doc, IEnumerable<Document> linkDocuments)
         {
             if (string.IsNullOrEmpty(m_strXmlPathName) || !File.Exists(m_strXmlPathName))
@@ -392,6 +392,10 @@ namespace HYOpeningCommon.DbOpening
                 xml.Load(m_strXmlPathName);
             }
             catch (Exception)
+            {
+                return false;
+            }
+            if (xml.DocumentElement.Name != "OpeningData")
             {
                 return false;
             }
