@@ -32,7 +32,7 @@ namespace LevelHelpers
                     double elevation = transform.OfPoint(new XYZ(0, 0, level.Elevation)).Z;
                     if (!levels.Any(p => p.Name == level.Name && System.Math.Abs(p.Elevation - elevation) < 1e-6))
                     {
-                        levels.Add(new PointSort(level.Name, elevation, level.Id));
+                        levels.Add(new PointSort(level.Name, elevation));
                     }
                 }
             }

@@ -114,7 +114,6 @@ namespace OpeningCollectorSteps
                 profile = rect;
             }
             parameters.Width = clearance;
-            parameters.Height = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.PublicPageData.combineTolerance));
             ModelHelper.GeometryHelper.ApplyExtension(ref profile, parameters);
             ModelHelper.GeometryHelper.BuildOpening(parameters, ref dbOpening, profile);
             DbOpeningBase converted = null;

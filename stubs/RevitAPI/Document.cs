@@ -19,18 +19,16 @@ namespace Autodesk.Revit.Creation
         internal Document(Autodesk.Revit.DB.Document doc) { m_doc = doc; }
 
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, View specView) =>
-            FamilyInstance.Make(m_doc, symbol, location, null, null, specView?.GenLevel?.Id, StructuralType.NonStructural);
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType) =>
-            FamilyInstance.Make(m_doc, symbol, location, null, null, null, structuralType);
+            FamilyInstance.Make(m_doc, symbol, location, null, null, specView?.GenLevel?.Id);
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType) =>
-            FamilyInstance.Make(m_doc, symbol, location, null, null, level?.Id, structuralType);
+            FamilyInstance.Make(m_doc, symbol, location, null, null, level?.Id);
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, Level level, StructuralType structuralType) =>
-            FamilyInstance.Make(m_doc, symbol, location, null, host, level?.Id, structuralType);
+            FamilyInstance.Make(m_doc, symbol, location, null, host, level?.Id);
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, StructuralType structuralType) =>
-            FamilyInstance.Make(m_doc, symbol, location, null, host, null, structuralType);
+            FamilyInstance.Make(m_doc, symbol, location, null, host, null);
         /// <summary>A line-based instance (e.g. a beam): its Location is a LocationCurve.</summary>
         public FamilyInstance NewFamilyInstance(Curve curve, FamilySymbol symbol, Level level, StructuralType structuralType) =>
-            FamilyInstance.Make(m_doc, symbol, null, curve, null, level?.Id, structuralType);
+            FamilyInstance.Make(m_doc, symbol, null, curve, null, level?.Id);
     }
 }
 
@@ -129,7 +127,7 @@ namespace Autodesk.Revit.DB
         {
             if (m_workshared) return;
             m_workshared = true;
-            var ws = new Workset(new WorksetId(1), "Workset1", activeWorksetEditable);
+            var ws = new Workset(new WorksetId(1), activeWorksetEditable);
             m_worksets.Add(ws);
             m_activeWorkset = ws.Id;
             foreach (var e in m_elements.Values) e.m_worksetId = ws.Id;
@@ -237,8 +235,6 @@ namespace Autodesk.Revit.DB
 
         public Transaction(Document document) { m_doc = document; }
         public Transaction(Document document, string name) : this(document) { }
-        public TransactionStatus GetStatus() => m_status;
-        public bool HasStarted() => m_status == TransactionStatus.Started;
 
         public TransactionStatus Start(string transactionName) => Start();
         public TransactionStatus Start()
@@ -308,14 +304,12 @@ namespace Autodesk.Revit.DB
     public partial class BoundingBoxIntersectsFilter : ElementFilter
     {
         readonly Outline m_outline;
-        readonly bool m_inverted;
-        public BoundingBoxIntersectsFilter(Outline outline) : this(outline, false) { }
-        public BoundingBoxIntersectsFilter(Outline outline, bool inverted) { m_outline = outline; m_inverted = inverted; }
+        public BoundingBoxIntersectsFilter(Outline outline) { m_outline = outline; }
         public Outline GetBoundingBox() => m_outline;
         internal override bool Pass(Element element)
         {
             var b = element.ComputeBox();
-            return (b != null && m_outline.Intersects(new Outline(b.Min, b.Max), 0)) != m_inverted;
+            return b != null && m_outline.Intersects(new Outline(b.Min, b.Max), 0);
         }
     }
 
@@ -324,9 +318,7 @@ namespace Autodesk.Revit.DB
     {
         readonly Solid m_solid;
         readonly bool m_inverted;
-        public ElementIntersectsSolidFilter(Solid solid) : this(solid, false) { }
         public ElementIntersectsSolidFilter(Solid solid, bool inverted) { m_solid = solid; m_inverted = inverted; }
-        public Solid GetSolid() => m_solid;
         internal override bool Pass(Element element)
         {
             var b = element.ComputeBox();

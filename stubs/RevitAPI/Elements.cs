@@ -6,12 +6,11 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using Autodesk.Revit.DB.ExtensibleStorage;
-using Autodesk.Revit.DB.Structure;
 using RX = Autodesk.Revit.Exceptions;
 
 namespace Autodesk.Revit.DB.Structure
 {
-    public enum StructuralType { NonStructural, Beam, Column }
+    public enum StructuralType { NonStructural, Beam }
 }
 
 namespace Autodesk.Revit.DB
@@ -43,14 +42,13 @@ namespace Autodesk.Revit.DB
 
     public partial class Workset
     {
-        internal Workset(WorksetId id, string name, bool editable) { Id = id; Name = name; IsEditable = editable; }
+        internal Workset(WorksetId id, bool editable) { Id = id; IsEditable = editable; }
         public WorksetId Id { get; }
-        public string Name { get; }
         public bool IsEditable { get; }
         public static Workset Create(Document document, string name)
         {
             document.CheckModifiable();
-            var ws = new Workset(new WorksetId(document.m_worksets.Count == 0 ? 1 : document.m_worksets.Max(w => w.Id.IntegerValue) + 1), name, true);
+            var ws = new Workset(new WorksetId(document.m_worksets.Count == 0 ? 1 : document.m_worksets.Max(w => w.Id.IntegerValue) + 1), true);
             document.m_worksets.Add(ws);
             return ws;
         }
@@ -67,15 +65,14 @@ namespace Autodesk.Revit.DB
     public partial class Category
     {
         static readonly Dictionary<BuiltInCategory, Category> s_builtIn = new Dictionary<BuiltInCategory, Category>();
-        internal Category(ElementId id, string name) { Id = id; Name = name; }
+        internal Category(ElementId id) { Id = id; }
         public ElementId Id { get; }
-        public string Name { get; }
         internal static Category Get(BuiltInCategory bic)
         {
             lock (s_builtIn)
             {
                 if (!s_builtIn.TryGetValue(bic, out var c))
-                    s_builtIn[bic] = c = new Category(new ElementId((int)bic), bic.ToString().Substring(4));
+                    s_builtIn[bic] = c = new Category(new ElementId((int)bic));
                 return c;
             }
         }
@@ -97,7 +94,7 @@ namespace Autodesk.Revit.DB
     }
 
     public enum ParameterType { Text }
-    public enum StorageType { None, Integer, Double, String, ElementId }
+    public enum StorageType { Double, String }
 
     public partial class Definition
     {
@@ -123,7 +120,7 @@ namespace Autodesk.Revit.DB
         public Definition Definition => new Definition(m_name);
         public StorageType StorageType => m_type;
         public bool IsReadOnly => m_get != null && m_set == null;
-        public double AsDouble() => Value is double d ? d : Value is int i ? i : 0;
+        public double AsDouble() => Value is double d ? d : 0;
         public string AsString() => m_type == StorageType.String ? (Value as string ?? "") : null;
 
         /// <summary>Lengths show as whole millimetres, as with the default project units.</summary>
@@ -132,12 +129,10 @@ namespace Autodesk.Revit.DB
             object v = Value;
             if (v == null) return "";
             if (v is double d) return Math.Round(d * 304.8).ToString(CultureInfo.InvariantCulture);
-            if (v is int i) return i.ToString(CultureInfo.InvariantCulture);
             return v.ToString();
         }
 
-        public bool Set(double value) => m_type == StorageType.Double ? Put(value) : m_type == StorageType.Integer ? Put((int)Math.Round(value)) : false;
-        public bool Set(int value) => m_type == StorageType.Integer ? Put(value) : m_type == StorageType.Double ? Put((double)value) : false;
+        public bool Set(double value) => m_type == StorageType.Double ? Put(value) : false;
         public bool Set(string value) => m_type == StorageType.String && Put(value);
 
         bool Put(object value)
@@ -312,7 +307,6 @@ namespace Autodesk.Revit.DB
     {
         internal FamilySymbol m_symbol;
         internal Element m_host;
-        internal StructuralType m_structuralType;
         internal FamilyInstance() { }
         internal override BuiltInCategory? Bic => m_symbol.m_family.m_bic;
         public FamilySymbol Symbol => m_symbol;
@@ -360,10 +354,10 @@ namespace Autodesk.Revit.DB
             return Box.Of(Box.Corners(local).Select(t.OfPoint));
         }
 
-        internal static FamilyInstance Make(Document doc, FamilySymbol symbol, XYZ point, Curve curve, Element host, ElementId levelId, StructuralType st)
+        internal static FamilyInstance Make(Document doc, FamilySymbol symbol, XYZ point, Curve curve, Element host, ElementId levelId)
         {
             doc.CheckModifiable();
-            var fi = new FamilyInstance { m_symbol = symbol, m_host = host, m_structuralType = st, m_name = symbol.Name };
+            var fi = new FamilyInstance { m_symbol = symbol, m_host = host, m_name = symbol.Name };
             fi.m_location = curve != null ? (Location)new LocationCurve(fi, curve) : new LocationPoint(fi, point);
             XYZ low = point ?? (curve.GetEndPoint(0).Z <= curve.GetEndPoint(1).Z ? curve.GetEndPoint(0) : curve.GetEndPoint(1));
             fi.m_levelId = levelId ?? host?.m_levelId ?? doc.LevelBelow(low);
@@ -650,11 +644,9 @@ namespace Autodesk.Revit.DB
     public partial class Connector
     {
         readonly MEPCurve m_owner;
-        readonly int m_end;
-        internal Connector(MEPCurve owner, int end) { m_owner = owner; m_end = end; }
+        internal Connector(MEPCurve owner) { m_owner = owner; }
         public ConnectorType ConnectorType => ConnectorType.End;
         public ConnectorProfileType Shape => m_owner.m_round ? ConnectorProfileType.Round : ConnectorProfileType.Rectangular;
-        public XYZ Origin => m_owner.Line.GetEndPoint(m_end);
     }
 
     public partial class ConnectorSet : IEnumerable
@@ -668,8 +660,8 @@ namespace Autodesk.Revit.DB
         internal ConnectorManager(MEPCurve owner)
         {
             Connectors = new ConnectorSet();
-            Connectors.m_items.Add(new Connector(owner, 0));
-            Connectors.m_items.Add(new Connector(owner, 1));
+            Connectors.m_items.Add(new Connector(owner));
+            Connectors.m_items.Add(new Connector(owner));
         }
         public ConnectorSet Connectors { get; }
     }

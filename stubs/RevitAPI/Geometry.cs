@@ -23,12 +23,9 @@ namespace Autodesk.Revit.DB
         public static XYZ operator -(XYZ left, XYZ right) => new XYZ(left.X - right.X, left.Y - right.Y, left.Z - right.Z);
         public static XYZ operator -(XYZ source) => new XYZ(-source.X, -source.Y, -source.Z);
         public static XYZ operator *(XYZ left, double value) => new XYZ(left.X * value, left.Y * value, left.Z * value);
-        public static XYZ operator *(double value, XYZ right) => right * value;
         public static XYZ operator /(XYZ left, double value) => new XYZ(left.X / value, left.Y / value, left.Z / value);
 
-        public XYZ Add(XYZ source) => this + source;
         public XYZ Subtract(XYZ source) => this - source;
-        public XYZ Multiply(double value) => this * value;
         public double DotProduct(XYZ source) => X * source.X + Y * source.Y + Z * source.Z;
         public XYZ CrossProduct(XYZ source) => new XYZ(Y * source.Z - Z * source.Y, Z * source.X - X * source.Z, X * source.Y - Y * source.X);
         public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
@@ -104,7 +101,6 @@ namespace Autodesk.Revit.DB
     {
         internal XYZ m_min, m_max;
         internal Solid() { }
-        public BoundingBoxXYZ GetBoundingBox() => new BoundingBoxXYZ { Min = m_min, Max = m_max };
         internal override IEnumerable<XYZ> BoxPoints() { yield return m_min; yield return m_max; }
     }
 
@@ -112,10 +108,8 @@ namespace Autodesk.Revit.DB
 
     public partial class IntersectionResult
     {
-        internal IntersectionResult(XYZ point, double parameter, double distance) { XYZPoint = point; Parameter = parameter; Distance = distance; }
+        internal IntersectionResult(XYZ point) { XYZPoint = point; }
         public XYZ XYZPoint { get; }
-        public double Parameter { get; }
-        public double Distance { get; }
     }
 
     public partial class IntersectionResultArray
@@ -129,9 +123,6 @@ namespace Autodesk.Revit.DB
     {
         internal const double Tol = 1e-6;
         public abstract XYZ GetEndPoint(int index);
-        public abstract XYZ Evaluate(double parameter, bool normalized);
-        public abstract double Length { get; }
-        public abstract bool IsBound { get; }
         public abstract IntersectionResult Project(XYZ point);
         public abstract Curve CreateTransformed(Transform transform);
         internal abstract IList<XYZ> Tessellate();
@@ -143,8 +134,8 @@ namespace Autodesk.Revit.DB
             var hits = new List<IntersectionResult>();
             SetComparisonResult r;
             if (this is Line a && curve is Line b) r = LineLine(a, b, hits);
-            else if (this is Line l1 && curve is Arc c1) r = LineArc(l1, c1, hits, true);
-            else if (this is Arc c2 && curve is Line l2) r = LineArc(l2, c2, hits, false);
+            else if (this is Line l1 && curve is Arc c1) r = LineArc(l1, c1, hits);
+            else if (this is Arc c2 && curve is Line l2) r = LineArc(l2, c2, hits);
             else throw new Autodesk.Revit.Exceptions.InvalidOperationException("Intersect is supported for lines and arcs only.");
             if (r == SetComparisonResult.Overlap)
             {
@@ -176,18 +167,18 @@ namespace Autodesk.Revit.DB
                 if (Math.Abs(b0 - a1) <= Tol || Math.Abs(a0 - b1) <= Tol)
                 {
                     double s = Math.Abs(b0 - a1) <= Tol ? a1 : a0;
-                    hits.Add(new IntersectionResult(a.Origin + u * s, s, 0));
+                    hits.Add(new IntersectionResult(a.Origin + u * s));
                 }
                 return SetComparisonResult.Overlap;
             }
             double sA = (bb * e - d) / den, tB = (e - bb * d) / den;
             XYZ pa = a.Origin + u * sA, pb = b.Origin + v * tB;
             if (pa.DistanceTo(pb) > Tol || !InRange(a, sA) || !InRange(b, tB)) return SetComparisonResult.Disjoint;
-            hits.Add(new IntersectionResult(pa, sA, 0));
+            hits.Add(new IntersectionResult(pa));
             return SetComparisonResult.Overlap;
         }
 
-        static SetComparisonResult LineArc(Line l, Arc c, List<IntersectionResult> hits, bool lineFirst)
+        static SetComparisonResult LineArc(Line l, Arc c, List<IntersectionResult> hits)
         {
             XYZ u = l.Direction, n = c.Normal, w = l.Origin - c.Center;
             var cands = new List<double>();
@@ -210,7 +201,7 @@ namespace Autodesk.Revit.DB
                 if (Math.Abs(p.DistanceTo(c.Center) - c.Radius) > Tol) continue;
                 double ang = c.AngleOf(p);
                 if (!c.ContainsAngle(ang)) continue;
-                hits.Add(new IntersectionResult(p, lineFirst ? s : ang, 0));
+                hits.Add(new IntersectionResult(p));
             }
             return hits.Count > 0 ? SetComparisonResult.Overlap : SetComparisonResult.Disjoint;
         }
@@ -224,8 +215,8 @@ namespace Autodesk.Revit.DB
         Line() { }
         public XYZ Origin => m_origin;
         public XYZ Direction => m_dir;
-        public override bool IsBound => m_bound;
-        public override double Length => m_bound ? m_length : double.PositiveInfinity;
+        public bool IsBound => m_bound;
+        public double Length => m_bound ? m_length : double.PositiveInfinity;
 
         public static Line CreateBound(XYZ endpoint1, XYZ endpoint2)
         {
@@ -243,14 +234,12 @@ namespace Autodesk.Revit.DB
             return index == 0 ? m_origin : m_origin + m_dir * m_length;
         }
 
-        public override XYZ Evaluate(double parameter, bool normalized) => m_origin + m_dir * (normalized && m_bound ? parameter * m_length : parameter);
-
         public override IntersectionResult Project(XYZ point)
         {
             double s = (point - m_origin).DotProduct(m_dir);
             if (m_bound) s = Math.Max(0, Math.Min(m_length, s));
             XYZ p = m_origin + m_dir * s;
-            return new IntersectionResult(p, s, p.DistanceTo(point));
+            return new IntersectionResult(p);
         }
 
         public override Curve CreateTransformed(Transform transform) => m_bound
@@ -269,8 +258,6 @@ namespace Autodesk.Revit.DB
         public XYZ Center => m_center;
         public double Radius => m_radius;
         internal XYZ Normal => m_normal;
-        public override bool IsBound => true;
-        public override double Length => m_radius * m_end;
 
         public static Arc Create(XYZ end0, XYZ end1, XYZ pointOnArc)
         {
@@ -302,7 +289,7 @@ namespace Autodesk.Revit.DB
         }
 
         public override XYZ GetEndPoint(int index) => Evaluate(index == 0 ? 0 : m_end, false);
-        public override XYZ Evaluate(double parameter, bool normalized)
+        public XYZ Evaluate(double parameter, bool normalized)
         {
             double t = normalized ? parameter * m_end : parameter;
             return m_center + m_x * (m_radius * Math.Cos(t)) + m_y * (m_radius * Math.Sin(t));
@@ -317,7 +304,7 @@ namespace Autodesk.Revit.DB
                 t = point.DistanceTo(GetEndPoint(0)) <= point.DistanceTo(GetEndPoint(1)) ? 0 : m_end;
             else if (t > m_end) t = 0;
             XYZ p = Evaluate(t, false);
-            return new IntersectionResult(p, t, p.DistanceTo(point));
+            return new IntersectionResult(p);
         }
 
         public override Curve CreateTransformed(Transform transform) =>
@@ -354,11 +341,9 @@ namespace Autodesk.Revit.DB
 
     public partial class BoundingBoxXYZ
     {
-        Transform m_transform;
         public BoundingBoxXYZ() { }
         public XYZ Min { get; set; }
         public XYZ Max { get; set; }
-        public Transform Transform { get => m_transform ?? (m_transform = Transform.Identity); set => m_transform = value; }
     }
 
     public partial class Outline
@@ -371,13 +356,6 @@ namespace Autodesk.Revit.DB
         {
             for (int i = 0; i < 3; i++)
                 if (MinimumPoint[i] > outline.MaximumPoint[i] + tolerance || outline.MinimumPoint[i] > MaximumPoint[i] + tolerance) return false;
-            return true;
-        }
-
-        public bool Contains(XYZ point, double tolerance)
-        {
-            for (int i = 0; i < 3; i++)
-                if (point[i] < MinimumPoint[i] - tolerance || point[i] > MaximumPoint[i] + tolerance) return false;
             return true;
         }
     }

@@ -76,7 +76,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         /// <summary>An invalid (empty) entity: SchemaGUID is Guid.Empty.</summary>
         internal Entity() { }
         public Entity(Schema schema) { m_schema = schema; }
-        public Entity(Guid guid) { m_schema = Schema.Lookup(guid) ?? throw new RX.ArgumentException("No schema with GUID " + guid + "."); }
 
         public Schema Schema => m_schema;
         public Guid SchemaGUID => m_schema?.GUID ?? Guid.Empty;

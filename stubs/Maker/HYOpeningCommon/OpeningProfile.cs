@@ -49,7 +49,6 @@ namespace HYOpeningCommon.OpeningProfile
         static PublicPageSettings s_publicPage = new PublicPageSettings();
         static FloorPageSettings s_floorPage = new FloorPageSettings();
         static List<double[]> s_pipeRules = new List<double[]>();
-        static List<double[]> s_casingRules = new List<double[]>();
 
         public static PublicPageSettings PublicPageData { get { return s_publicPage; } }
         public static FloorPageSettings FloorPageData { get { return s_floorPage; } }
@@ -79,7 +78,7 @@ namespace HYOpeningCommon.OpeningProfile
         /// <summary>读取用户目录下的套管规则表</summary>
         public static void GetXMLCasingRuleData()
         {
-            s_casingRules = ReadRules(Product.UserDataLocation + HYOpeningCommon.ConstConfig.ConstConfig.CasingRuleDataFile);
+            ReadRules(Product.UserDataLocation + HYOpeningCommon.ConstConfig.ConstConfig.CasingRuleDataFile);
         }
 
         /// <summary>读取设置：用户的 OpeningSetting.xml，没有时读随产品发布的默认文件</summary>

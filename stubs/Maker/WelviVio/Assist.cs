@@ -32,19 +32,14 @@ namespace Assist
     }
 
     /// <summary>
-    /// 标高记录：高程、名称、标高 Id；按高程排序
+    /// 标高记录：高程、名称；按高程排序
     /// </summary>
     public class PointSort : IComparable<PointSort>
     {
-        public PointSort()
-        {
-        }
-
-        public PointSort(string name, double elevation, ElementId id)
+        public PointSort(string name, double elevation)
         {
             Name = name;
             Elevation = elevation;
-            Id = id;
         }
 
         /// <summary>
@@ -53,8 +48,6 @@ namespace Assist
         public double Elevation { get; set; }
 
         public string Name { get; set; }
-
-        public ElementId Id { get; set; }
 
         public int CompareTo(PointSort other)
         {

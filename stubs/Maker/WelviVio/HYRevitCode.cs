@@ -7,20 +7,16 @@ using Autodesk.Revit.DB;
 namespace HYRevitCode
 {
     /// <summary>
-    /// 快速选择（键盘钩子）。替代品中没有可挂的钩子，HookStop 结束它。
+    /// 快速选择（键盘钩子）。替代品中没有可挂的钩子。
     /// </summary>
     public class EntQuickSel
     {
-        private bool m_bHooked;
-
         public EntQuickSel()
         {
-            m_bHooked = true;
         }
 
         public void HookStop()
         {
-            m_bHooked = false;
         }
     }
 }
@@ -71,7 +67,7 @@ namespace HYRevitCode.ElementSearchUtility.LinkDocumentSuite
             List<LinkDocumentResultBean> beans = new List<LinkDocumentResultBean>();
             foreach (Element element in Collect(m_doc, m_lstFilter))
             {
-                beans.Add(new LinkDocumentResultBean(element, null));
+                beans.Add(new LinkDocumentResultBean(element));
             }
             foreach (RevitLinkInstance instance in new FilteredElementCollector(m_doc).OfClass(typeof(RevitLinkInstance)).Cast<RevitLinkInstance>().ToList())
             {
@@ -85,7 +81,7 @@ namespace HYRevitCode.ElementSearchUtility.LinkDocumentSuite
                 Transform toLink = instance.GetTotalTransform().Inverse;
                 foreach (Element element in Collect(linkDoc, m_lstFilter.Select(filter => ToLink(filter, toLink)).ToList()))
                 {
-                    beans.Add(new LinkDocumentResultBean(element, instance));
+                    beans.Add(new LinkDocumentResultBean(element));
                 }
             }
             return beans;
@@ -97,11 +93,6 @@ namespace HYRevitCode.ElementSearchUtility.LinkDocumentSuite
         private static ElementFilter ToLink(ElementFilter filter, Transform toLink)
         {
             Outline outline = filter is BoundingBoxIntersectsFilter ? ((BoundingBoxIntersectsFilter)filter).GetBoundingBox() : null;
-            if (filter is ElementIntersectsSolidFilter)
-            {
-                BoundingBoxXYZ box = ((ElementIntersectsSolidFilter)filter).GetSolid().GetBoundingBox();
-                outline = new Outline(box.Min, box.Max);
-            }
             if (outline == null)
             {
                 return filter;
@@ -127,18 +118,15 @@ namespace HYRevitCode.ElementSearchUtility.LinkDocumentSuite
     }
 
     /// <summary>
-    /// 收集结果：元素及其所在的链接实例（主文档元素为 null）
+    /// 收集结果：元素
     /// </summary>
     public class LinkDocumentResultBean
     {
-        internal LinkDocumentResultBean(Element element, RevitLinkInstance linkInstance)
+        internal LinkDocumentResultBean(Element element)
         {
             UseElement = element;
-            LinkInstance = linkInstance;
         }
 
         public Element UseElement { get; }
-
-        public RevitLinkInstance LinkInstance { get; }
     }
 }

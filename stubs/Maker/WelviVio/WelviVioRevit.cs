@@ -11,25 +11,19 @@ using Autodesk.Revit.UI.Selection;
 namespace WelviVio.Revit
 {
     /// <summary>
-    /// 链接文档：链接实例与其文档
+    /// 链接文档：链接实例
     /// </summary>
     public class LinkedDocument
     {
         public LinkedDocument(RevitLinkInstance linkInstance)
         {
             LinkInstance = linkInstance;
-            Document = linkInstance.GetLinkDocument();
         }
 
         /// <summary>
         /// 链接实例
         /// </summary>
         public RevitLinkInstance LinkInstance { get; }
-
-        /// <summary>
-        /// 链接文档
-        /// </summary>
-        public Document Document { get; }
 
         /// <summary>
         /// 链接文档中的点转换到主文档坐标
@@ -183,17 +177,8 @@ namespace WelviVio.Revit
     {
         public enum HideKitEnum { HideWarning }
 
-        /// <summary>
-        /// 要隐藏的警告所含的文字
-        /// </summary>
-        private readonly List<string> m_lstMessages;
-
-        private readonly HideKitEnum m_kind;
-
         public HideWarningAndErroringKit(List<string> messages, HideKitEnum kind)
         {
-            m_lstMessages = messages;
-            m_kind = kind;
         }
 
         /// <summary>
