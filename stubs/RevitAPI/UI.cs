@@ -40,29 +40,21 @@ namespace Autodesk.Revit.Exceptions
         public ApplicationException() { }
         public ApplicationException(string message) : base(message) { }
     }
-    public partial class InvalidObjectException : ApplicationException
-    {
-        public InvalidObjectException() { }
-        public InvalidObjectException(string message) : base(message) { }
-    }
+    public partial class InvalidObjectException : ApplicationException { }
     public partial class OperationCanceledException : ApplicationException
     {
         public OperationCanceledException() : base("The user aborted the pick operation.") { }
-        public OperationCanceledException(string message) : base(message) { }
     }
     public partial class ArgumentException : ApplicationException
     {
-        public ArgumentException() { }
         public ArgumentException(string message) : base(message) { }
     }
     public partial class InvalidOperationException : ApplicationException
     {
-        public InvalidOperationException() { }
         public InvalidOperationException(string message) : base(message) { }
     }
     public partial class ModificationOutsideTransactionException : ApplicationException
     {
-        public ModificationOutsideTransactionException() { }
         public ModificationOutsideTransactionException(string message) : base(message) { }
     }
 }
