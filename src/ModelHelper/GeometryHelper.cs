@@ -310,11 +310,8 @@ namespace ModelHelper
                 parameters.Direction = XYZ.BasisZ.CrossProduct(hostDirection).Normalize();
             }
             XYZ flat = new XYZ(parameters.Direction.X, parameters.Direction.Y, 0);
-            if (flat.GetLength() < 1e-6)
-            {
-                parameters.Tolerance = 0;
-            }
-            else
+            parameters.Tolerance = 0;
+            if (flat.GetLength() >= 1e-6)
             {
                 parameters.Tolerance = XYZ.BasisX.AngleOnPlaneTo(flat, XYZ.BasisZ);
             }
@@ -476,10 +473,6 @@ namespace ModelHelper
             else if (circle != null)
             {
                 width = height = circle.m_dCutDiameter;
-            }
-            else
-            {
-                width = height = 0;
             }
         }
 

@@ -148,30 +148,24 @@ namespace Autodesk.Revit.UI.Selection
         /// <summary>Stand-in only: queues the next answer (Reference, IList&lt;Reference&gt;, PickedBox or Action).</summary>
         public void QueueAnswer(object answer) => m_answers.Enqueue(answer);
 
-        /// <summary>Whether a pick is pending, and whether Esc reached Revit's window during it.</summary>
-        static bool s_picking, s_escPressed;
+        /// <summary>Whether Esc reached Revit's window since the pending pick began.</summary>
+        static bool s_escPressed;
 
-        /// <summary>Stand-in only: the Esc key reaches Revit's main window (as the maker's KeyEsc sends it); it ends the
-        /// pending pick, if any.</summary>
-        public static void PressEsc() => s_escPressed = s_picking;
+        /// <summary>Stand-in only: the Esc key reaches Revit's main window (as the maker's KeyEsc sends it).</summary>
+        public static void PressEsc() => s_escPressed = true;
 
         /// <summary>An Action answer is the user's hand on a modeless form during the pick: the pick ends only if it
         /// pressed Esc, else it takes the next answer.</summary>
         T Next<T>() where T : class
         {
-            s_picking = true;
             s_escPressed = false;
-            try
+            while (m_answers.Count > 0 && !s_escPressed)
             {
-                while (m_answers.Count > 0 && !s_escPressed)
-                {
-                    var a = m_answers.Dequeue();
-                    if (a is Action act) { act(); continue; }
-                    return a as T ?? throw new RX.OperationCanceledException();
-                }
-                throw new RX.OperationCanceledException();
+                var a = m_answers.Dequeue();
+                if (a is Action act) act();
+                else return a as T ?? throw new RX.OperationCanceledException();
             }
-            finally { s_picking = false; }
+            throw new RX.OperationCanceledException();
         }
 
         bool Allowed(Reference r, ObjectType type, ISelectionFilter filter)
@@ -199,7 +193,6 @@ namespace Autodesk.Revit.UI.Selection
         /// <summary>Runs the Windows Forms loop until Esc is pressed or no form is shown (120 s at most), then ends as Esc does.</summary>
         public IList<Element> PickElementsByRectangle(string statusPrompt)
         {
-            s_picking = true;
             s_escPressed = false;
             DateTime stop = DateTime.Now.AddSeconds(120);
             while (!s_escPressed && System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Visible) && DateTime.Now < stop)
@@ -207,7 +200,6 @@ namespace Autodesk.Revit.UI.Selection
                 System.Windows.Forms.Application.DoEvents();
                 Thread.Sleep(10);
             }
-            s_picking = false;
             throw new RX.OperationCanceledException();
         }
 

@@ -11,10 +11,6 @@ namespace HYRevitCode
     /// </summary>
     public class EntQuickSel
     {
-        public EntQuickSel()
-        {
-        }
-
         public void HookStop()
         {
         }
