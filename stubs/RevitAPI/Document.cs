@@ -235,6 +235,7 @@ namespace Autodesk.Revit.DB
 
         public Transaction(Document document) { m_doc = document; }
         public Transaction(Document document, string name) : this(document) { }
+        public TransactionStatus GetStatus() => m_status;
 
         public TransactionStatus Start(string transactionName) => Start();
         public TransactionStatus Start()

@@ -87,7 +87,7 @@ namespace Autodesk.Revit.DB
 
     public enum BuiltInParameter
     {
-        RBS_CURVE_WIDTH_PARAM, FLOOR_ATTR_DEFAULT_THICKNESS_PARAM, FLOOR_HEIGHTABOVELEVEL_PARAM, RBS_PIPE_OUTER_DIAMETER, ROOM_HEIGHT,
+        RBS_CURVE_WIDTH_PARAM, FLOOR_ATTR_DEFAULT_THICKNESS_PARAM, FLOOR_HEIGHTABOVELEVEL_PARAM, RBS_PIPE_OUTER_DIAMETER, STRUCTURAL_ELEVATION_AT_TOP,
         RBS_PIPE_DIAMETER_PARAM, RBS_CURVE_HEIGHT_PARAM, RBS_CURVE_DIAMETER_PARAM, RBS_OFFSET_PARAM, WALL_ATTR_WIDTH_PARAM,
         LEVEL_ELEV,
         WALL_USER_HEIGHT_PARAM, WALL_BASE_OFFSET, RBS_CABLETRAY_WIDTH_PARAM, RBS_CABLETRAY_HEIGHT_PARAM,
@@ -431,7 +431,7 @@ namespace Autodesk.Revit.DB
             var f = new Floor { m_profile = profile.ToList(), m_levelId = levelId, m_name = "Floor" };
             f.AddLength(BuiltInParameter.FLOOR_ATTR_DEFAULT_THICKNESS_PARAM, "Thickness", 200 * Mm);
             f.AddLength(BuiltInParameter.FLOOR_HEIGHTABOVELEVEL_PARAM, "Height Offset From Level", 0.0);
-            f.AddComputed(BuiltInParameter.ROOM_HEIGHT, "Elevation at Top", StorageType.Double, () => f.Top);
+            f.AddComputed(BuiltInParameter.STRUCTURAL_ELEVATION_AT_TOP, "Elevation at Top", StorageType.Double, () => f.Top);
             document.AddElement(f);
             return f;
         }

@@ -141,7 +141,8 @@ namespace BraleTec.Tests
         }
 
         /// <summary>Linked pipes, picked on their own or through their link (second pick), get their wall and beam
-        /// sleeves at host coordinates; a pick of a host pipe and a link together keeps the host pipe only.</summary>
+        /// sleeves at host coordinates; a pick of a host pipe and a link together keeps the host pipe only; a linked pipe
+        /// picked again in a later run gets its sleeves replaced.</summary>
         [Fact]
         public void LinkedPipesGetSleevesAtHostCoordinatesAndAMixedPickKeepsHostPipes()
         {
@@ -181,6 +182,11 @@ namespace BraleTec.Tests
             Assert.Equal(Mm(200), ofLinked[1].LookupParameter("顶部偏移").AsDouble(), 9);
             Assert.Equal(new[] { 4000.0, 4000, 6000, 6000 }, sleeves.Except(ofLinked).Select(s => Math.Round(At(s).X * 304.8)).OrderBy(x => x));
             Assert.Equal(2, sleeves.Count(s => XData(s, "DB_INTER_GUID") == own.UniqueId));
+
+            host.Pick(new Reference(linked).CreateLinkReference(instance));
+            Run(host);
+            Assert.Equal(6, Sleeves(host.Doc).Count);
+            Assert.Equal(sleeves.Except(ofLinked), Sleeves(host.Doc).Intersect(sleeves));
         }
 
         /// <summary>A vertical pipe through a floor gets one profile sleeve at the floor's height; a sloped one gets none.</summary>

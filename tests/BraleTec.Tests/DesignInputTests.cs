@@ -440,7 +440,8 @@ namespace BraleTec.Tests
 
         /// <summary>
         /// The report's check boxes: with "链接专业" off, "本专业" and the size threshold act on the own rows only (those
-        /// after the wall rows), whether the threshold is typed or switched on or off.
+        /// after the wall rows), whether the threshold is typed or switched on or off; pasted text that is not a number
+        /// keeps the threshold, and a click on a row the threshold locked leaves it unticked.
         /// </summary>
         [Fact]
         public void CheckBoxesActOnTheirOwnRows()
@@ -454,6 +455,7 @@ namespace BraleTec.Tests
                 AddPipe(doc, level, P(7000, 6000, 2000), P(7000, 6000, 6000), 200);
             });
             List<string> steps = new List<string>();
+            Exception pasted = null;
             Seen seen = Run(host, "rbProject", f =>
             {
                 DataGridView grid = Host.Field<DataGridView>(f, "dataGridLocationInformation");
@@ -470,11 +472,17 @@ namespace BraleTec.Tests
                 steps.Add(ticks());
                 size.Text = "150";
                 steps.Add(ticks());
+                pasted = Record.Exception(() => size.Text = "15O");
+                steps.Add(ticks());
+                grid.CurrentCell = grid.Rows[1].Cells[0];
+                Host.Call(f, "dataGridLocationInformation_CellContentClick", grid, new DataGridViewCellEventArgs(0, 1));
+                steps.Add(ticks());
                 bySize.Checked = false;
                 steps.Add(ticks());
             });
             Assert.Equal(new[] { "200", "70", "350" }, seen.Rows.Select(r => r[9]).ToArray());
-            Assert.Equal(new[] { "TTT", "FTT", "FTT", "FTT", "FFT", "FTT" }, steps);
+            Assert.Null(pasted);
+            Assert.Equal(new[] { "TTT", "FTT", "FTT", "FTT", "FFT", "FFT", "FFT", "FTT" }, steps);
         }
 
         /// <summary>Stopping the preview's progress form ends the command with nothing of it left in the model.</summary>
@@ -494,10 +502,6 @@ namespace BraleTec.Tests
                 Host.WhenShown<WelviVio.ProgressBar.ProgressBarForm>(f => Host.Click(f, "m_btnStop"));
                 System.Threading.Thread.Sleep(200);
             });
-            foreach (Form form in Application.OpenForms.OfType<WelviVio.ProgressBar.ProgressBarForm>().ToList())
-            {
-                form.Close();
-            }
             Assert.False(shown);
             Assert.Empty(new FilteredElementCollector(host.Doc).OfClass(typeof(DirectShape)).ToElements());
             Assert.Equal(before + 1, Host.Count(host.Doc)); // the preview line style

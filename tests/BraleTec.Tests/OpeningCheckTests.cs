@@ -70,8 +70,8 @@ namespace BraleTec.Tests
             Assert.Equal(2, rows.Count);
             string date = moved.LookupParameter("设计日期").AsString();
             Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d$", date);
-            Assert.Equal(new[] { "待拉伸", "1", "1+5000", "A+1000", "墙-圆形洞", "水管", "1F", "圆形墙洞-水管", "200", date, "" }, rows[0]);
-            Assert.Equal(new[] { "待拉伸", "2", "1+7000", "A+7000", "楼板-矩形洞", "风管", "2F", "矩形板洞-风管", "500X300", date, "" }, rows[1]);
+            Assert.Equal(new[] { "待拉伸", "1", "1+5000", "A+1000", "墙-圆形洞", "水管", "1F", "200", "圆形墙洞-水管", date, "" }, rows[0]);
+            Assert.Equal(new[] { "待拉伸", "2", "1+7000", "A+7000", "楼板-矩形洞", "风管", "2F", "500X300", "矩形板洞-风管", date, "" }, rows[1]);
             Assert.True(((LocationPoint)moved.Location).Point.IsAlmostEqualTo(tags[0].m_profile.m_position));
             // a preview for each opening, located by selecting a row and by double-clicking one
             Assert.Equal(2, previews.Count);
@@ -110,7 +110,7 @@ namespace BraleTec.Tests
             System.Drawing.Point opened = System.Drawing.Point.Empty;
             Host.WhenShown<OpeningCheckReportForm>(f =>
             {
-                cells = Grid(f).Rows.Cast<DataGridViewRow>().SelectMany(r => new[] { 0, 5, 7 }.Select(c => Convert.ToString(r.Cells[c].Value))).ToList();
+                cells = Grid(f).Rows.Cast<DataGridViewRow>().SelectMany(r => new[] { 0, 5, 8 }.Select(c => Convert.ToString(r.Cells[c].Value))).ToList();
                 opened = f.Location;
                 f.Location = new System.Drawing.Point(300, 90);
                 f.Close();

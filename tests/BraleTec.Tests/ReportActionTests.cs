@@ -114,7 +114,8 @@ namespace BraleTec.Tests
         /// <summary>
         /// The conversion threshold both ways: on, a round floor opening at the threshold becomes rectangular and a wall
         /// opening just below it stays round; off, it turns round again, while a round duct's floor opening, rectangular
-        /// from the start, stays so. The floor plan follows the host's level, then 新建标高.
+        /// from the start, stays so, and the round wall opening keeps its size in whole millimetres. The floor plan follows
+        /// the host's level, then 新建标高.
         /// </summary>
         [Fact]
         public void ConversionFollowsTheThresholdBothWays()
@@ -123,7 +124,7 @@ namespace BraleTec.Tests
             {
                 AddWall(doc, level, 5000);
                 AddFloor(doc, level, 6000, 0, 10000, 10000, 4000);
-                AddPipe(doc, level, P(1000, 3000, 2500), P(5500, 3000, 2500), 299);
+                AddPipe(doc, level, P(1000, 3000, 2500), P(5500, 3000, 2500), 298.6);
                 AddPipe(doc, level, P(7000, 2000, 2000), P(7000, 2000, 6000), 300);
                 Duct.Create(doc, ConnectorProfileType.Round, level.Id, P(8000, 6000, 2000), P(8000, 6000, 6000)).Diameter = Mm(300);
             });

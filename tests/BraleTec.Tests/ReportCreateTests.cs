@@ -81,8 +81,8 @@ namespace BraleTec.Tests
         }
 
         /// <summary>
-        /// Openings only in a linked wall: the report ticks its rows, but 三维开口 only tells the user to choose own
-        /// openings; the report stays open, and once closed nothing is created or exported.
+        /// Openings only in a linked wall: the report ticks its rows, but 三维开口, also after 设置 renumbered them, only
+        /// tells the user to choose own openings; the report stays open, and once closed nothing is created or exported.
         /// </summary>
         [Fact]
         public void LinkedRowsAloneCreateNothing()
@@ -105,6 +105,7 @@ namespace BraleTec.Tests
             {
                 DataGridView grid = Host.Field<DataGridView>(f, "dataGridLocationInformation");
                 ticked = string.Concat(grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[0].Value));
+                Settings(f, s => Host.Field<ComboBox>(s, "cmbPoleType").SelectedItem = "电气");
                 Host.Click(f, "button6");
                 open = f.Visible;
             });
@@ -148,8 +149,8 @@ namespace BraleTec.Tests
         /// <summary>
         /// 重选开口 closes the report, rolls the previews back and runs the command afresh, which stops at the licence
         /// check. 增量开口 does the same on this command: after the check, Esc at the pick gives the report of the earlier
-        /// openings (the selected equipment's among them) again; a remark is typed and a second add picks the first pipe's
-        /// duplicate and a new pipe: the report lists the earlier openings once, with the remark, and the new one, and the
+        /// openings (the selected equipment's among them) again; a remark is typed, the equipment selected again and a
+        /// second add picks the first pipe's duplicate and a new pipe: the report lists the earlier openings once, with the remark, and the new one, and the
         /// command holds each element once.
         /// </summary>
         [Fact]
@@ -195,6 +196,7 @@ namespace BraleTec.Tests
                     afterEsc = grid.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[4].Value)).ToList();
                     earlier = (DbOpeningBase)grid.Rows[0].Tag;
                     grid.Rows[0].Cells["Remark1"].Value = "预留套管";
+                    host.UiDoc.Selection.SetElementIds(new List<ElementId> { equip.Id });
                     host.Pick(new List<Reference> { new Reference(copy), new Reference(next) });
                     Host.Click(f, "btnAddNew");
                     flagged = CmdOpeningDesignInput.m_isadditional && f.IsDisposed && Previews(host.Doc) == 2;

@@ -96,6 +96,7 @@ namespace BraleTec.Cmd
                 return Result.Failed;
             }
             EntQuickSel entq = new EntQuickSel();
+            CasingPipeAddForm CasingPipeAddFormMain = null;
             try
             {
                 this.m_CurUIDoc = cmdData.Application.ActiveUIDocument;
@@ -110,7 +111,7 @@ namespace BraleTec.Cmd
                 m_docXMLConfig.Load(strXmlFile);
 
                 WindowHandle hWndRevit = new WindowHandle(Process.GetCurrentProcess().MainWindowHandle);
-                CasingPipeAddForm CasingPipeAddFormMain = new CasingPipeAddForm(hWndRevit);
+                CasingPipeAddFormMain = new CasingPipeAddForm(hWndRevit);
                 CasingPipeAddFormMain.Show(hWndRevit);
                 // After the modeless form is shown, WM_ACTIVATE is sent to the Revit main window
                 // before picking starts.
@@ -147,6 +148,7 @@ namespace BraleTec.Cmd
             {
                 // HookStop also runs in finally, so on failure it is called twice.
                 if (entq != null) { entq.HookStop(); }
+                if (CasingPipeAddFormMain != null) { CasingPipeAddFormMain.Close(); }
                 return Result.Failed;
             }
             finally
@@ -362,7 +364,7 @@ namespace BraleTec.Cmd
                                 if (para != null)
                                 {
                                     casingHeight = para.AsDouble();
-                                    para = floor.get_Parameter(BuiltInParameter.ROOM_HEIGHT);
+                                    para = floor.get_Parameter(BuiltInParameter.STRUCTURAL_ELEVATION_AT_TOP);
                                     if (para != null)
                                     {
                                         var floorLevel = para.AsDouble();
@@ -446,8 +448,8 @@ namespace BraleTec.Cmd
                 foreach (var element in coll)
                 {
                     // GetXData returns an empty string when the schema or the entity is absent.
-                    // Only instances whose stored id resolves to an element in this document are
-                    // tracked.
+                    // Only instances whose stored id resolves to an element in this document or
+                    // in one of its links are tracked.
                     var strGuid = GetXData(element);
                     if (strGuid == string.Empty)
                     {
@@ -455,7 +457,7 @@ namespace BraleTec.Cmd
                     }
                     var elem = m_Doc.GetElement(strGuid);
                     var fimlyElem = element as FamilyInstance;
-                    if (elem != null&&fimlyElem!=null)
+                    if ((elem != null || WelviVio.Revit.RevitUtility.GetLinkedDocument(m_Doc, strGuid) != null) && fimlyElem != null)
                     {
                         m_lstORISToDelete.Add(fimlyElem);
                     }
@@ -902,15 +904,19 @@ namespace BraleTec.Cmd
 
             Family symFamily = null;
 
+            Transaction transaction = new Transaction(doc);
             try
             {
-                Transaction transaction = new Transaction(doc);
                 transaction.Start("LoadFamily");
                 doc.LoadFamily(piplibPath, out symFamily);
                 transaction.Commit();
             }
             catch (Exception ex)
             {
+                if (transaction.GetStatus() == TransactionStatus.Started)
+                {
+                    transaction.RollBack();
+                }
                 HYMessageBox.Show(ex.Message);
                 return null;
             }

@@ -257,9 +257,10 @@ namespace BraleTec.Cmd
                 HYRevitCode.EntQuickSel entQuickSel = new HYRevitCode.EntQuickSel();
 
                 // A false return (cancelled pick or collection error) ends the command as
-                // Succeeded, so Revit shows no failure message.
+                // Succeeded, so Revit shows no failure message. Each early return stops the hook.
                 if (!GetMepData(lstOpdocuments, ref mepData, openingSelectForm, cmdData))
                 {
+                    entQuickSel.HookStop();
                     return Result.Succeeded;
                 }
 
@@ -270,12 +271,14 @@ namespace BraleTec.Cmd
                 List<Grid> listGrids = new List<Grid>();
                 if (!LevelSelector.DistingishLevel(lstOpdocuments, ref mepData.m_lstInfos))
                 {
+                    entQuickSel.HookStop();
                     return Result.Succeeded;
                 }
                 var mainWindow = Process.GetCurrentProcess().MainWindowHandle;
                 this.m_hWndRevit = new HYCodeBase.WinForm.WindowHandle(mainWindow);
                 if (!ProcessSchema(lstOpdocuments, ref lstNeedOpening, mepData, projectDoc))
                 {
+                    entQuickSel.HookStop();
                     return Result.Succeeded;
                 }
                 //构造一个预览场景
@@ -283,6 +286,7 @@ namespace BraleTec.Cmd
                 CommonInterface.GetPreViewStyle(ref graphicsStyle, projectDoc);
                 if (graphicsStyle == null)
                 {
+                    entQuickSel.HookStop();
                     return Result.Succeeded;
                 }
                 // 0.32808398950131235 ft is 100 mm, given to the preview scene along with the
@@ -636,10 +640,11 @@ namespace BraleTec.Cmd
                         dbOpeningBase.m_idModelGroup = ele.Id;
                     }
                     pf.RefreshProgressBar();
-                    // Stopping the progress bar returns false without disposing the form, and the
-                    // caller then rolls the whole group back.
+                    // Stopping the progress bar disposes the form and returns false, and the caller
+                    // then rolls the whole group back.
                     if (pf.m_stopTag)
                     {
+                        pf.Dispose();
                         return false;
                     }
                 }

@@ -44,8 +44,7 @@ namespace BraleTec.Cmd
         }
 
         /// <summary>
-        /// Every exception is swallowed and the result stays true, so a failed export fails
-        /// silently and a caller cannot tell it from success.
+        /// Every exception is swallowed and the result becomes false.
         /// </summary>
         public bool ExportIntoExcel()
         {
@@ -79,6 +78,7 @@ namespace BraleTec.Cmd
             }
             catch (Exception)
             {
+                result = false;
             }
             return result;
         }
@@ -291,7 +291,7 @@ namespace BraleTec.Cmd
                     text3 = dbOpeningBase.GetCutSize(false);
                 }
                 string text4 = dbOpeningBase.GetOpeningSize(false, dbOpeningBase.m_eHostObject);
-                if (Regex.IsMatch(text3, "[0-9]d+"))
+                if (Regex.IsMatch(text3, "^[0-9]+$"))
                 {
                     this.m_objSheet.writeNum(rownumber, num, Convert.ToDouble(text3), expr_AC);
                 }
@@ -300,7 +300,7 @@ namespace BraleTec.Cmd
                     this.m_objSheet.writeStr(rownumber, num, text3, expr_AC);
                 }
                 num++;
-                if (Regex.IsMatch(text4, "[0-9]d+"))
+                if (Regex.IsMatch(text4, "^[0-9]+$"))
                 {
                     this.m_objSheet.writeNum(rownumber, num, Convert.ToDouble(text4), expr_AC);
                 }

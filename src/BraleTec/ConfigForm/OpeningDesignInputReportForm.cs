@@ -540,6 +540,14 @@ namespace BraleTec.ConfigForm
         }
 
         /// <summary>
+        /// 链接专业开口在表格中的行数：已删除的开口不写入表格，不计在内
+        /// </summary>
+        private int LinkedRowCount()
+        {
+            return m_lstWoringBldOpening.Concat(m_lstNoWoringBldOpening).Count(dbOp => dbOp.m_eOpeningState != EOpeningState.Deleted);
+        }
+
+        /// <summary>
         /// 按开口尺寸设置行的勾选状态
         /// </summary>
         /// <param name="row"></param>
@@ -674,20 +682,27 @@ namespace BraleTec.ConfigForm
                     string openingSize = string.Empty;
 
                     // A circular wall opening with checkTrans 0 keeps its stored pole size in
-                    // feet, converted to millimetres, instead of a recomputed size.
+                    // feet, converted to whole millimetres as when the rows were loaded, instead
+                    // of a recomputed size.
                     if (!(0 == OpeningProfileBase.PublicPageData.checkTrans && dbo is DbCircleWallOpening))
                     {
                         openingSize = dbo.GetOpeningSize(false, dbo.m_eHostObject);
                     }
                     else
                     {
-                        openingSize = (double.Parse(dbo.m_profile.m_dPoleSize) * 304.8).ToString();  // 圆管道开口尺寸不变
+                        openingSize = Math.Round(double.Parse(dbo.m_profile.m_dPoleSize) * 304.8).ToString();  // 圆管道开口尺寸不变
                     }
 
                     dataGridLocationInformation.Rows[currentRow].Cells["Dia"].Value = openingSize;
                     // Numbers are regenerated from the chosen pole type and the 1-based row
-                    // position. This can differ from the numbers given when the rows were loaded.
+                    // position. This can differ from the numbers given when the rows were loaded,
+                    // so a linked opening's number in lstLinkBuildIdxs follows the new one.
+                    string strOldNumber = Convert.ToString(dataGridLocationInformation.Rows[currentRow].Cells["OpeningNumber"].Value);
                     dataGridLocationInformation.Rows[currentRow].Cells["OpeningNumber"].Value = OpeningProfileBase.PublicPageData.strPoleType + (currentRow + 1).ToString();
+                    if (lstLinkBuildIdxs.Remove(strOldNumber))
+                    {
+                        lstLinkBuildIdxs.Add(dataGridLocationInformation.Rows[currentRow].Cells["OpeningNumber"].Value.ToString());
+                    }
 
                     //重新更改开口层标高
                     if (OpeningProfileBase.PublicPageData.checkLevel == 0)
@@ -710,8 +725,9 @@ namespace BraleTec.ConfigForm
                     dbo.m_strFloorPlan = dataGridLocationInformation.Rows[currentRow].Cells["FloorPlan"].Value.ToString();
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                HYMessageBox.Show(ex.Message);
             }
         }
 
@@ -1011,7 +1027,7 @@ namespace BraleTec.ConfigForm
                     string rowBool = item.Cells[0].Value.ToString();
                     string rowNum = item.Cells[2].Value.ToString();
                     // The opening number in column 2 is the key. A duplicate number would throw
-                    // and be swallowed by the catch below, leaving the collections incomplete.
+                    // and be reported by the catch below, leaving the collections incomplete.
                     ExportIntoExcelTool.dicRowsMark.Add(rowNum, rowBool);
 
                     // Maps the 1-based row position to the opening number.
@@ -1030,9 +1046,9 @@ namespace BraleTec.ConfigForm
                 // static collections filled above.
                 ExportIntoExcelTool xlsTool = new ExportIntoExcelTool();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                HYMessageBox.Show(ex.Message);
             }
         }
 
@@ -1049,7 +1065,7 @@ namespace BraleTec.ConfigForm
 
             // The linked rows are the first opNum rows, because they are loaded before the
             // own-discipline rows.
-            int opNum = m_lstWoringBldOpening.Count + m_lstNoWoringBldOpening.Count;  //opNum 里面存放了链接专业开口的数目 
+            int opNum = LinkedRowCount();  //opNum 里面存放了链接专业开口的数目 
 
             int nAll = 0;
 
@@ -1058,11 +1074,13 @@ namespace BraleTec.ConfigForm
                 // 按开口尺寸过滤
                 textBox1.Enabled = true;
                 nAll = 0;
-                if (!string.IsNullOrEmpty(textBox1.Text))
+                int nOpenNumber;
+                // Typed text is only digits, at most 9 of them, so it fits in an int; pasted text
+                // can be anything. Text that is not such a number, or empty, keeps the previous
+                // threshold.
+                if (int.TryParse(textBox1.Text, out nOpenNumber))
                 {
-                    // The text box only accepts digits and at most 9 characters, so it always fits
-                    // in an int. Empty text keeps the previous threshold.
-                    m_nOpenNumber = Convert.ToInt32(textBox1.Text);
+                    m_nOpenNumber = nOpenNumber;
                 }
                 if (checkBox1.Checked & checkBox2.Checked)
                 {
@@ -1162,13 +1180,15 @@ namespace BraleTec.ConfigForm
         /// <param name="e"></param>
         private void textBox1_TextChanged(object sender, EventArgs e)
         {
-            // Clearing the box keeps the previous threshold and leaves the check marks unchanged.
-            if (textBox1.Text == null || textBox1.Text == string.Empty)
+            // Clearing the box, or pasting text that is not a number, keeps the previous threshold
+            // and leaves the check marks unchanged.
+            int nOpenNumber;
+            if (textBox1.Text == null || textBox1.Text == string.Empty || !int.TryParse(textBox1.Text, out nOpenNumber))
             {
                 return;
             }
             DataGridView dataIoo = dataGridLocationInformation;
-            int opNum = m_lstWoringBldOpening.Count + m_lstNoWoringBldOpening.Count;
+            int opNum = LinkedRowCount();
 
             int nAll = 0;
 
@@ -1179,7 +1199,7 @@ namespace BraleTec.ConfigForm
                 nAll = 0;
                 // A new threshold re-runs the size check on the rows selected by the two
                 // discipline boxes.
-                m_nOpenNumber = Convert.ToInt32(textBox1.Text);
+                m_nOpenNumber = nOpenNumber;
                 if (checkBox1.Checked & checkBox2.Checked)
                 {
                     foreach (DataGridViewRow row in dataIoo.Rows)
@@ -1379,7 +1399,7 @@ namespace BraleTec.ConfigForm
         private void checkAll(object sender, EventArgs e)
         {
             DataGridView dataIoo = dataGridLocationInformation;
-            int opNum = m_lstWoringBldOpening.Count + m_lstNoWoringBldOpening.Count;
+            int opNum = LinkedRowCount();
             int nAll = 0;
             // Only the first opNum (linked) rows are touched. When the box is checked and the size
             // filter is on, zjRow decides each row.
@@ -1423,7 +1443,7 @@ namespace BraleTec.ConfigForm
         private void checkBox2_CheckedChanged(object sender, EventArgs e)
         {
             DataGridView dataIoo = dataGridLocationInformation;
-            int opNum = m_lstWoringBldOpening.Count + m_lstNoWoringBldOpening.Count;
+            int opNum = LinkedRowCount();
             int nAll = 0;
             if (!checkBox2.Checked)
             {
@@ -1462,8 +1482,8 @@ namespace BraleTec.ConfigForm
             try
             {
                 DataGridViewRow drSel = (sender as DataGridView).CurrentRow;
-                // 控制点击的行为
-                if (((sender as DataGridView).CurrentCell.ColumnIndex == 0) && (drSel.Cells[2].Value != null))
+                // 控制点击的行为；锁定（只读）的勾选框不改变
+                if (((sender as DataGridView).CurrentCell.ColumnIndex == 0) && (drSel.Cells[2].Value != null) && !drSel.Cells[0].ReadOnly)
                 {
                     // A null value would throw here, and the catch ignores the exception.
                     if (drSel.Cells[0].Value.ToString() == @"False")

@@ -206,10 +206,13 @@ namespace BraleTec.OpeningCheck
                     opening.m_idModelGroup = previewElement.Id;
                 }
                 progressBar.RefreshProgressBar();
-                // When the user stops, the method returns false without disposing the progress
-                // bar. The caller then rolls back every preview.
+                // When the user stops, the method disposes the progress bar and returns false.
+                // The caller then rolls back every preview.
                 if (progressBar.m_stopTag)
+                {
+                    progressBar.Dispose();
                     return false;
+                }
             }
             progressBar.Dispose();
             return true;

@@ -276,8 +276,8 @@ namespace BraleTec.OpeningCheck
                         OpeningHost,
                         OpeningtHostSize,
                         OpeningFloor,
-                        strFamliy,
                         OpPipeSizeLong5,
+                        strFamliy,
                         OpenCreateTime6,
                         OpRemarks9
                         
@@ -443,16 +443,17 @@ namespace BraleTec.OpeningCheck
 
             if (File.Exists(sPath))
             {
-                var reader = System.Xml.XmlReader.Create(sPath, new System.Xml.XmlReaderSettings() { IgnoreComments = true });
-                xd.Load(reader);
+                // The reader is closed before Save so the same file can be written over, and also
+                // when Load throws.
+                using (var reader = System.Xml.XmlReader.Create(sPath, new System.Xml.XmlReaderSettings() { IgnoreComments = true }))
+                {
+                    xd.Load(reader);
+                }
 
                 XmlElement xeRoot = xd.DocumentElement;
 
                 xeRoot.SetAttribute("X", this.Location.X.ToString());
                 xeRoot.SetAttribute("Y", this.Location.Y.ToString());
-
-                // The reader is closed before Save so the same file can be written over.
-                reader.Close();
             }
             else
             {

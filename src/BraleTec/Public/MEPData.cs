@@ -65,12 +65,10 @@ namespace BraleTec.Public
             // objects then share the same element references.
             this.m_lstCableTray.AddRange(mepdata.m_lstCableTray);
             this.m_lstDuct.AddRange(mepdata.m_lstDuct);
-            // Dictionary.Add throws ArgumentException if a FamilyInstance key is already present,
-            // so merging two sets that hold the same equipment fails partway, with some lists
-            // already merged.
+            // Equipment already present keeps one entry, taking the other instance's value.
             foreach (var item in mepdata.m_dictionaryEquip)
             {
-                this.m_dictionaryEquip.Add(item.Key, item.Value);
+                this.m_dictionaryEquip[item.Key] = item.Value;
             }
             this.m_lstPipe.AddRange(mepdata.m_lstPipe);
             this.m_lstInfos.AddRange(mepdata.m_lstInfos);
