@@ -87,11 +87,16 @@ namespace MepFloorOpenings
                             }
                         }
                     }
-                    // A duct that hits no floor only advances the bar. The cancel flag is not
-                    // checked on this path.
+                    // A duct that hits no floor only advances the bar, and the cancel flag is
+                    // checked after it as after a duct that hit a floor.
                     if (list.Count == 0)
                     {
                         progressBarForm.RefreshProgressBar();
+                        if (progressBarForm.m_stopTag)
+                        {
+                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            return false;
+                        }
                     }
                     else
                     {
@@ -107,10 +112,11 @@ namespace MepFloorOpenings
                         list.Clear();
                         list3.Clear();
                         progressBarForm.RefreshProgressBar();
-                        // Cancel is only seen after a duct that hit a floor. This return leaves
-                        // the window undisposed, and openings gathered so far stay in the list.
+                        // On cancel the window is disposed, and openings gathered so far stay in
+                        // the list.
                         if (progressBarForm.m_stopTag)
                         {
+                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
                             return false;
                         }
                     }
@@ -121,7 +127,6 @@ namespace MepFloorOpenings
             catch (Exception ex)
             {
                 ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
-                // Only this pass logs the exception. The cable tray and pipe passes fail silently.
                 ExceptionLog.WriteLog(ex.Message, true);
                 return false;
             }
@@ -164,6 +169,11 @@ namespace MepFloorOpenings
                     if (list.Count == 0)
                     {
                         progressBarForm.RefreshProgressBar();
+                        if (progressBarForm.m_stopTag)
+                        {
+                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            return false;
+                        }
                     }
                     else
                     {
@@ -175,10 +185,10 @@ namespace MepFloorOpenings
                         list.Clear();
                         list3.Clear();
                         progressBarForm.RefreshProgressBar();
-                        // Cancel is seen only after a tray that produced openings. This return
-                        // skips the Dispose call.
+                        // Cancel is seen after every tray, as in the duct pass.
                         if (progressBarForm.m_stopTag)
                         {
+                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
                             return false;
                         }
                     }
@@ -186,9 +196,10 @@ namespace MepFloorOpenings
                 ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                ExceptionLog.WriteLog(ex.Message, true);
                 return false;
             }
         }
@@ -228,6 +239,11 @@ namespace MepFloorOpenings
                     if (list.Count == 0)
                     {
                         progressBarForm.RefreshProgressBar();
+                        if (progressBarForm.m_stopTag)
+                        {
+                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            return false;
+                        }
                     }
                     else
                     {
@@ -239,10 +255,10 @@ namespace MepFloorOpenings
                         list.Clear();
                         list3.Clear();
                         progressBarForm.RefreshProgressBar();
-                        // Cancel is seen only after a pipe that produced openings. This return
-                        // skips the Dispose call.
+                        // Cancel is seen after every pipe, as in the duct pass.
                         if (progressBarForm.m_stopTag)
                         {
+                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
                             return false;
                         }
                     }
@@ -250,9 +266,10 @@ namespace MepFloorOpenings
                 ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
                 return true;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                ExceptionLog.WriteLog(ex.Message, true);
                 return false;
             }
         }

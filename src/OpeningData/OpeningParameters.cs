@@ -43,8 +43,8 @@ namespace OpeningData
             CutObjectType = ECutObject.None;
             HostObjectType = EHostObject.None;
             Speciality = ESpeciality.None;
-            // Height is not cleared here and keeps its previous value after Reset.
             Width = 0d;
+            Height = 0d;
             Offset = XYZ.Zero;
             Thickness = 0d;
             Direction = XYZ.Zero;

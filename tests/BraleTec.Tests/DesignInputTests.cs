@@ -506,5 +506,35 @@ namespace BraleTec.Tests
             Assert.Empty(new FilteredElementCollector(host.Doc).OfClass(typeof(DirectShape)).ToElements());
             Assert.Equal(before + 1, Host.Count(host.Doc)); // the preview line style
         }
+
+        /// <summary>
+        /// Stopping the floor pass of ducts, of trays or of pipes after an element through the floor keeps its opening
+        /// and closes the pass's progress form.
+        /// </summary>
+        [Fact]
+        public void StoppingAFloorPassClosesItsProgressForm()
+        {
+            MEPData[] passes = { new MEPData(), new MEPData(), new MEPData() };
+            Host host = NewModel((doc, level) =>
+            {
+                AddFloor(doc, level, 0, 0, 10000, 10000, 4000);
+                passes[0].m_lstDuct.Add(Autodesk.Revit.DB.Mechanical.Duct.Create(doc, ConnectorProfileType.Rectangular, level.Id, P(2000, 2000, 2000), P(2000, 2000, 6000)));
+                passes[1].m_lstCableTray.Add(Autodesk.Revit.DB.Electrical.CableTray.Create(doc, ElementId.InvalidElementId, P(4000, 2000, 2000), P(4000, 2000, 6000), level.Id));
+                passes[2].m_lstPipe.Add(AddPipe(doc, level, P(6000, 2000, 2000), P(6000, 2000, 6000)));
+            });
+            // The command's start, up to the user's Esc at the pick, loads the settings and rule tables.
+            Run(host, "rbObject");
+            List<Document> docs = new List<Document> { host.Doc };
+            foreach (MEPData mepData in passes)
+            {
+                Assert.True(LevelSelector.DistingishLevel(docs, ref mepData.m_lstInfos));
+                Host.WhenShown<WelviVio.ProgressBar.ProgressBarForm>(f => Host.Click(f, "m_btnStop"));
+                System.Threading.Thread.Sleep(200);
+                LinkedList<DbOpeningBase> openings = new LinkedList<DbOpeningBase>();
+                Assert.False(new MepFloorOpenings.MepFloorOpeningCreator(ref docs, new HYCodeBase.WinForm.WindowHandle(IntPtr.Zero)).CollectOpenings(mepData, ref openings, host.Doc));
+                Assert.Single(openings);
+                Assert.DoesNotContain(Application.OpenForms.OfType<WelviVio.ProgressBar.ProgressBarForm>(), f => f.Visible);
+            }
+        }
     }
 }
