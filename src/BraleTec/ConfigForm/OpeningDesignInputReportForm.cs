@@ -509,7 +509,9 @@ namespace BraleTec.ConfigForm
                     row.Cells[1].Tag = "NoCheck";
                 }
                 // Checkable linked rows are pre-checked by size. Non-checkable rows are unchecked
-                // and locked. Checkable own rows are checked and editable.
+                // and locked. Checkable own rows are checked and editable. The discipline boxes,
+                // touched once the form is shown, tick the locked rows as well, so linked openings
+                // are exported and the 3D opening button warns about them.
                 if (strTabName == "链接专业开口" & bIsAllowCheck)
                 {
                     zjRow(row);
