@@ -318,18 +318,15 @@ namespace MepFloorOpenings
                                         }
                                         openingProfileBase = new OpeningProfileRect();
                                         OpeningProfileRect openingProfileRect = openingProfileBase as OpeningProfileRect;
-                                        // The cut height and width are read from the BottomOffset
-                                        // and TopOffset fields, and the angle from Tolerance, as
-                                        // filled in above.
-                                        openingProfileRect.m_cutHeight = openingParameters.BottomOffset;
-                                        openingProfileRect.m_cutWidth = openingParameters.TopOffset;
+                                        openingProfileRect.m_cutHeight = openingParameters.CutHeight;
+                                        openingProfileRect.m_cutWidth = openingParameters.CutWidth;
                                         openingProfileRect.m_cutElement = cutElement;
-                                        openingProfileRect.m_angle = openingParameters.Tolerance;
+                                        openingProfileRect.m_angle = openingParameters.PlanAngle;
                                         // Clearance values are entered in millimetres and
                                         // converted to feet before the extension is applied. For
                                         // example, 50 mm is about 0.164 ft.
-                                        openingParameters.Width = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.FloorPageData.DuctValue));
-                                        openingParameters.Height = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.PublicPageData.combineTolerance));
+                                        openingParameters.ExtendDist = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.FloorPageData.DuctValue));
+                                        openingParameters.CombineTolerance = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.PublicPageData.combineTolerance));
                                         // The extension must be applied before BuildOpening, so
                                         // the built record includes the clearance.
                                         ModelHelper.GeometryHelper.ApplyExtension(ref openingProfileBase, openingParameters);
@@ -344,11 +341,10 @@ namespace MepFloorOpenings
                                         }
                                         openingProfileBase = new OpeningProfileCircle();
                                         OpeningProfileCircle openingProfileCircle = openingProfileBase as OpeningProfileCircle;
-                                        // The round cut diameter is read from the Elevation field.
-                                        openingProfileCircle.m_dCutDiameter = openingParameters.Elevation;
+                                        openingProfileCircle.m_dCutDiameter = openingParameters.CutDiameter;
                                         openingProfileCircle.m_cutElement = cutElement;
-                                        openingParameters.Width = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.FloorPageData.DuctValue));
-                                        openingParameters.Height = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.PublicPageData.combineTolerance));
+                                        openingParameters.ExtendDist = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.FloorPageData.DuctValue));
+                                        openingParameters.CombineTolerance = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.PublicPageData.combineTolerance));
                                         ModelHelper.GeometryHelper.ApplyExtension(ref openingProfileBase, openingParameters);
                                         ModelHelper.GeometryHelper.BuildOpening(openingParameters, ref dbOpeningBase, openingProfileBase);
                                         // double.Parse throws if the setting is not a number. The
@@ -368,8 +364,8 @@ namespace MepFloorOpenings
                                             // copied here by hand, and the round record built
                                             // above is discarded.
                                             dbOpeningBase.m_profile = openingProfileBase2;
-                                            dbOpeningBase.m_strCutElementId = openingParameters.HostId;
-                                            dbOpeningBase.m_strCutUniqueId = openingParameters.HostName;
+                                            dbOpeningBase.m_strCutElementId = openingParameters.CutElementId;
+                                            dbOpeningBase.m_strCutUniqueId = openingParameters.CutUniqueId;
                                             // The cut ids must be set before UpdateHostInfo is
                                             // called, because it reads them from this record.
                                             ModelHelper.GeometryHelper.UpdateHostInfo(ref dbOpeningBase, document);
@@ -382,19 +378,19 @@ namespace MepFloorOpenings
                                             dbOpeningBase.m_profile.m_dPenetrationThickness = openingProfileBase.m_dPenetrationThickness;
                                             dbOpeningBase.m_profile.m_position = openingProfileBase.m_position;
                                             dbOpeningBase.m_strSpecialty = OpeningProfileBase.PublicPageData.strPoleType;
-                                            dbOpeningBase.m_dHostWidth = openingParameters.Angle;
+                                            dbOpeningBase.m_dHostWidth = openingParameters.HostWidth;
                                             dbOpeningBase.m_eCutObject = openingParameters.CutObjectType;
                                             dbOpeningBase.m_eHostObject = openingParameters.HostObjectType;
                                             dbOpeningBase.m_eSpeciality = openingParameters.Speciality;
-                                            dbOpeningBase.m_strAxisX = openingParameters.ElementName;
-                                            dbOpeningBase.m_strAxisY = openingParameters.GuidText;
-                                            dbOpeningBase.m_strCutElementId = openingParameters.HostId;
-                                            dbOpeningBase.m_strCutUniqueId = openingParameters.HostName;
-                                            dbOpeningBase.m_strFloorPlan = openingParameters.Category;
+                                            dbOpeningBase.m_strAxisX = openingParameters.AxisX;
+                                            dbOpeningBase.m_strAxisY = openingParameters.AxisY;
+                                            dbOpeningBase.m_strCutElementId = openingParameters.CutElementId;
+                                            dbOpeningBase.m_strCutUniqueId = openingParameters.CutUniqueId;
+                                            dbOpeningBase.m_strFloorPlan = openingParameters.FloorPlan;
                                             // Each replacement gets a new GUID, so it never shares
                                             // an id with the discarded round record.
                                             dbOpeningBase.m_strGuid = Guid.NewGuid().ToString();
-                                            dbOpeningBase.m_strHostUniqueId = openingParameters.Remark;
+                                            dbOpeningBase.m_strHostUniqueId = openingParameters.HostUniqueId;
                                         }
                                     }
                                 }
@@ -409,12 +405,12 @@ namespace MepFloorOpenings
                                     }
                                     openingProfileBase = new OpeningProfileRect();
                                     OpeningProfileRect openingProfileRect3 = openingProfileBase as OpeningProfileRect;
-                                    openingProfileRect3.m_cutHeight = openingParameters.BottomOffset;
-                                    openingProfileRect3.m_cutWidth = openingParameters.TopOffset;
+                                    openingProfileRect3.m_cutHeight = openingParameters.CutHeight;
+                                    openingProfileRect3.m_cutWidth = openingParameters.CutWidth;
                                     openingProfileRect3.m_cutElement = cutElement;
-                                    openingProfileRect3.m_angle = openingParameters.Tolerance;
-                                    openingParameters.Width = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.FloorPageData.CableTrayValue));
-                                    openingParameters.Height = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.PublicPageData.combineTolerance));
+                                    openingProfileRect3.m_angle = openingParameters.PlanAngle;
+                                    openingParameters.ExtendDist = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.FloorPageData.CableTrayValue));
+                                    openingParameters.CombineTolerance = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.PublicPageData.combineTolerance));
                                     ModelHelper.GeometryHelper.ApplyExtension(ref openingProfileBase, openingParameters);
                                     ModelHelper.GeometryHelper.BuildOpening(openingParameters, ref dbOpeningBase, openingProfileBase);
                                 }
@@ -428,13 +424,13 @@ namespace MepFloorOpenings
                                     }
                                     openingProfileBase = new OpeningProfileCircle();
                                     OpeningProfileCircle openingProfileCircle2 = openingProfileBase as OpeningProfileCircle;
-                                    openingProfileCircle2.m_dCutDiameter = openingParameters.Elevation;
+                                    openingProfileCircle2.m_dCutDiameter = openingParameters.CutDiameter;
                                     openingProfileCircle2.m_cutElement = cutElement;
                                     // Unlike the fixed duct and tray values, the pipe clearance is
                                     // worked out from the cut diameter.
-                                    double extendDist = OpeningProfileBase.GetExtendDist(openingParameters.Elevation, OpeningProfileBase.FloorPageData);
-                                    openingParameters.Width = AssistFunc.mmToFeet(extendDist);
-                                    openingParameters.Height = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.PublicPageData.combineTolerance));
+                                    double extendDist = OpeningProfileBase.GetExtendDist(openingParameters.CutDiameter, OpeningProfileBase.FloorPageData);
+                                    openingParameters.ExtendDist = AssistFunc.mmToFeet(extendDist);
+                                    openingParameters.CombineTolerance = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.PublicPageData.combineTolerance));
                                     ModelHelper.GeometryHelper.ApplyExtension(ref openingProfileBase, openingParameters);
                                     ModelHelper.GeometryHelper.BuildOpening(openingParameters, ref dbOpeningBase, openingProfileBase);
                                     double num2 = AssistFunc.mmToFeet(double.Parse(OpeningProfileBase.PublicPageData.transValue));
@@ -447,8 +443,8 @@ namespace MepFloorOpenings
                                         (openingProfileBase3 as OpeningProfileRect).m_cutHeight = (openingProfileBase3 as OpeningProfileRect).m_cutWidth = openingProfileCircle2.m_dCutDiameter;
                                         openingProfileRect4.m_cutElement = cutElement;
                                         dbOpeningBase.m_profile = openingProfileBase3;
-                                        dbOpeningBase.m_strCutElementId = openingParameters.HostId;
-                                        dbOpeningBase.m_strCutUniqueId = openingParameters.HostName;
+                                        dbOpeningBase.m_strCutElementId = openingParameters.CutElementId;
+                                        dbOpeningBase.m_strCutUniqueId = openingParameters.CutUniqueId;
                                         ModelHelper.GeometryHelper.UpdateHostInfo(ref dbOpeningBase, document);
                                         dbOpeningBase.m_profile.m_directionCutObj = openingProfileBase.m_directionCutObj;
                                         dbOpeningBase.m_profile.m_directionCutObj = openingProfileBase.m_directionCutObj;
@@ -463,17 +459,17 @@ namespace MepFloorOpenings
                                             dbOpeningBase.m_profile.m_dPoleSize = (openingProfileBase as OpeningProfileCircle).m_dCutDiameter + StringLookup.GetString(650) + (openingProfileBase as OpeningProfileCircle).m_dCutDiameter;
                                         }
                                         dbOpeningBase.m_strSpecialty = OpeningProfileBase.PublicPageData.strPoleType;
-                                        dbOpeningBase.m_dHostWidth = openingParameters.Angle;
+                                        dbOpeningBase.m_dHostWidth = openingParameters.HostWidth;
                                         dbOpeningBase.m_eCutObject = openingParameters.CutObjectType;
                                         dbOpeningBase.m_eHostObject = openingParameters.HostObjectType;
                                         dbOpeningBase.m_eSpeciality = openingParameters.Speciality;
-                                        dbOpeningBase.m_strAxisX = openingParameters.ElementName;
-                                        dbOpeningBase.m_strAxisY = openingParameters.GuidText;
-                                        dbOpeningBase.m_strCutElementId = openingParameters.HostId;
-                                        dbOpeningBase.m_strCutUniqueId = openingParameters.HostName;
-                                        dbOpeningBase.m_strFloorPlan = openingParameters.Category;
+                                        dbOpeningBase.m_strAxisX = openingParameters.AxisX;
+                                        dbOpeningBase.m_strAxisY = openingParameters.AxisY;
+                                        dbOpeningBase.m_strCutElementId = openingParameters.CutElementId;
+                                        dbOpeningBase.m_strCutUniqueId = openingParameters.CutUniqueId;
+                                        dbOpeningBase.m_strFloorPlan = openingParameters.FloorPlan;
                                         dbOpeningBase.m_strGuid = Guid.NewGuid().ToString();
-                                        dbOpeningBase.m_strHostUniqueId = openingParameters.Remark;
+                                        dbOpeningBase.m_strHostUniqueId = openingParameters.HostUniqueId;
                                     }
                                 }
                                 // If no branch matches the element type, dbOpeningBase is still

@@ -275,10 +275,8 @@ namespace ModelHelper
         }
 
         /// <summary>
-        /// 填写一个穿越点的开洞参数（墙、梁、楼板宿主）。字段的用法以读取者为准：BottomOffset 被剪切体高度，
-        /// TopOffset 被剪切体宽度，Tolerance 平面转角，Elevation 被剪切体直径，Angle 与 Thickness 宿主厚度，
-        /// HostId/HostName 被剪切体的 Id 与 UniqueId，Remark 宿主 UniqueId，ElementName/GuidText X/Y 向轴网定位，
-        /// Category 所在楼层（PointSort 中不高于该点的最高标高名），Origin 位置，Direction 穿越方向，Offset 洞口宽度方向。
+        /// 填写一个穿越点的开洞参数（墙、梁、楼板宿主）：被剪切体尺寸、平面转角、宿主厚度、被剪切体与宿主的 Id，
+        /// X/Y 向轴网定位，所在楼层（PointSort 中不高于该点的最高标高名），位置、穿越方向与洞口宽度方向。
         /// 点无法定位（没有点、宿主或标高）时返回 false。
         /// </summary>
         public static bool FillOpeningParameters(ref DbOpeningBase dbOpening, ref OpeningData.OpeningParameters parameters, XYZ point, Element host, Element cutElement, List<PointSort> pointSorts, FloorPageSettings floorPageData, Document doc)
@@ -310,70 +308,70 @@ namespace ModelHelper
                 parameters.Direction = XYZ.BasisZ.CrossProduct(hostDirection).Normalize();
             }
             XYZ flat = new XYZ(parameters.Direction.X, parameters.Direction.Y, 0);
-            parameters.Tolerance = 0;
+            parameters.PlanAngle = 0;
             if (flat.GetLength() >= 1e-6)
             {
-                parameters.Tolerance = XYZ.BasisX.AngleOnPlaneTo(flat, XYZ.BasisZ);
+                parameters.PlanAngle = XYZ.BasisX.AngleOnPlaneTo(flat, XYZ.BasisZ);
             }
-            parameters.Offset = hostDirection ?? new XYZ(Math.Cos(parameters.Tolerance), Math.Sin(parameters.Tolerance), 0);
+            parameters.ProfileDirection = hostDirection ?? new XYZ(Math.Cos(parameters.PlanAngle), Math.Sin(parameters.PlanAngle), 0);
 
-            // Cut size: a round section gives its diameter (Elevation); rectangles their height
-            // (BottomOffset) and width (TopOffset); other bodies the size, in the opening's plane,
-            // of the part of their box inside the host's box.
+            // Cut size: a round section gives its diameter; rectangles their height and width;
+            // other bodies the size, in the opening's plane, of the part of their box inside the
+            // host's box.
             MEPCurve mepCurve = cutElement as MEPCurve;
             XYZ min, max;
             if (mepCurve != null && IsRoundSection(cutElement))
             {
-                parameters.Elevation = parameters.BottomOffset = parameters.TopOffset = mepCurve.Diameter;
+                parameters.CutDiameter = parameters.CutHeight = parameters.CutWidth = mepCurve.Diameter;
             }
             else if (mepCurve != null)
             {
-                parameters.BottomOffset = mepCurve.Height;
-                parameters.TopOffset = mepCurve.Width;
+                parameters.CutHeight = mepCurve.Height;
+                parameters.CutWidth = mepCurve.Width;
             }
             else if (GetOverlap(cutElement, host, doc, out min, out max))
             {
                 XYZ size = max - min;
-                XYZ widthDirection = parameters.Offset;
-                parameters.TopOffset = Math.Abs(size.X * widthDirection.X) + Math.Abs(size.Y * widthDirection.Y);
+                XYZ widthDirection = parameters.ProfileDirection;
+                parameters.CutWidth = Math.Abs(size.X * widthDirection.X) + Math.Abs(size.Y * widthDirection.Y);
                 if (hostDirection != null)
                 {
-                    parameters.BottomOffset = size.Z;
+                    parameters.CutHeight = size.Z;
                 }
                 else
                 {
-                    parameters.BottomOffset = Math.Abs(size.X * widthDirection.Y) + Math.Abs(size.Y * widthDirection.X);
+                    parameters.CutHeight = Math.Abs(size.X * widthDirection.Y) + Math.Abs(size.Y * widthDirection.X);
                 }
             }
 
-            parameters.HostId = cutElement.Id.IntegerValue.ToString();
-            parameters.HostName = cutElement.UniqueId;
-            parameters.Remark = host.UniqueId;
-            parameters.Angle = parameters.Thickness = GetHostThickness(host, doc);
+            parameters.CutElementId = cutElement.Id.IntegerValue.ToString();
+            parameters.CutUniqueId = cutElement.UniqueId;
+            parameters.HostUniqueId = host.UniqueId;
+            parameters.HostWidth = parameters.Thickness = GetHostThickness(host, doc);
             string axisX, axisY;
             GetAxisText(point, doc, out axisX, out axisY);
-            parameters.ElementName = axisX;
-            parameters.GuidText = axisY;
+            parameters.AxisX = axisX;
+            parameters.AxisY = axisY;
             // A floor opening belongs to the level at the floor's top.
             double z = point.Z;
             if (host is Floor && GetBox(host, doc, out min, out max))
             {
                 z = Math.Max(z, max.Z);
             }
-            parameters.Category = GetLevelName(z, pointSorts);
+            parameters.FloorPlan = GetLevelName(z, pointSorts);
             return true;
         }
 
         /// <summary>
-        /// 写入位置、方向、穿越厚度和洞口尺寸（被剪切体尺寸两侧各加外扩 parameters.Width，英尺，"宽X高" 或 "直径"）
+        /// 写入位置、方向、穿越厚度和洞口尺寸（被剪切体尺寸两侧各加外扩 parameters.ExtendDist，英尺，"宽X高" 或 "直径"）
         /// </summary>
         public static void ApplyExtension(ref OpeningProfileBase profile, OpeningData.OpeningParameters parameters)
         {
             profile.m_position = parameters.Origin;
             profile.m_directionCutObj = parameters.Direction;
-            profile.m_directionProfile = parameters.Offset;
+            profile.m_directionProfile = parameters.ProfileDirection;
             profile.m_dPenetrationThickness = parameters.Thickness;
-            double extend = 2 * parameters.Width;
+            double extend = 2 * parameters.ExtendDist;
             if (profile is OpeningProfileRect)
             {
                 OpeningProfileRect rect = profile as OpeningProfileRect;
@@ -392,17 +390,17 @@ namespace ModelHelper
         {
             dbOpening.m_profile = profile;
             dbOpening.m_strSpecialty = OpeningProfileBase.PublicPageData.strPoleType;
-            dbOpening.m_dHostWidth = parameters.Angle;
+            dbOpening.m_dHostWidth = parameters.HostWidth;
             dbOpening.m_eCutObject = parameters.CutObjectType;
             dbOpening.m_eHostObject = parameters.HostObjectType;
             dbOpening.m_eSpeciality = parameters.Speciality;
-            dbOpening.m_strAxisX = parameters.ElementName;
-            dbOpening.m_strAxisY = parameters.GuidText;
-            dbOpening.m_strCutElementId = parameters.HostId;
-            dbOpening.m_strCutUniqueId = parameters.HostName;
-            dbOpening.m_strFloorPlan = parameters.Category;
+            dbOpening.m_strAxisX = parameters.AxisX;
+            dbOpening.m_strAxisY = parameters.AxisY;
+            dbOpening.m_strCutElementId = parameters.CutElementId;
+            dbOpening.m_strCutUniqueId = parameters.CutUniqueId;
+            dbOpening.m_strFloorPlan = parameters.FloorPlan;
             dbOpening.m_strGuid = Guid.NewGuid().ToString();
-            dbOpening.m_strHostUniqueId = parameters.Remark;
+            dbOpening.m_strHostUniqueId = parameters.HostUniqueId;
         }
 
         /// <summary>

@@ -100,20 +100,20 @@ namespace OpeningCollectorSteps
             if (dbOpening is DbCircleWallOpening || dbOpening is DbCircleFloorOpening || dbOpening is DbCircleBeamOpening)
             {
                 OpeningProfileCircle circle = new OpeningProfileCircle();
-                circle.m_dCutDiameter = parameters.Elevation;
+                circle.m_dCutDiameter = parameters.CutDiameter;
                 circle.m_cutElement = cutElement;
                 profile = circle;
             }
             else
             {
                 OpeningProfileRect rect = new OpeningProfileRect();
-                rect.m_cutHeight = parameters.BottomOffset;
-                rect.m_cutWidth = parameters.TopOffset;
-                rect.m_angle = parameters.Tolerance;
+                rect.m_cutHeight = parameters.CutHeight;
+                rect.m_cutWidth = parameters.CutWidth;
+                rect.m_angle = parameters.PlanAngle;
                 rect.m_cutElement = cutElement;
                 profile = rect;
             }
-            parameters.Width = clearance;
+            parameters.ExtendDist = clearance;
             ModelHelper.GeometryHelper.ApplyExtension(ref profile, parameters);
             ModelHelper.GeometryHelper.BuildOpening(parameters, ref dbOpening, profile);
             DbOpeningBase converted = null;
@@ -169,7 +169,7 @@ namespace OpeningCollectorSteps
                     {
                         continue;
                     }
-                    double clearance = cutElement is Pipe ? OpeningProfileBase.GetExtendDist(parameters.Elevation, page)
+                    double clearance = cutElement is Pipe ? OpeningProfileBase.GetExtendDist(parameters.CutDiameter, page)
                         : Convert.ToDouble(cutElement is CableTray ? page.CableTrayValue : page.DuctValue);
                     openings.AddLast(BuildRecord(dbOpening, parameters, cutElement, AssistFunc.mmToFeet(clearance), document));
                 }

@@ -12,55 +12,55 @@ namespace OpeningData
         public ECutObject CutObjectType;
         public EHostObject HostObjectType;
         public ESpeciality Speciality;
-        public double Width;
-        public double Height;
-        public XYZ Offset;
+        public double ExtendDist;
+        public double CombineTolerance;
+        public XYZ ProfileDirection;
         public double Thickness;
         public XYZ Direction;
-        public string HostName;
-        public string HostId;
+        public string CutUniqueId;
+        public string CutElementId;
         public string LinkName;
-        public string Remark;
-        public double Elevation;
-        public double BottomOffset;
-        public double TopOffset;
+        public string HostUniqueId;
+        public double CutDiameter;
+        public double CutHeight;
+        public double CutWidth;
         public double Radius;
-        public double Angle;
-        public string GuidText;
-        public string ElementName;
-        public double Tolerance;
-        public string Category;
+        public double HostWidth;
+        public string AxisY;
+        public string AxisX;
+        public double PlanAngle;
+        public string FloorPlan;
 
         /// <summary>
         /// 重置参数
         /// </summary>
         public void Reset()
         {
-            // Origin, Offset and Direction become XYZ.Zero, not null, and strings become empty, so
+            // Origin, ProfileDirection and Direction become XYZ.Zero, not null, and strings become empty, so
             // a reset object can be read without null checks. A zero Direction still has no usable
             // orientation.
             Origin = XYZ.Zero;
             CutObjectType = ECutObject.None;
             HostObjectType = EHostObject.None;
             Speciality = ESpeciality.None;
-            Width = 0d;
-            Height = 0d;
-            Offset = XYZ.Zero;
+            ExtendDist = 0d;
+            CombineTolerance = 0d;
+            ProfileDirection = XYZ.Zero;
             Thickness = 0d;
             Direction = XYZ.Zero;
-            HostName = string.Empty;
-            HostId = string.Empty;
+            CutUniqueId = string.Empty;
+            CutElementId = string.Empty;
             LinkName = string.Empty;
-            Remark = string.Empty;
-            Elevation = 0d;
-            BottomOffset = 0d;
-            TopOffset = 0d;
+            HostUniqueId = string.Empty;
+            CutDiameter = 0d;
+            CutHeight = 0d;
+            CutWidth = 0d;
             Radius = 0d;
-            Angle = 0d;
-            GuidText = string.Empty;
-            ElementName = string.Empty;
-            Tolerance = 0d;
-            Category = string.Empty;
+            HostWidth = 0d;
+            AxisY = string.Empty;
+            AxisX = string.Empty;
+            PlanAngle = 0d;
+            FloorPlan = string.Empty;
         }
     }
 }
