@@ -31,7 +31,6 @@ namespace MepFloorOpenings
         /// Runs ducts, then cable trays, then pipes, and stops at the first pass that fails or is
         /// cancelled. Openings added by earlier passes stay in the list.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override bool CollectOpenings(MEPData mepData, ref LinkedList<DbOpeningBase> openings, Document document)
         {
             // Each pass shows its own progress window, so the user sees up to three windows one
@@ -50,7 +49,6 @@ namespace MepFloorOpenings
             }
             return true;
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool CollectDuctOpenings(List<Duct> ducts, List<PointSort> pointSorts, ref LinkedList<DbOpeningBase> openings, Document document)
         {
             // One progress step per duct. Every duct advances it once, whether or not it hits a
@@ -61,11 +59,11 @@ namespace MepFloorOpenings
                 progressBarForm.Text = StringLookup.GetString(2134);
                 progressBarForm.ShowInTaskbar = false;
                 progressBarForm.Show(this.ParentWindow);
-                List<Floor> list = new List<Floor>();
-                List<Floor> list2 = new List<Floor>();
+                List<Floor> floors = new List<Floor>();
+                List<Floor> foundFloors = new List<Floor>();
                 // Ids already gathered for the current duct. They keep a floor found through
                 // several documents from getting duplicate openings.
-                List<ElementId> list3 = new List<ElementId>();
+                List<ElementId> floorIds = new List<ElementId>();
                 foreach (Duct duct in ducts)
                 {
                     // Null entries in the document list are skipped rather than failing the pass.
@@ -73,15 +71,15 @@ namespace MepFloorOpenings
                     {
                         if (doc != null)
                         {
-                            list2 = ModelHelper.GeometryHelper.FindIntersectingElements<Floor>(duct, doc, BuiltInCategory.OST_Floors);
-                            if (list2 != null)
+                            foundFloors = ModelHelper.GeometryHelper.FindIntersectingElements<Floor>(duct, doc, BuiltInCategory.OST_Floors);
+                            if (foundFloors != null)
                             {
-                                foreach (Floor floor in list2)
+                                foreach (Floor floor in foundFloors)
                                 {
-                                    if (!list3.Contains(floor.Id))
+                                    if (!floorIds.Contains(floor.Id))
                                     {
-                                        list.Add(floor);
-                                        list3.Add(floor.Id);
+                                        floors.Add(floor);
+                                        floorIds.Add(floor.Id);
                                     }
                                 }
                             }
@@ -89,12 +87,12 @@ namespace MepFloorOpenings
                     }
                     // A duct that hits no floor only advances the bar, and the cancel flag is
                     // checked after it as after a duct that hit a floor.
-                    if (list.Count == 0)
+                    if (floors.Count == 0)
                     {
                         progressBarForm.RefreshProgressBar();
                         if (progressBarForm.m_stopTag)
                         {
-                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            progressBarForm.Dispose();
                             return false;
                         }
                     }
@@ -102,36 +100,35 @@ namespace MepFloorOpenings
                     {
                         // A failure for one duct ends the whole pass, and the ducts after it are
                         // not processed.
-                        if (!this.CreateOpenings(list, duct, pointSorts, ref openings, document))
+                        if (!this.CreateOpenings(floors, duct, pointSorts, ref openings, document))
                         {
-                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            progressBarForm.Dispose();
                             return false;
                         }
                         // Both lists must be cleared here, or floors found for this duct would
                         // carry over to the next duct.
-                        list.Clear();
-                        list3.Clear();
+                        floors.Clear();
+                        floorIds.Clear();
                         progressBarForm.RefreshProgressBar();
                         // On cancel the window is disposed, and openings gathered so far stay in
                         // the list.
                         if (progressBarForm.m_stopTag)
                         {
-                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            progressBarForm.Dispose();
                             return false;
                         }
                     }
                 }
-                ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                progressBarForm.Dispose();
                 return true;
             }
             catch (Exception ex)
             {
-                ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                progressBarForm.Dispose();
                 ExceptionLog.WriteLog(ex.Message, true);
                 return false;
             }
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool CollectCableTrayOpenings(List<CableTray> cableTrays, List<PointSort> pointSorts, ref LinkedList<DbOpeningBase> openings, Document document)
         {
             // Same flow as the duct pass, with one progress step per cable tray.
@@ -141,69 +138,68 @@ namespace MepFloorOpenings
                 progressBarForm.Text = StringLookup.GetString(2154);
                 progressBarForm.ShowInTaskbar = false;
                 progressBarForm.Show(this.ParentWindow);
-                List<Floor> list = new List<Floor>();
-                List<Floor> list2 = new List<Floor>();
-                List<ElementId> list3 = new List<ElementId>();
+                List<Floor> floors = new List<Floor>();
+                List<Floor> foundFloors = new List<Floor>();
+                List<ElementId> floorIds = new List<ElementId>();
                 foreach (CableTray cableTray in cableTrays)
                 {
                     foreach (Document doc in this.Documents)
                     {
                         if (doc != null)
                         {
-                            list2 = ModelHelper.GeometryHelper.FindIntersectingElements<Floor>(cableTray, doc, BuiltInCategory.OST_Floors);
-                            if (list2 != null)
+                            foundFloors = ModelHelper.GeometryHelper.FindIntersectingElements<Floor>(cableTray, doc, BuiltInCategory.OST_Floors);
+                            if (foundFloors != null)
                             {
-                                foreach (Floor floor in list2)
+                                foreach (Floor floor in foundFloors)
                                 {
                                     // Removes duplicates across documents for the current tray
                                     // only. The list is reset after each tray that hits a floor.
-                                    if (!list3.Contains(floor.Id))
+                                    if (!floorIds.Contains(floor.Id))
                                     {
-                                        list.Add(floor);
-                                        list3.Add(floor.Id);
+                                        floors.Add(floor);
+                                        floorIds.Add(floor.Id);
                                     }
                                 }
                             }
                         }
                     }
-                    if (list.Count == 0)
+                    if (floors.Count == 0)
                     {
                         progressBarForm.RefreshProgressBar();
                         if (progressBarForm.m_stopTag)
                         {
-                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            progressBarForm.Dispose();
                             return false;
                         }
                     }
                     else
                     {
-                        if (!this.CreateOpenings(list, cableTray, pointSorts, ref openings, document))
+                        if (!this.CreateOpenings(floors, cableTray, pointSorts, ref openings, document))
                         {
-                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            progressBarForm.Dispose();
                             return false;
                         }
-                        list.Clear();
-                        list3.Clear();
+                        floors.Clear();
+                        floorIds.Clear();
                         progressBarForm.RefreshProgressBar();
                         // Cancel is seen after every tray, as in the duct pass.
                         if (progressBarForm.m_stopTag)
                         {
-                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            progressBarForm.Dispose();
                             return false;
                         }
                     }
                 }
-                ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                progressBarForm.Dispose();
                 return true;
             }
             catch (Exception ex)
             {
-                ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                progressBarForm.Dispose();
                 ExceptionLog.WriteLog(ex.Message, true);
                 return false;
             }
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool CollectPipeOpenings(List<Pipe> pipes, List<PointSort> pointSorts, ref LinkedList<DbOpeningBase> openings, Document document)
         {
             // Same flow as the duct pass, with one progress step per pipe.
@@ -213,62 +209,62 @@ namespace MepFloorOpenings
                 progressBarForm.Text = StringLookup.GetString(2178);
                 progressBarForm.ShowInTaskbar = false;
                 progressBarForm.Show(this.ParentWindow);
-                List<Floor> list = new List<Floor>();
-                List<Floor> list2 = new List<Floor>();
-                List<ElementId> list3 = new List<ElementId>();
+                List<Floor> floors = new List<Floor>();
+                List<Floor> foundFloors = new List<Floor>();
+                List<ElementId> floorIds = new List<ElementId>();
                 foreach (Pipe pipe in pipes)
                 {
                     foreach (Document doc in this.Documents)
                     {
                         if (doc != null)
                         {
-                            list2 = ModelHelper.GeometryHelper.FindIntersectingElements<Floor>(pipe, doc, BuiltInCategory.OST_Floors);
-                            if (list2 != null)
+                            foundFloors = ModelHelper.GeometryHelper.FindIntersectingElements<Floor>(pipe, doc, BuiltInCategory.OST_Floors);
+                            if (foundFloors != null)
                             {
-                                foreach (Floor floor in list2)
+                                foreach (Floor floor in foundFloors)
                                 {
-                                    if (!list3.Contains(floor.Id))
+                                    if (!floorIds.Contains(floor.Id))
                                     {
-                                        list.Add(floor);
-                                        list3.Add(floor.Id);
+                                        floors.Add(floor);
+                                        floorIds.Add(floor.Id);
                                     }
                                 }
                             }
                         }
                     }
-                    if (list.Count == 0)
+                    if (floors.Count == 0)
                     {
                         progressBarForm.RefreshProgressBar();
                         if (progressBarForm.m_stopTag)
                         {
-                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            progressBarForm.Dispose();
                             return false;
                         }
                     }
                     else
                     {
-                        if (!this.CreateOpenings(list, pipe, pointSorts, ref openings, document))
+                        if (!this.CreateOpenings(floors, pipe, pointSorts, ref openings, document))
                         {
-                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            progressBarForm.Dispose();
                             return false;
                         }
-                        list.Clear();
-                        list3.Clear();
+                        floors.Clear();
+                        floorIds.Clear();
                         progressBarForm.RefreshProgressBar();
                         // Cancel is seen after every pipe, as in the duct pass.
                         if (progressBarForm.m_stopTag)
                         {
-                            ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                            progressBarForm.Dispose();
                             return false;
                         }
                     }
                 }
-                ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                progressBarForm.Dispose();
                 return true;
             }
             catch (Exception ex)
             {
-                ((System.ComponentModel.Component)(object)progressBarForm).Dispose();
+                progressBarForm.Dispose();
                 ExceptionLog.WriteLog(ex.Message, true);
                 return false;
             }
@@ -278,7 +274,6 @@ namespace MepFloorOpenings
         /// floors. It returns false if the line cannot be found or an exception is thrown, and
         /// openings added before that stay in the list.
         /// </summary>
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool CreateOpenings(List<Floor> floors, Element cutElement, List<PointSort> pointSorts, ref LinkedList<DbOpeningBase> openings, Document document)
         {
             try
@@ -349,21 +344,20 @@ namespace MepFloorOpenings
                                         ModelHelper.GeometryHelper.BuildOpening(openingParameters, ref dbOpeningBase, openingProfileBase);
                                         // double.Parse throws if the setting is not a number. The
                                         // catch then ends the whole call with false.
-                                        double num = AssistFunc.mmToFeet(double.Parse(OpeningProfileBase.PublicPageData.transValue));
+                                        double transValue = AssistFunc.mmToFeet(double.Parse(OpeningProfileBase.PublicPageData.transValue));
                                         // Only when the conversion option is on and the diameter
                                         // is at least the threshold is the round opening replaced
                                         // by a square one.
-                                        if (OpeningProfileBase.PublicPageData.checkTrans == 1 && Geometry.Lessthan_Or_Equal(num, openingProfileCircle.m_dCutDiameter))
+                                        if (OpeningProfileBase.PublicPageData.checkTrans == 1 && Geometry.Lessthan_Or_Equal(transValue, openingProfileCircle.m_dCutDiameter))
                                         {
                                             dbOpeningBase = new DbRectFloorOpening();
-                                            OpeningProfileBase openingProfileBase2 = new OpeningProfileRect();
-                                            OpeningProfileRect openingProfileRect2 = openingProfileBase2 as OpeningProfileRect;
-                                            (openingProfileBase2 as OpeningProfileRect).m_cutHeight = (openingProfileBase2 as OpeningProfileRect).m_cutWidth = openingProfileCircle.m_dCutDiameter;
-                                            openingProfileRect2.m_cutElement = cutElement;
+                                            OpeningProfileRect squareProfile = new OpeningProfileRect();
+                                            squareProfile.m_cutHeight = squareProfile.m_cutWidth = openingProfileCircle.m_dCutDiameter;
+                                            squareProfile.m_cutElement = cutElement;
                                             // The new record starts empty. Every field it needs is
                                             // copied here by hand, and the round record built
                                             // above is discarded.
-                                            dbOpeningBase.m_profile = openingProfileBase2;
+                                            dbOpeningBase.m_profile = squareProfile;
                                             dbOpeningBase.m_strCutElementId = openingParameters.CutElementId;
                                             dbOpeningBase.m_strCutUniqueId = openingParameters.CutUniqueId;
                                             // The cut ids must be set before UpdateHostInfo is
@@ -372,7 +366,6 @@ namespace MepFloorOpenings
                                             // Direction, position and thickness are taken from the
                                             // round profile, which has already been through
                                             // ApplyExtension.
-                                            dbOpeningBase.m_profile.m_directionCutObj = openingProfileBase.m_directionCutObj;
                                             dbOpeningBase.m_profile.m_directionCutObj = openingProfileBase.m_directionCutObj;
                                             dbOpeningBase.m_profile.m_directionProfile = openingProfileBase.m_directionProfile;
                                             dbOpeningBase.m_profile.m_dPenetrationThickness = openingProfileBase.m_dPenetrationThickness;
@@ -404,11 +397,11 @@ namespace MepFloorOpenings
                                         continue;
                                     }
                                     openingProfileBase = new OpeningProfileRect();
-                                    OpeningProfileRect openingProfileRect3 = openingProfileBase as OpeningProfileRect;
-                                    openingProfileRect3.m_cutHeight = openingParameters.CutHeight;
-                                    openingProfileRect3.m_cutWidth = openingParameters.CutWidth;
-                                    openingProfileRect3.m_cutElement = cutElement;
-                                    openingProfileRect3.m_angle = openingParameters.PlanAngle;
+                                    OpeningProfileRect openingProfileRect = openingProfileBase as OpeningProfileRect;
+                                    openingProfileRect.m_cutHeight = openingParameters.CutHeight;
+                                    openingProfileRect.m_cutWidth = openingParameters.CutWidth;
+                                    openingProfileRect.m_cutElement = cutElement;
+                                    openingProfileRect.m_angle = openingParameters.PlanAngle;
                                     openingParameters.ExtendDist = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.FloorPageData.CableTrayValue));
                                     openingParameters.CombineTolerance = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.PublicPageData.combineTolerance));
                                     ModelHelper.GeometryHelper.ApplyExtension(ref openingProfileBase, openingParameters);
@@ -423,9 +416,9 @@ namespace MepFloorOpenings
                                         continue;
                                     }
                                     openingProfileBase = new OpeningProfileCircle();
-                                    OpeningProfileCircle openingProfileCircle2 = openingProfileBase as OpeningProfileCircle;
-                                    openingProfileCircle2.m_dCutDiameter = openingParameters.CutDiameter;
-                                    openingProfileCircle2.m_cutElement = cutElement;
+                                    OpeningProfileCircle openingProfileCircle = openingProfileBase as OpeningProfileCircle;
+                                    openingProfileCircle.m_dCutDiameter = openingParameters.CutDiameter;
+                                    openingProfileCircle.m_cutElement = cutElement;
                                     // Unlike the fixed duct and tray values, the pipe clearance is
                                     // worked out from the cut diameter.
                                     double extendDist = OpeningProfileBase.GetExtendDist(openingParameters.CutDiameter, OpeningProfileBase.FloorPageData);
@@ -433,20 +426,18 @@ namespace MepFloorOpenings
                                     openingParameters.CombineTolerance = AssistFunc.mmToFeet(Convert.ToDouble(OpeningProfileBase.PublicPageData.combineTolerance));
                                     ModelHelper.GeometryHelper.ApplyExtension(ref openingProfileBase, openingParameters);
                                     ModelHelper.GeometryHelper.BuildOpening(openingParameters, ref dbOpeningBase, openingProfileBase);
-                                    double num2 = AssistFunc.mmToFeet(double.Parse(OpeningProfileBase.PublicPageData.transValue));
+                                    double transValue = AssistFunc.mmToFeet(double.Parse(OpeningProfileBase.PublicPageData.transValue));
                                     // Same conversion rule as for round ducts.
-                                    if (OpeningProfileBase.PublicPageData.checkTrans == 1 && Geometry.Lessthan_Or_Equal(num2, openingProfileCircle2.m_dCutDiameter))
+                                    if (OpeningProfileBase.PublicPageData.checkTrans == 1 && Geometry.Lessthan_Or_Equal(transValue, openingProfileCircle.m_dCutDiameter))
                                     {
                                         dbOpeningBase = new DbRectFloorOpening();
-                                        OpeningProfileBase openingProfileBase3 = new OpeningProfileRect();
-                                        OpeningProfileRect openingProfileRect4 = openingProfileBase3 as OpeningProfileRect;
-                                        (openingProfileBase3 as OpeningProfileRect).m_cutHeight = (openingProfileBase3 as OpeningProfileRect).m_cutWidth = openingProfileCircle2.m_dCutDiameter;
-                                        openingProfileRect4.m_cutElement = cutElement;
-                                        dbOpeningBase.m_profile = openingProfileBase3;
+                                        OpeningProfileRect squareProfile = new OpeningProfileRect();
+                                        squareProfile.m_cutHeight = squareProfile.m_cutWidth = openingProfileCircle.m_dCutDiameter;
+                                        squareProfile.m_cutElement = cutElement;
+                                        dbOpeningBase.m_profile = squareProfile;
                                         dbOpeningBase.m_strCutElementId = openingParameters.CutElementId;
                                         dbOpeningBase.m_strCutUniqueId = openingParameters.CutUniqueId;
                                         ModelHelper.GeometryHelper.UpdateHostInfo(ref dbOpeningBase, document);
-                                        dbOpeningBase.m_profile.m_directionCutObj = openingProfileBase.m_directionCutObj;
                                         dbOpeningBase.m_profile.m_directionCutObj = openingProfileBase.m_directionCutObj;
                                         dbOpeningBase.m_profile.m_directionProfile = openingProfileBase.m_directionProfile;
                                         dbOpeningBase.m_profile.m_dPenetrationThickness = openingProfileBase.m_dPenetrationThickness;
@@ -456,7 +447,7 @@ namespace MepFloorOpenings
                                         // looked-up separator, then the diameter again.
                                         if (openingProfileBase is OpeningProfileCircle)
                                         {
-                                            dbOpeningBase.m_profile.m_dPoleSize = (openingProfileBase as OpeningProfileCircle).m_dCutDiameter + StringLookup.GetString(650) + (openingProfileBase as OpeningProfileCircle).m_dCutDiameter;
+                                            dbOpeningBase.m_profile.m_dPoleSize = openingProfileCircle.m_dCutDiameter + StringLookup.GetString(650) + openingProfileCircle.m_dCutDiameter;
                                         }
                                         dbOpeningBase.m_strSpecialty = OpeningProfileBase.PublicPageData.strPoleType;
                                         dbOpeningBase.m_dHostWidth = openingParameters.HostWidth;

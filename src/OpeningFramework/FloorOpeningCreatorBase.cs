@@ -13,8 +13,6 @@ namespace OpeningFramework
     {
         protected WindowHandle ParentWindow;
         protected List<Document> Documents;
-
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected FloorOpeningCreatorBase(ref List<Document> documents, WindowHandle parentWindow)
         {
             // This keeps a reference to the caller's list, not a copy, so later changes to that
@@ -22,7 +20,6 @@ namespace OpeningFramework
             this.Documents = documents;
             this.ParentWindow = parentWindow;
         }
-        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual bool CollectOpenings(MEPData mepData, ref LinkedList<DbOpeningBase> openings, Document document)
         {
             // The base version adds nothing and reports success.
