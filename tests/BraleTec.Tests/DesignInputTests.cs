@@ -54,8 +54,8 @@ namespace BraleTec.Tests
             ExternalCommandData cmdData = host.CmdData;
             UIDocument uIDocument = cmdData.Application.ActiveUIDocument;
             Host.SetField(cmd, "m_documentOfRevit", uIDocument.Document);
-            HideWarningAndErroringKit hideWaringKit = new HideWarningAndErroringKit(new List<string>() { ConstConfig.Gender }, HideWarningAndErroringKit.HideKitEnum.HideWarning);
-            cmdData.Application.Application.FailuresProcessing += hideWaringKit.OnFailuresProcessing;
+            HideWarningAndErroringKit hideWarningKit = new HideWarningAndErroringKit(new List<string>() { ConstConfig.Gender }, HideWarningAndErroringKit.HideKitEnum.HideWarning);
+            cmdData.Application.Application.FailuresProcessing += hideWarningKit.OnFailuresProcessing;
 
             OpeningSelectForm openingSelectForm = new OpeningSelectForm();
             if (CmdOpeningDesignInput.m_isadditional)
@@ -63,7 +63,7 @@ namespace BraleTec.Tests
                 openingSelectForm.IsSelectObjects = true;
                 openingSelectForm.DialogResult = DialogResult.OK;
                 Host.SetField(cmd, "tagselect", 0);
-                foreach (string list in new[] { "m_LinkedListOpeningWithBeam", "m_LinkedOpeningWithWall", "m_LinkedListOpeningWithFloor", "m_LinkedListOpeningWithWall" })
+                foreach (string list in new[] { "m_LinkedOpeningWithFloor", "m_LinkedOpeningWithWall", "m_LinkedListOpeningWithFloor", "m_LinkedListOpeningWithWall" })
                 {
                     Host.Field<LinkedList<DbOpeningBase>>(cmd, list).Clear();
                 }
@@ -120,7 +120,7 @@ namespace BraleTec.Tests
             {
                 return seen;
             }
-            PreViewScene previewScene = new PreViewScene(projectDoc, graphicsStyle.Id, 0.32808398950131235);
+            PreViewScene previewScene = new PreViewScene(projectDoc, graphicsStyle.Id, Assist.AssistFunc.mmToFeet(100));
             Autodesk.Revit.DB.View viewCurrent = projectDoc.ActiveView;
             if (CmdOpeningDesignInput.m_isadditional)
             {

@@ -71,7 +71,7 @@ namespace BraleTec.Cmd
         /// <summary>
         /// 宿主不可直接编辑的板开洞链表
         /// </summary>
-        private LinkedList<DbOpeningBase> m_LinkedListOpeningWithBeam;
+        private LinkedList<DbOpeningBase> m_LinkedOpeningWithFloor;
 
         private LinkedList<DbOpeningBase> m_LinkedListOpeningRect;
 
@@ -109,7 +109,7 @@ namespace BraleTec.Cmd
 
         public CmdOpeningDesignInput()
         {
-            m_LinkedListOpeningWithBeam = new LinkedList<DbOpeningBase>();
+            m_LinkedOpeningWithFloor = new LinkedList<DbOpeningBase>();
             m_LinkedOpeningWithWall = new LinkedList<DbOpeningBase>();
             m_LinkedListOpeningWithFloor = new LinkedList<DbOpeningBase>();
             m_LinkedListOpeningWithWall = new LinkedList<DbOpeningBase>();
@@ -147,9 +147,9 @@ namespace BraleTec.Cmd
             UIDocument uIDocument = cmdData.Application.ActiveUIDocument;
             m_documentOfRevit = uIDocument.Document;
 
-            HideWarningAndErroringKit hideWaringKit = new HideWarningAndErroringKit(new List<string>() { ConstConfig.Gender }, HideWarningAndErroringKit.HideKitEnum.HideWarning);
+            HideWarningAndErroringKit hideWarningKit = new HideWarningAndErroringKit(new List<string>() { ConstConfig.Gender }, HideWarningAndErroringKit.HideKitEnum.HideWarning);
 
-            cmdData.Application.Application.FailuresProcessing += new EventHandler<Autodesk.Revit.DB.Events.FailuresProcessingEventArgs>(hideWaringKit.OnFailuresProcessing);
+            cmdData.Application.Application.FailuresProcessing += new EventHandler<Autodesk.Revit.DB.Events.FailuresProcessingEventArgs>(hideWarningKit.OnFailuresProcessing);
 
 
             //初始化选择构件选项窗体
@@ -165,7 +165,7 @@ namespace BraleTec.Cmd
                 // Resetting the counter makes GetSelectElements prompt PickObjects again instead
                 // of reusing refs from the previous pass.
                 tagselect = 0;
-                m_LinkedListOpeningWithBeam.Clear();
+                m_LinkedOpeningWithFloor.Clear();
                 m_LinkedOpeningWithWall.Clear();
                 m_LinkedListOpeningWithFloor.Clear();
                 m_LinkedListOpeningWithWall.Clear();
@@ -268,14 +268,12 @@ namespace BraleTec.Cmd
                 EquipMentCollector equipMentCollector = new EquipMentCollector(projectDoc);
                 equipMentCollector.GetEquips(ref mepData, openingSelectForm, cmdData, m_pickedBox);
 
-                List<Grid> listGrids = new List<Grid>();
                 if (!LevelSelector.DistingishLevel(lstOpdocuments, ref mepData.m_lstInfos))
                 {
                     entQuickSel.HookStop();
                     return Result.Succeeded;
                 }
-                var mainWindow = Process.GetCurrentProcess().MainWindowHandle;
-                this.m_hWndRevit = new HYCodeBase.WinForm.WindowHandle(mainWindow);
+                this.m_hWndRevit = new HYCodeBase.WinForm.WindowHandle(Process.GetCurrentProcess().MainWindowHandle);
                 if (!ProcessSchema(lstOpdocuments, ref lstNeedOpening, mepData, projectDoc))
                 {
                     entQuickSel.HookStop();
@@ -289,11 +287,10 @@ namespace BraleTec.Cmd
                     entQuickSel.HookStop();
                     return Result.Succeeded;
                 }
-                // 0.32808398950131235 ft is 100 mm, given to the preview scene along with the
-                // graphics style id.
-                PreViewScene previewScene = new PreViewScene(projectDoc, graphicsStyle.Id, 0.32808398950131235);
+                // 100 mm is given to the preview scene along with the graphics style id.
+                PreViewScene previewScene = new PreViewScene(projectDoc, graphicsStyle.Id, Assist.AssistFunc.mmToFeet(100));
 
-                var m_viewCurrent = projectDoc.ActiveView;
+                var viewCurrent = projectDoc.ActiveView;
 
                 if (m_isadditional)
                 {
@@ -344,9 +341,9 @@ namespace BraleTec.Cmd
                         }
                         // The view is switched back only when the active view changed and the old
                         // view is not the temporary model view named by CurrentModelTag.
-                        if (m_viewCurrent.Id != projectDoc.ActiveView.Id && m_viewCurrent.Name.CompareTo(ConstConfig.CurrentModelTag) != 0)// 如果之前的平面视图不存在临时视图则激活原来视图
+                        if (viewCurrent.Id != projectDoc.ActiveView.Id && viewCurrent.Name.CompareTo(ConstConfig.CurrentModelTag) != 0)// 如果之前的平面视图不存在临时视图则激活原来视图
                         {
-                            uIDocument.ActiveView = m_viewCurrent;
+                            uIDocument.ActiveView = viewCurrent;
                         }
                         ExceptionLog.WriteLog(ex.Message, true);
                         throw;
@@ -366,9 +363,9 @@ namespace BraleTec.Cmd
                         {
                             tGroup.RollBack();
                         }
-                        if (m_viewCurrent.Id != projectDoc.ActiveView.Id && m_viewCurrent.Name.CompareTo(ConstConfig.CurrentModelTag) != 0)// 如果之前的平面视图不存在临时视图则激活原来视图
+                        if (viewCurrent.Id != projectDoc.ActiveView.Id && viewCurrent.Name.CompareTo(ConstConfig.CurrentModelTag) != 0)// 如果之前的平面视图不存在临时视图则激活原来视图
                         {
-                            uIDocument.ActiveView = m_viewCurrent;
+                            uIDocument.ActiveView = viewCurrent;
                         }
                         ExceptionLog.CloseLogFile();
                         // Reselect starts a fresh command instance, whose lists and picked box
@@ -417,7 +414,7 @@ namespace BraleTec.Cmd
                 specialtyStr = m_LinkedListOpeningAll.ElementAt(0).m_strSpecialty;
             }
             OpeningDesignInputReportForm openingDesignInputReportForm = new OpeningDesignInputReportForm(lstNeedOpening, uiDocument, ref messages, elements, m_hWndRevit, eSelectModel, specialtyStr);
-            openingDesignInputReportForm.TranslateOpeningDataToForm(m_LinkedListOpeningWithBeam, m_LinkedOpeningWithWall, m_LinkedListOpeningWithFloor, m_LinkedListOpeningWithWall);
+            openingDesignInputReportForm.TranslateOpeningDataToForm(m_LinkedOpeningWithFloor, m_LinkedOpeningWithWall, m_LinkedListOpeningWithFloor, m_LinkedListOpeningWithWall);
 
             openingDesignInputReportForm.SetOpeningData2DataGridView();
 
@@ -426,8 +423,8 @@ namespace BraleTec.Cmd
             openingDesignInputReportForm.TouchBuildAndStructureCheckBox();            
             // 7 is WM_SETFOCUS, sent so Revit's main window takes focus back after the modeless
             // form is shown.
-            int msg = 7; // WM_SETFOCUS
-            SendMessage(m_hWndRevit.Handle, msg, IntPtr.Zero, IntPtr.Zero);
+            int WM_SETFOCUS = 7;
+            SendMessage(m_hWndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
             Autodesk.Revit.UI.Selection.Selection selection = uIDocument.Selection;
 
             // Keeps Revit in a rectangle pick so the user can work with the modeless report form;
@@ -459,9 +456,9 @@ namespace BraleTec.Cmd
                         // The preview group is rolled back before real openings are made, so the
                         // preview elements are removed and creation runs in its own group.
                         tGroup.RollBack();
-                        var lstlOpenings = openingDesignInputReportForm.GetNeedCrate3DOpeningData();
-                        LinkedList<DbOpeningBase> lstlOpeningsSwitch = new LinkedList<DbOpeningBase>();
-                        foreach (var item in lstlOpenings)
+                        var lstOpenings = openingDesignInputReportForm.GetNeedCreate3DOpeningData();
+                        LinkedList<DbOpeningBase> lstOpeningsSwitch = new LinkedList<DbOpeningBase>();
+                        foreach (var item in lstOpenings)
                         {
                             #region 洞口穿轮廓矩形板公式切换
                             DbOpeningBase dbOpening = null;
@@ -475,13 +472,13 @@ namespace BraleTec.Cmd
                                 else { dbOpening = item; }
                             }
                             else { dbOpening = item; }
-                            lstlOpeningsSwitch.AddLast(dbOpening);
+                            lstOpeningsSwitch.AddLast(dbOpening);
                             #endregion                           
                         }
                        
-                        lstlOpenings = lstlOpeningsSwitch;
+                        lstOpenings = lstOpeningsSwitch;
 
-                        if (Create3DOpening(m_documentOfRevit, m_hWndRevit, lstlOpenings))
+                        if (Create3DOpening(m_documentOfRevit, m_hWndRevit, lstOpenings))
                         {
                             openingDesignInputReportForm.m_OpeningImpExpManager.SetOpenOperatorState(true);
                             // The export mode is taken from the form again, because level and
@@ -551,7 +548,7 @@ namespace BraleTec.Cmd
                             }
                             else if (dbOpeningBase.m_eHostObject == EHostObject.eFloorOpening || dbOpeningBase.m_eHostObject == EHostObject.eCFloorOpening || dbOpeningBase.m_eHostObject == EHostObject.ePFloorOpening)
                             {
-                                m_LinkedListOpeningWithBeam.AddLast(dbOpeningBase);
+                                m_LinkedOpeningWithFloor.AddLast(dbOpeningBase);
                             }
                         }
                     }
@@ -594,7 +591,7 @@ namespace BraleTec.Cmd
                                 }
                                 else if (dbOpeningBase.m_eHostObject == EHostObject.eFloorOpening || dbOpeningBase.m_eHostObject == EHostObject.eCFloorOpening || dbOpeningBase.m_eHostObject == EHostObject.ePFloorOpening)
                                 {
-                                    m_LinkedListOpeningWithBeam.AddLast(dbOpeningBase);
+                                    m_LinkedOpeningWithFloor.AddLast(dbOpeningBase);
                                 }
                             }
                         }
@@ -606,7 +603,7 @@ namespace BraleTec.Cmd
                             }
                             else if (dbOpeningBase.m_eHostObject == EHostObject.eFloorOpening || dbOpeningBase.m_eHostObject == EHostObject.eCFloorOpening || dbOpeningBase.m_eHostObject == EHostObject.ePFloorOpening)
                             {
-                                m_LinkedListOpeningWithBeam.AddLast(dbOpeningBase);
+                                m_LinkedOpeningWithFloor.AddLast(dbOpeningBase);
                             }
                         }
                     }
@@ -970,14 +967,12 @@ namespace BraleTec.Cmd
                     refs = selection.PickObjects(ObjectType.Element, filter, "选择需要定位的构件");
                     tagselect++;
                     bool isHasLink = false;
-                    List<RevitLinkInstance> LstRevitLink = new List<RevitLinkInstance>();
                     foreach (Reference eleRef in refs)
                     {
                         Element ele = document.GetElement(eleRef);
                         if (ele is RevitLinkInstance)
                         {
 
-                            LstRevitLink.Add(ele as RevitLinkInstance);
                             lstDocument.Add((ele as RevitLinkInstance).GetLinkDocument());
                             isHasLink = true;
                         }
@@ -994,11 +989,11 @@ namespace BraleTec.Cmd
                     // and conduits inside the chosen links, and adds those references to refs.
                     if (isHasLink)
                     {
-                        ISelectionFilter slectionfi = new GetCurves(document, lstDocument, builtIns);
-                        var tempref = uiDocument.Application.ActiveUIDocument.Selection.PickObjects(ObjectType.LinkedElement, slectionfi, "选择参考管线");
-                        foreach (Reference refi in tempref)
+                        ISelectionFilter linkCurveFilter = new GetCurves(document, lstDocument, builtIns);
+                        var linkRefs = uiDocument.Application.ActiveUIDocument.Selection.PickObjects(ObjectType.LinkedElement, linkCurveFilter, "选择参考管线");
+                        foreach (Reference linkRef in linkRefs)
                         {
-                            refs.Add(refi);
+                            refs.Add(linkRef);
                         }
                     }
                 }
@@ -1216,7 +1211,6 @@ namespace BraleTec.Cmd
                             Docs.Add(document);
                             Element elem = null;
                             Element elemCut = null;
-                            var Linkinst = WelviVio.Revit.RevitDocumentExtension.GetLinkDocuments(document);
                             elem = document.GetElement(strHostUniqueId);                         
                             elemCut = document.GetElement(strCutUniqueId);
                             foreach (var item in Docs)
@@ -1234,18 +1228,18 @@ namespace BraleTec.Cmd
 
                                 }
                             }
-                            string str1 = "Element:" + strCutUniqueId + " cut the Element:" + strHostUniqueId;
+                            string strLog = "Element:" + strCutUniqueId + " cut the Element:" + strHostUniqueId;
                             // If either element is not found, its null Id access throws, and the
                             // message is reset to the unique-id-only form.
                             try
                             {
-                                str1 = str1 + "  " + "ElementID:" + elem.Id?.ToString() + " " + "CutElementID:" + elemCut.Id?.ToString();
+                                strLog = strLog + "  " + "ElementID:" + elem.Id?.ToString() + " " + "CutElementID:" + elemCut.Id?.ToString();
                             }
                             catch (Exception)
                             {
-                                str1 = "Element:" + strCutUniqueId + " cut the Element:" + strHostUniqueId;
+                                strLog = "Element:" + strCutUniqueId + " cut the Element:" + strHostUniqueId;
                             }
-                            ExceptionLog.WriteLog(str1, false);
+                            ExceptionLog.WriteLog(strLog, false);
                             ExceptionLog.CloseLogFile();
                             return false;
                         }
@@ -1320,29 +1314,28 @@ namespace BraleTec.Cmd
                         {
                             if (item.IsValidObject)
                             {
-                                Parameter paramete = WelviVio.Revit.RevitElementExtension.GetParameter(item, ConstConfig.ParameterValue1);
-                                if (paramete != null && !paramete.IsReadOnly)
+                                Parameter parameter = WelviVio.Revit.RevitElementExtension.GetParameter(item, ConstConfig.ParameterValue1);
+                                if (parameter != null && !parameter.IsReadOnly)
                                 {
-                                    // Nudges the first writable size parameter by
-                                    // 3.2808398950131235e-06 ft (0.001 mm) so each created
-                                    // opening's parameter value changes; the later parameters are
-                                    // tried only when the earlier one is missing or read-only, and
-                                    // at most one is changed per element.
-                                    paramete.Set(paramete.AsDouble() + 3.2808398950131235e-06);
+                                    // Nudges the first writable size parameter by 0.001 mm so
+                                    // each created opening's parameter value changes; the later
+                                    // parameters are tried only when the earlier one is missing or
+                                    // read-only, and at most one is changed per element.
+                                    parameter.Set(parameter.AsDouble() + Assist.AssistFunc.mmToFeet(0.001));
                                 }
                                 else
                                 {
-                                    paramete = WelviVio.Revit.RevitElementExtension.GetParameter(item, ConstConfig.ParameterValue2);
-                                    if (paramete != null && !paramete.IsReadOnly)
+                                    parameter = WelviVio.Revit.RevitElementExtension.GetParameter(item, ConstConfig.ParameterValue2);
+                                    if (parameter != null && !parameter.IsReadOnly)
                                     {
-                                        paramete.Set(paramete.AsDouble() + 3.2808398950131235e-06);
+                                        parameter.Set(parameter.AsDouble() + Assist.AssistFunc.mmToFeet(0.001));
                                     }
                                     else
                                     {
-                                        paramete = WelviVio.Revit.RevitElementExtension.GetParameter(item, ConstConfig.ParameterValue3);
-                                        if (paramete != null && !paramete.IsReadOnly)
+                                        parameter = WelviVio.Revit.RevitElementExtension.GetParameter(item, ConstConfig.ParameterValue3);
+                                        if (parameter != null && !parameter.IsReadOnly)
                                         {
-                                            paramete.Set(paramete.AsDouble() + 3.2808398950131235e-06);
+                                            parameter.Set(parameter.AsDouble() + Assist.AssistFunc.mmToFeet(0.001));
                                         }
                                     }
                                 }

@@ -536,7 +536,7 @@ namespace BraleTec.ConfigForm
         /// <summary>
         /// 获取需要生成3D的数据
         /// </summary>
-        public LinkedList<DbOpeningBase> GetNeedCrate3DOpeningData()
+        public LinkedList<DbOpeningBase> GetNeedCreate3DOpeningData()
         {
             return m_lstDbOpening;
         }
