@@ -113,21 +113,21 @@ namespace BraleTec.Cmd
                 WindowHandle hWndRevit = new WindowHandle(Process.GetCurrentProcess().MainWindowHandle);
                 CasingPipeAddFormMain = new CasingPipeAddForm(hWndRevit);
                 CasingPipeAddFormMain.Show(hWndRevit);
-                // After the modeless form is shown, WM_ACTIVATE is sent to the Revit main window
+                // After the modeless form is shown, WM_SETFOCUS is sent to the Revit main window
                 // before picking starts.
-                int WM_ACTIVATE = 0x0007; SendMessage(hWndRevit.Handle, WM_ACTIVATE, IntPtr.Zero, IntPtr.Zero);
+                int WM_SETFOCUS = 0x0007; SendMessage(hWndRevit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
 
                 SetORISToDelete();
-                Dictionary<Pipe, bool> dicPickTeups = new Dictionary<Pipe, bool>();
+                Dictionary<Pipe, bool> dicPickPipes = new Dictionary<Pipe, bool>();
                 while (true)
                 {
                     // A false return means the pick was cancelled or failed. If the form changed
                     // the pipe type, picking restarts. Otherwise the form closes and the command
                     // ends.
-                    if (pickSelPipeTypeElements((short)CasingPipeAddFormMain.m_nSelPipeType, ref dicPickTeups, m_Doc))
+                    if (pickSelPipeTypeElements((short)CasingPipeAddFormMain.m_nSelPipeType, ref dicPickPipes, m_Doc))
                     {
                         m_strSelPipeType = CasingPipeAddFormMain.m_strPipeDiaType;
-                        runPoraByDP(CasingPipeAddFormMain.m_nDrivepipeType, dicPickTeups);
+                        runPoraByDP(CasingPipeAddFormMain.m_nDrivepipeType, dicPickPipes);
                     }
                     else
                     {
@@ -227,7 +227,7 @@ namespace BraleTec.Cmd
         /// 以冲穿管方式
         /// </summary>
         /// <param name="typePoreByDP"></param>
-        private void runPoraByDP(ECasingPipeType typePoreByDP, Dictionary<Pipe, bool> dicPickTeups)
+        private void runPoraByDP(ECasingPipeType typePoreByDP, Dictionary<Pipe, bool> dicPickPipes)
         {
             //矩形族名称
             string strSymNameRec = GetCasingPipeTypeName(typePoreByDP);
@@ -238,7 +238,7 @@ namespace BraleTec.Cmd
             m_familysymbolProfile = GetFamilySymbol(m_Doc, "轮廓");
             if (m_familysymbolProfile == null) return;
             int num = 0;
-            foreach (Pipe pipe in dicPickTeups.Keys)
+            foreach (Pipe pipe in dicPickPipes.Keys)
             {
                 // The cast truncates toward zero. For example, a diameter of 0.0833 ft is about
                 // 25.39 mm, which becomes 25, so the XML lookup key is "Radius25".
@@ -248,7 +248,7 @@ namespace BraleTec.Cmd
                 {
                     // With a single pipe the missing size is reported directly. With several
                     // pipes, only the count of skipped pipes is reported after the loop.
-                    if (dicPickTeups.Count == 1)
+                    if (dicPickPipes.Count == 1)
                     {
                         string strTemp = string.Format("Radius{0}", iSize);
                         HYMessageBox.Show(strSymNameRec + "类型族的缺少属性" + strTemp + "，请检查XML配置文件");
@@ -262,7 +262,7 @@ namespace BraleTec.Cmd
                 bool bPickLink;
                 // The flag says whether the pipe came from a link. It decides which coordinate
                 // mapping the helpers use.
-                dicPickTeups.TryGetValue(pipe, out bPickLink);
+                dicPickPipes.TryGetValue(pipe, out bPickLink);
                 CaseByPipe(pipe, strHYType, bPickLink);
             }
             if (num > 0)
@@ -311,10 +311,10 @@ namespace BraleTec.Cmd
             crossWallCollector.AddRange(crossBeamCollector);
             var crossFloorCollector = GetCrossFloor(box);
             crossWallCollector.AddRange(crossFloorCollector);
-            Autodesk.Revit.DB.XYZ pipeLength = GetPipeLine(pipe, isLink).Direction;
+            Autodesk.Revit.DB.XYZ pipeDirection = GetPipeLine(pipe, isLink).Direction;
             // This is the pipe's heading in plan, measured about Z from the X axis. It is later
             // used to rotate each wall or beam sleeve.
-            double angle = Autodesk.Revit.DB.XYZ.BasisX.AngleOnPlaneTo(pipeLength, Autodesk.Revit.DB.XYZ.BasisZ);
+            double angle = Autodesk.Revit.DB.XYZ.BasisX.AngleOnPlaneTo(pipeDirection, Autodesk.Revit.DB.XYZ.BasisZ);
             // The pipe's earlier sleeves are deleted before new ones are created. New instances
             // are appended to the same list, so only the sleeves that existed before this run are
             // removed.
@@ -390,10 +390,10 @@ namespace BraleTec.Cmd
                     {
                         // Only hosts whose direction is perpendicular to the pipe, within 0.0001
                         // rad of 90°, receive sleeves.
-                        if (Math.Abs(FindWallVector(element).AngleTo(pipeLength) - (Math.PI / 2)) <= 0.0001)
+                        if (Math.Abs(FindWallVector(element).AngleTo(pipeDirection) - (Math.PI / 2)) <= 0.0001)
                         {
-                            List<XYZ> PipeIntersectDuctPos = GetPipeIntersectPos(pipe, element, isLink);
-                            if (PipeIntersectDuctPos != null && PipeIntersectDuctPos.Count > 0)
+                            List<XYZ> pipeIntersectPos = GetPipeIntersectPos(pipe, element, isLink);
+                            if (pipeIntersectPos != null && pipeIntersectPos.Count > 0)
                             {
                                 if (element is Wall)
                                 {
@@ -409,7 +409,7 @@ namespace BraleTec.Cmd
                                         casingWidth = para.AsDouble();
                                     }
                                 }
-                                foreach (XYZ position in PipeIntersectDuctPos)
+                                foreach (XYZ position in pipeIntersectPos)
                                 {
                                     var newElem = CreateCasing(position, casingHeight, casingWidth, angle, strFamilyType, levelOffset);
                                     if (newElem != null)
@@ -456,10 +456,10 @@ namespace BraleTec.Cmd
                         continue;
                     }
                     var elem = m_Doc.GetElement(strGuid);
-                    var fimlyElem = element as FamilyInstance;
-                    if ((elem != null || WelviVio.Revit.RevitUtility.GetLinkedDocument(m_Doc, strGuid) != null) && fimlyElem != null)
+                    var familyInstance = element as FamilyInstance;
+                    if ((elem != null || WelviVio.Revit.RevitUtility.GetLinkedDocument(m_Doc, strGuid) != null) && familyInstance != null)
                     {
-                        m_lstORISToDelete.Add(fimlyElem);
+                        m_lstORISToDelete.Add(familyInstance);
                     }
                 }
             }
@@ -1046,25 +1046,24 @@ namespace BraleTec.Cmd
             {
                 // The dictionary is reused across rounds, so it must be emptied before each pick.
                 pickEles.Clear();
-                var linkfilter = new LocateElemsFilter();
                 List<BuiltInCategory> builtIns = new List<BuiltInCategory>();
                 builtIns.Add(BuiltInCategory.OST_PipeCurves);
-                SelectionLinkAndPipeFilter selectionFilter4 = new SelectionLinkAndPipeFilter(m_Doc, builtIns);
+                SelectionLinkAndPipeFilter pipeFilter = new SelectionLinkAndPipeFilter(m_Doc, builtIns);
                 if (iType == 0)
                 {
-                    Reference reference = m_CurUIDoc.Selection.PickObject(Autodesk.Revit.UI.Selection.ObjectType.PointOnElement, selectionFilter4, "link中管道选择：请选择一根管道");
+                    Reference reference = m_CurUIDoc.Selection.PickObject(Autodesk.Revit.UI.Selection.ObjectType.PointOnElement, pipeFilter, "link中管道选择：请选择一根管道");
                     Element e = m_CurUIDoc.Document.GetElement(reference);
                     if (e is RevitLinkInstance)
                     {
                         e = (e as RevitLinkInstance).GetLinkDocument().GetElement(reference.LinkedElementId);
-                        var tempdoc = WelviVio.Revit.RevitUtility.GetLinkedDocument(m_Doc, e.UniqueId);
+                        var linkedDoc = WelviVio.Revit.RevitUtility.GetLinkedDocument(m_Doc, e.UniqueId);
                         var pipe = e as Pipe;
                         pickEles.Add(pipe, true);
                         // The pipe-to-link map persists across rounds, so a pipe picked again is
                         // not added twice.
                         if (!m_dicPipeLinkDoc.ContainsKey(pipe))
                         {
-                            m_dicPipeLinkDoc.Add(pipe, tempdoc);
+                            m_dicPipeLinkDoc.Add(pipe, linkedDoc);
                         }                      
                     }
                     else
@@ -1074,7 +1073,7 @@ namespace BraleTec.Cmd
                 }
                 else
                 {
-                    IList<Reference> references = m_CurUIDoc.Selection.PickObjects(Autodesk.Revit.UI.Selection.ObjectType.Element, selectionFilter4, "link中管道选择：请选择管道(左键确定选择，右键续运行)");
+                    IList<Reference> references = m_CurUIDoc.Selection.PickObjects(Autodesk.Revit.UI.Selection.ObjectType.Element, pipeFilter, "link中管道选择：请选择管道(左键确定选择，右键续运行)");
                     List<RevitLinkInstance> listInstance = new List<RevitLinkInstance>();
                     List<Document> listDoc = new List<Document>();
                     foreach (var reference in references)
@@ -1107,21 +1106,21 @@ namespace BraleTec.Cmd
                     }
                     else if (references.Where(t => m_CurUIDoc.Document.GetElement(t) is RevitLinkInstance).Count() == references.Count)
                     {
-                        GetCurves selectionFilter5 = new GetCurves(m_Doc, listDoc, builtIns);
+                        GetCurves linkPipeFilter = new GetCurves(m_Doc, listDoc, builtIns);
                         // The second pick is limited to pipes inside the collected link documents.
-                        var references1 = m_CurUIDoc.Selection.PickObjects(Autodesk.Revit.UI.Selection.ObjectType.LinkedElement, selectionFilter5, "link中管道选择：请选择管道(左键确定选择，右键续运行)");
-                        foreach (var reference1 in references1)
+                        var linkReferences = m_CurUIDoc.Selection.PickObjects(Autodesk.Revit.UI.Selection.ObjectType.LinkedElement, linkPipeFilter, "link中管道选择：请选择管道(左键确定选择，右键续运行)");
+                        foreach (var linkReference in linkReferences)
                         {
-                            Element e = m_CurUIDoc.Document.GetElement(reference1);
+                            Element e = m_CurUIDoc.Document.GetElement(linkReference);
                             if (e is RevitLinkInstance)
                             {                               
-                                e = (e as RevitLinkInstance).GetLinkDocument().GetElement(reference1.LinkedElementId);
-                                var tempdoc = WelviVio.Revit.RevitUtility.GetLinkedDocument(m_Doc, e.UniqueId);
+                                e = (e as RevitLinkInstance).GetLinkDocument().GetElement(linkReference.LinkedElementId);
+                                var linkedDoc = WelviVio.Revit.RevitUtility.GetLinkedDocument(m_Doc, e.UniqueId);
                                 var pipe = e as Pipe;
                                 pickEles.Add(pipe,true);
                                 if (!m_dicPipeLinkDoc.ContainsKey(pipe))
                                 {
-                                    m_dicPipeLinkDoc.Add(pipe, tempdoc);
+                                    m_dicPipeLinkDoc.Add(pipe, linkedDoc);
                                 }
                             }
                         }
