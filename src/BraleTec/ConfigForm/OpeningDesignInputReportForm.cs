@@ -197,20 +197,20 @@ namespace BraleTec.ConfigForm
         /// <summary>
         /// 设置数据列的自动宽度
         /// </summary>
-        /// <param name="nTotalgoToDiagram">净宽度</param>
-        private void AdjustAllColumnWidth(int nTotalgoToDiagram)
+        /// <param name="nNetWidth">净宽度</param>
+        private void AdjustAllColumnWidth(int nNetWidth)
         {
             // On the first pass, a quarter of the net width goes to each visible column. Later
             // passes use a ninth. Example: 900 / 4 = 225, or 900 / 9 = 100.
             int columnWidth = 0;
             if (bFirst)
             {
-                columnWidth = nTotalgoToDiagram / 4;
+                columnWidth = nNetWidth / 4;
             }
             else
             //按照所有列平均分配宽度
             {
-                columnWidth = nTotalgoToDiagram / 9;
+                columnWidth = nNetWidth / 9;
             }
 
             //第一个可见列设置为填充
@@ -314,14 +314,14 @@ namespace BraleTec.ConfigForm
                 string openingSize = dbOp.GetOpeningSize(false, dbOp.m_eHostObject);
                 // The same timestamp string is shown in every row and also stored as the project
                 // time for the spreadsheet export.
-                string _strTime = System.DateTime.Now.ToString("yyyy/M/d H:m");
-                ExportIntoExcelTool.strProjectTime = _strTime;
+                string strTime = System.DateTime.Now.ToString("yyyy/M/d H:m");
+                ExportIntoExcelTool.strProjectTime = strTime;
 
                 // RowCount still includes the placeholder row, so the first mark ends in 1 and
                 // every later mark is one higher. This keeps the dictionary keys below distinct.
                 string sMark = OpeningProfileBase.PublicPageData.strPoleType + dataGridLocationInformation.RowCount;
                 this.dataGridLocationInformation.Rows.Add(new object[]{
-                true,dataGridLocationInformation.RowCount,sMark, axisX, axisY,hostObject, cutObject,floorPlan,cutSize, openingSize,_strTime});
+                true,dataGridLocationInformation.RowCount,sMark, axisX, axisY,hostObject, cutObject,floorPlan,cutSize, openingSize,strTime});
                 this.dataGridLocationInformation.Rows[this.dataGridLocationInformation.RowCount - 2].Tag = dbOp;
 
                 // Dictionary.Add throws on a duplicate mark. "0" means it is not yet decided
@@ -436,23 +436,23 @@ namespace BraleTec.ConfigForm
                 {
                     if (HYRevitTools.GetConnectorSharpName(new HYPiping<Duct>(duct).StartConnector.Connector) == "Round")
                     {
-                        // The Revit API works in feet, and 304.8 converts feet to millimetres. For
-                        // example, a 0.5 ft diameter becomes 152.4.
-                        cutSize = (duct.Diameter * 304.8).ToString();
+                        // The Revit API works in feet; sizes are shown in millimetres. For example,
+                        // a 0.5 ft diameter becomes 152.4.
+                        cutSize = Assist.AssistFunc.feetToMM(duct.Diameter).ToString();
                     }
                     else
                     {
-                        cutSize = (duct.Width * 304.8).ToString() + "X" + (duct.Height * 304.8).ToString();
+                        cutSize = Assist.AssistFunc.feetToMM(duct.Width).ToString() + "X" + Assist.AssistFunc.feetToMM(duct.Height).ToString();
                     }
                 }
                 else if (bRectOpening && cutElement is CableTray)
                 {
                     CableTray cableTray = cutElement as CableTray;
-                    cutSize = (cableTray.Width * 304.8).ToString() + "X" + (cableTray.Height * 304.8).ToString();
+                    cutSize = Assist.AssistFunc.feetToMM(cableTray.Width).ToString() + "X" + Assist.AssistFunc.feetToMM(cableTray.Height).ToString();
                 }
                 else if (cutElement is Pipe)
                 {
-                    cutSize = ((cutElement as Pipe).Diameter * 304.8).ToString();
+                    cutSize = Assist.AssistFunc.feetToMM((cutElement as Pipe).Diameter).ToString();
                 }
                 else
                 {
@@ -474,11 +474,11 @@ namespace BraleTec.ConfigForm
                     {
                         // m_dPoleSize holds feet separated by "X". Each part is rounded to whole
                         // millimetres: "1.5X0.8" becomes 457X244.
-                        openingSize = Math.Round(Convert.ToDouble(sizes[0]) * 304.8).ToString() + "X" + Math.Round(Convert.ToDouble(sizes[1]) * 304.8).ToString();
+                        openingSize = Math.Round(Assist.AssistFunc.feetToMM(Convert.ToDouble(sizes[0]))).ToString() + "X" + Math.Round(Assist.AssistFunc.feetToMM(Convert.ToDouble(sizes[1]))).ToString();
                     }
                     else
                     {
-                        openingSize = Math.Round(Convert.ToDouble(sizes[0]) * 304.8).ToString();
+                        openingSize = Math.Round(Assist.AssistFunc.feetToMM(Convert.ToDouble(sizes[0]))).ToString();
                     }
                 }
 
@@ -514,7 +514,7 @@ namespace BraleTec.ConfigForm
                 // are exported and the 3D opening button warns about them.
                 if (strTabName == "链接专业开口" & bIsAllowCheck)
                 {
-                    zjRow(row);
+                    SetRowCheckBySize(row);
                 }
                 else if (!bIsAllowCheck)
                 {
@@ -553,7 +553,7 @@ namespace BraleTec.ConfigForm
         /// 按开口尺寸设置行的勾选状态
         /// </summary>
         /// <param name="row"></param>
-        private void zjRow(DataGridViewRow row)
+        private void SetRowCheckBySize(DataGridViewRow row)
         {
             // Reads the opening size column as "W X H" or as a single diameter. The row stays
             // checkable if any dimension reaches the threshold. Every part must parse as an
@@ -632,9 +632,9 @@ namespace BraleTec.ConfigForm
                 PreViewScene preScene = null;
                 if (null != style)
                 {
-                    // 0.328083989... feet equals 100 mm, used by the preview scene.
+                    // 100 mm, used by the preview scene.
                     preScene = new PreViewScene(curUIDoc.Document, style.Id,
-                        0.32808398950131235
+                        Assist.AssistFunc.mmToFeet(100)
                         );
                 }
                 for (int currentRow = 0; currentRow < dataGridLocationInformation.RowCount; ++currentRow)
@@ -692,7 +692,7 @@ namespace BraleTec.ConfigForm
                     }
                     else
                     {
-                        openingSize = Math.Round(double.Parse(dbo.m_profile.m_dPoleSize) * 304.8).ToString();  // 圆管道开口尺寸不变
+                        openingSize = Math.Round(Assist.AssistFunc.feetToMM(double.Parse(dbo.m_profile.m_dPoleSize))).ToString();  // 圆管道开口尺寸不变
                     }
 
                     dataGridLocationInformation.Rows[currentRow].Cells["Dia"].Value = openingSize;
@@ -790,21 +790,17 @@ namespace BraleTec.ConfigForm
                 transGoBack.Commit();
             }
 
-            string str = this.Location.X.ToString();
-            string str2 = this.Location.Y.ToString();
-
             try
             {
                 XmlDocument xmlDoc = new XmlDocument();
 
-                string XML_path = XML_PATH;
-                if (File.Exists(XML_path))
+                if (File.Exists(XML_PATH))
                 {
                     XmlReaderSettings _settings = new XmlReaderSettings();
                     _settings.IgnoreComments = true;
                     // The reader must be closed before Save, because it still holds the same file
                     // open.
-                    XmlReader _reader = XmlReader.Create(XML_path, _settings);
+                    XmlReader _reader = XmlReader.Create(XML_PATH, _settings);
                     xmlDoc.Load(_reader);
                     XmlElement _root = xmlDoc.DocumentElement;
 
@@ -827,7 +823,7 @@ namespace BraleTec.ConfigForm
                     root.SetAttribute("positionY", this.Location.Y.ToString());
                 }
 
-                xmlDoc.Save(XML_path);
+                xmlDoc.Save(XML_PATH);
             }
             catch (System.Exception)
             {
@@ -849,10 +845,10 @@ namespace BraleTec.ConfigForm
         private void btnAllSelect_Click(object sender, EventArgs e)
         {
             bool bAddOpening = false;
-            CompositeHandle CMT_Handle = new CompositeHandle(curUIDoc);
+            CompositeHandle compositeHandle = new CompositeHandle(curUIDoc);
             // The merge may replace the master list. The grid is then rebuilt from it with the
             // document overload, not from the four discipline lists.
-            CMT_Handle.CompositeDbOpening(ref m_lstDbOpening, ref bAddOpening);
+            compositeHandle.CompositeDbOpening(ref m_lstDbOpening, ref bAddOpening);
             if (bAddOpening == true)
             {
                 dataGridLocationInformation.Rows.Clear();
@@ -1023,7 +1019,7 @@ namespace BraleTec.ConfigForm
                 ExportIntoExcelTool.dicRowsMark = new Dictionary<string, string>();
                 ExportIntoExcelTool.dicPipeMark = new Dictionary<int, string>();
                 ExportIntoExcelTool.dicPipeRemark = new Dictionary<string, string>();
-                int ii = 1;
+                int rowPosition = 1;
                 foreach (DataGridViewRow item in dataGridLocationInformation.Rows)
                 {
                     string rowBool = item.Cells[0].Value.ToString();
@@ -1033,7 +1029,7 @@ namespace BraleTec.ConfigForm
                     ExportIntoExcelTool.dicRowsMark.Add(rowNum, rowBool);
 
                     // Maps the 1-based row position to the opening number.
-                    ExportIntoExcelTool.dicPipeMark.Add(ii, rowNum);
+                    ExportIntoExcelTool.dicPipeMark.Add(rowPosition, rowNum);
 
                     if (null == item.Cells[11].Value)
                     {
@@ -1042,11 +1038,11 @@ namespace BraleTec.ConfigForm
                     string rowRemark = item.Cells[11].Value.ToString();
                     ExportIntoExcelTool.dicPipeRemark.Add(rowNum, rowRemark);
                     ExportIntoExcelTool.lstAllDbOpening.AddLast(item.Tag as DbOpeningBase);
-                    ii++;
+                    rowPosition++;
                 }
                 // The spreadsheet is produced inside the tool's constructor, which reads the
                 // static collections filled above.
-                ExportIntoExcelTool xlsTool = new ExportIntoExcelTool();
+                new ExportIntoExcelTool();
             }
             catch (Exception ex)
             {
@@ -1088,7 +1084,7 @@ namespace BraleTec.ConfigForm
                 {
                     foreach (DataGridViewRow row in dataGridLocationInformation.Rows)
                     {
-                        zjRow(row);
+                        SetRowCheckBySize(row);
                     }
                 }
                 else if (checkBox1.Checked & !checkBox2.Checked)
@@ -1099,7 +1095,7 @@ namespace BraleTec.ConfigForm
                         // nAll is 1-based here, so rows 1 to opNum are the linked ones.
                         if (nAll <= opNum)
                         {
-                            zjRow(row);
+                            SetRowCheckBySize(row);
                         }
                     }
 
@@ -1112,7 +1108,7 @@ namespace BraleTec.ConfigForm
                         // With 1-based counting, the own rows are those after row opNum.
                         if (nAll > opNum)
                         {
-                            zjRow(row);
+                            SetRowCheckBySize(row);
                         }
                     }
                 }
@@ -1189,7 +1185,7 @@ namespace BraleTec.ConfigForm
             {
                 return;
             }
-            DataGridView dataIoo = dataGridLocationInformation;
+            DataGridView dgv = dataGridLocationInformation;
             int opNum = LinkedRowCount();
 
             int nAll = 0;
@@ -1204,38 +1200,38 @@ namespace BraleTec.ConfigForm
                 m_nOpenNumber = nOpenNumber;
                 if (checkBox1.Checked & checkBox2.Checked)
                 {
-                    foreach (DataGridViewRow row in dataIoo.Rows)
+                    foreach (DataGridViewRow row in dgv.Rows)
                     {
-                        zjRow(row);
+                        SetRowCheckBySize(row);
 
                     }
                 }
                 else if (checkBox1.Checked & !checkBox2.Checked)
                 {
-                    foreach (DataGridViewRow row in dataIoo.Rows)
+                    foreach (DataGridViewRow row in dgv.Rows)
                     {
                         nAll += 1;
                         if (nAll <= opNum)
                         {
-                            zjRow(row);
+                            SetRowCheckBySize(row);
                         }
                     }
 
                 }
                 else if (!checkBox1.Checked & checkBox2.Checked)
                 {
-                    foreach (DataGridViewRow row in dataIoo.Rows)
+                    foreach (DataGridViewRow row in dgv.Rows)
                     {
                         nAll += 1;
                         if (nAll > opNum)
                         {
-                            zjRow(row);
+                            SetRowCheckBySize(row);
                         }
                     }
                 }
                 else
                 {
-                    foreach (DataGridViewRow item in dataIoo.Rows)
+                    foreach (DataGridViewRow item in dgv.Rows)
                     {
                         item.Cells[0].Value = false;
                     }
@@ -1249,14 +1245,14 @@ namespace BraleTec.ConfigForm
                 nAll = 0;
                 if (checkBox1.Checked & checkBox2.Checked)
                 {
-                    foreach (DataGridViewRow item in dataIoo.Rows)
+                    foreach (DataGridViewRow item in dgv.Rows)
                     {
                         item.Cells[0].Value = true;
                     }
                 }
                 else if (checkBox1.Checked & !checkBox2.Checked)
                 {
-                    foreach (DataGridViewRow row in dataIoo.Rows)
+                    foreach (DataGridViewRow row in dgv.Rows)
                     {
                         if (nAll < opNum)
                         {
@@ -1267,7 +1263,7 @@ namespace BraleTec.ConfigForm
                 }
                 else if (!checkBox1.Checked & checkBox2.Checked)
                 {
-                    foreach (DataGridViewRow row in dataIoo.Rows)
+                    foreach (DataGridViewRow row in dgv.Rows)
                     {
                         if (nAll >= opNum)
                         {
@@ -1278,7 +1274,7 @@ namespace BraleTec.ConfigForm
                 }
                 else
                 {
-                    foreach (DataGridViewRow item in dataIoo.Rows)
+                    foreach (DataGridViewRow item in dgv.Rows)
                     {
                         item.Cells[0].Value = false;
                     }
@@ -1400,14 +1396,14 @@ namespace BraleTec.ConfigForm
         /// <param name="e"></param>
         private void checkAll(object sender, EventArgs e)
         {
-            DataGridView dataIoo = dataGridLocationInformation;
+            DataGridView dgv = dataGridLocationInformation;
             int opNum = LinkedRowCount();
             int nAll = 0;
             // Only the first opNum (linked) rows are touched. When the box is checked and the size
-            // filter is on, zjRow decides each row.
+            // filter is on, SetRowCheckBySize decides each row.
             if (!checkBox1.Checked)
             {
-                foreach (DataGridViewRow item in dataIoo.Rows)
+                foreach (DataGridViewRow item in dgv.Rows)
                 {
                     nAll++;
                     if (nAll > opNum)
@@ -1417,17 +1413,17 @@ namespace BraleTec.ConfigForm
             }
             else if (checkBox3.Checked)
             {
-                foreach (DataGridViewRow item in dataIoo.Rows)
+                foreach (DataGridViewRow item in dgv.Rows)
                 {
                     nAll++;
                     if (nAll > opNum)
                         break;
-                    zjRow(item);
+                    SetRowCheckBySize(item);
                 }
             }
             else
             {
-                foreach (DataGridViewRow item in dataIoo.Rows)
+                foreach (DataGridViewRow item in dgv.Rows)
                 {
                     nAll++;
                     if (nAll > opNum)
@@ -1444,12 +1440,12 @@ namespace BraleTec.ConfigForm
         /// <param name="e"></param>
         private void checkBox2_CheckedChanged(object sender, EventArgs e)
         {
-            DataGridView dataIoo = dataGridLocationInformation;
+            DataGridView dgv = dataGridLocationInformation;
             int opNum = LinkedRowCount();
             int nAll = 0;
             if (!checkBox2.Checked)
             {
-                foreach (DataGridViewRow item in dataIoo.Rows)
+                foreach (DataGridViewRow item in dgv.Rows)
                 {
                     nAll++;
                     // Only rows after the first opNum, which are the own-discipline rows, are
@@ -1461,16 +1457,16 @@ namespace BraleTec.ConfigForm
             }
             else if (checkBox3.Checked)
             {
-                foreach (DataGridViewRow item in dataIoo.Rows)
+                foreach (DataGridViewRow item in dgv.Rows)
                 {
                     nAll++;
                     if (nAll > opNum)
-                        zjRow(item);
+                        SetRowCheckBySize(item);
                 }
             }
             else
             {
-                foreach (DataGridViewRow item in dataIoo.Rows)
+                foreach (DataGridViewRow item in dgv.Rows)
                 {
                     nAll++;
                     if (nAll > opNum)
