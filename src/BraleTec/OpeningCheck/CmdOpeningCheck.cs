@@ -102,8 +102,8 @@ namespace BraleTec.OpeningCheck
             if (lineStyle == null)
                 return;
 
-            // 0.32808398950131235 is 100 mm expressed in Revit's internal feet (0.1 / 0.3048).
-            PreViewScene previewScene = new PreViewScene(doc, lineStyle.Id, 0.32808398950131235);
+            // 100 mm, in Revit's internal feet.
+            PreViewScene previewScene = new PreViewScene(doc, lineStyle.Id, Assist.AssistFunc.mmToFeet(100));
             // The main window handle is cached in a static field and reused by later runs, and
             // also by CreatePreviews to own the progress bar.
             if (m_HWndRevit == null)

@@ -36,13 +36,13 @@ namespace BraleTec.OpeningCheck
         private UIDocument m_commandUIDocument;
         private LinkedList<DbOpeningBase> m_lstOpening;
 
-        double dKoffshowX = 1;
-        double dKoffshowY = 1;
+        double dDpiScaleX = 1;
+        double dDpiScaleY = 1;
 
 
         private WindowHandle hWnd_Revit;
 
-        Dictionary<string, Element> m_dicHostId;
+        Dictionary<string, Element> m_dicOpeningElements;
 
 
         #endregion
@@ -72,12 +72,12 @@ namespace BraleTec.OpeningCheck
         /// <summary>
         /// 开洞数据报表
         /// </summary>
-        public OpeningCheckReportForm(UIDocument uiDoc, LinkedList<DbOpeningBase> lstOpening, WindowHandle hWndRevit,Dictionary<string, Element> dicHostId)
+        public OpeningCheckReportForm(UIDocument uiDoc, LinkedList<DbOpeningBase> lstOpening, WindowHandle hWndRevit,Dictionary<string, Element> dicOpeningElements)
         {
             // Both factors start at 1 so the sizes stay unscaled if the DPI lookup leaves them
             // unchanged.
-            dKoffshowX = 1;
-            dKoffshowY = 1;
+            dDpiScaleX = 1;
+            dDpiScaleY = 1;
             // sPath must be set before SetFormLocation reads it and before FormClosed writes the
             // position back.
             sPath = WelviVio.LIB.Product.UserDataLocation + "OpeningReportFormLocation.xml";
@@ -89,20 +89,20 @@ namespace BraleTec.OpeningCheck
             hWnd_Revit = hWndRevit;
             m_lstOpening = lstOpening;
 
-            m_dicHostId = dicHostId;
+            m_dicOpeningElements = dicOpeningElements;
 
             //初始化表格
             m_dgHostDesignInput.RowHeadersVisible = false;
             m_dgHostDesignInput.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
 
-            WinDPIManager.GetWinFormXYDpi(ref dKoffshowX, ref dKoffshowY);
+            WinDPIManager.GetWinFormXYDpi(ref dDpiScaleX, ref dDpiScaleY);
 
             // Base sizes are design pixels at 100% scaling, multiplied by the DPI factors. At 150%
             // the full width 900 becomes 1350 and the short width 340 becomes 510.
-            m_intBigFormSize = Convert.ToInt32(900.0 *dKoffshowX);
-            m_intFormSize = Convert.ToInt32(340.0 * dKoffshowX);
+            m_intBigFormSize = Convert.ToInt32(900.0 *dDpiScaleX);
+            m_intFormSize = Convert.ToInt32(340.0 * dDpiScaleX);
             
-            m_intLiteFormSize = Convert.ToInt32(475.0 * dKoffshowY);
+            m_intLiteFormSize = Convert.ToInt32(475.0 * dDpiScaleY);
 
             // Setting the size raises Resize, which calls FormWidthColumn, so the grid and its
             // columns must already exist when this runs.
@@ -126,14 +126,14 @@ namespace BraleTec.OpeningCheck
         /// </summary>
         void FormWidthColumn()
         {
-            bool bbb = true;
+            bool bDetailed = true;
             double iGridWidth = panelMid.Width - 0;        //总宽度
 
             // The button text is the only record of which view is active: "<" means the short view
             // is showing.
             if (buttonShrink.Text == "<")
             {     //精简
-                bbb = false;
+                bDetailed = false;
 
                 // The short view splits the panel width into eighths: four columns at 0.8, host at
                 // 1.4 and family at 3.6 make 8.0 units. For a 320 px panel, a1 is 40, giving 32,
@@ -186,11 +186,11 @@ namespace BraleTec.OpeningCheck
             // columns 0 to 4 and 8 stay visible in both.
             if (m_dgHostDesignInput.ColumnCount > 10)
             {
-                m_dgHostDesignInput.Columns[5].Visible = bbb;           //开洞类型
-                m_dgHostDesignInput.Columns[6].Visible = bbb;           //楼层
-                m_dgHostDesignInput.Columns[7].Visible = bbb;           //管线
-                m_dgHostDesignInput.Columns[9].Visible = bbb;           //设计日期
-                m_dgHostDesignInput.Columns[10].Visible = bbb;          //备注
+                m_dgHostDesignInput.Columns[5].Visible = bDetailed;           //开洞类型
+                m_dgHostDesignInput.Columns[6].Visible = bDetailed;           //楼层
+                m_dgHostDesignInput.Columns[7].Visible = bDetailed;           //管线
+                m_dgHostDesignInput.Columns[9].Visible = bDetailed;           //设计日期
+                m_dgHostDesignInput.Columns[10].Visible = bDetailed;          //备注
             }
         }
         #endregion
@@ -215,71 +215,71 @@ namespace BraleTec.OpeningCheck
                 string OpeningFloor = db.m_strFloorPlan;
                 int iIndex = (int)db.m_eHostObject;
                 string OpeningHost = StrHostObj.m_strHostObj[iIndex];
-                string OpeningtHostSize = string.Empty;
+                string OpeningCutObject = string.Empty;
                 iIndex = (int)db.m_eCutObject;
                 // A composite opening always shows the fixed combined label; its cut-object index
                 // is read but not used for the label.
                 if ((db is DbCompositeOpening))
                 {
-                    OpeningtHostSize = "梁端剪力墙组合";
+                    OpeningCutObject = "梁端剪力墙组合";
                 }
                 else
                 {
-                    OpeningtHostSize = StrCutObj.m_strCutObj[iIndex];
+                    OpeningCutObject = StrCutObj.m_strCutObj[iIndex];
                 }
                 
-                string strFamliy = string.Empty;
+                string strFamily = string.Empty;
 
                 Element eleOpening = null;
 
                 // An opening whose guid has no element in the dictionary gets no row at all, so
                 // the grid can hold fewer rows than the list has openings.
-                if (m_dicHostId.ContainsKey(db.m_strGuid))
+                if (m_dicOpeningElements.ContainsKey(db.m_strGuid))
                 {
-                    eleOpening = m_dicHostId[db.m_strGuid];
+                    eleOpening = m_dicOpeningElements[db.m_strGuid];
 
 
                     // When the schema is not registered in this document, GetSchema returns a
                     // fixed marker string instead of failing, and that text ends up in the family
                     // column.
-                    string Type1 = BraleTec.OpeningCheck.OpeningCheckReportForm.GetSchema(eleOpening, strOPGuid, "OPFamilyType1");
-                    string Type2 = BraleTec.OpeningCheck.OpeningCheckReportForm.GetSchema(eleOpening, strOPGuid, "OPFamilyType2");
-                    string nertTwo = BraleTec.OpeningCheck.OpeningCheckReportForm.GetSchema(eleOpening, strOPGuid, "OPFamilyType3");
+                    string Type1 = GetSchema(eleOpening, strOPGuid, "OPFamilyType1");
+                    string Type2 = GetSchema(eleOpening, strOPGuid, "OPFamilyType2");
+                    string Type3 = GetSchema(eleOpening, strOPGuid, "OPFamilyType3");
                     // A non-empty third family field replaces the "type1-type2" pair; only an
                     // empty string falls back to joining the first two.
-                    if (nertTwo == "")
+                    if (Type3 == "")
                     {
-                        strFamliy = Type1 + "-" + Type2;
+                        strFamily = Type1 + "-" + Type2;
 
                     }
                     else
                     {
-                        strFamliy = nertTwo;
+                        strFamily = Type3;
                     }
 
-                    string OpPipeSizeLong5 = eleOpening.GetParameter("开洞直径/宽度").AsString();     //大小
-                    string OpenCreateTime6 = db.m_strDesignDate;            //开洞设计日期
-                    string OpRemarks9 = db.m_strRemark;
+                    string OpeningSize = eleOpening.GetParameter("开洞直径/宽度").AsString();     //大小
+                    string OpeningDesignDate = db.m_strDesignDate;            //开洞设计日期
+                    string OpeningRemark = db.m_strRemark;
 
-                    string strState1 = "待拉伸";
+                    string strState = "待拉伸";
                     if (db.m_eOpeningState == EOpeningState.Exist)
                     {
-                        strState1 = "已存在";
+                        strState = "已存在";
                     }
 
                     m_dgHostDesignInput.Rows.Add(new object[]
                     {
-                        strState1,
+                        strState,
                         m_dgHostDesignInput.RowCount,
                         OpeningAxisX,
                         OpeningAxisY,
                         OpeningHost,
-                        OpeningtHostSize,
+                        OpeningCutObject,
                         OpeningFloor,
-                        OpPipeSizeLong5,
-                        strFamliy,
-                        OpenCreateTime6,
-                        OpRemarks9
+                        OpeningSize,
+                        strFamily,
+                        OpeningDesignDate,
+                        OpeningRemark
                         
                     });
 
@@ -319,8 +319,8 @@ namespace BraleTec.OpeningCheck
                 return "有序存取-为空-节点不存在";
 
             Entity entity = elem.GetEntity(schema);
-            Field fields000 = schema.GetField(name);
-            return entity.Get<string>(fields000);
+            Field field = schema.GetField(name);
+            return entity.Get<string>(field);
         }
 
 
@@ -418,7 +418,7 @@ namespace BraleTec.OpeningCheck
             Assist.RevitVersionFuncs.SetSelection(m_commandUIDocument.Selection, lstEleResult);
             m_commandUIDocument.RefreshActiveView();
 
-            int code = 27;
+            int VK_ESCAPE = 27;
             int KEYEVENTF_KEYDOWN = 0;
             int KEYEVENTF_KEYUP = 2;
             int WM_SETFOCUS = 7;
@@ -426,8 +426,8 @@ namespace BraleTec.OpeningCheck
             // Focus goes to the main window first so the Escape key press that follows lands there
             // rather than on this form.
             SendMessage(hWnd_Revit.Handle, WM_SETFOCUS, IntPtr.Zero, IntPtr.Zero);
-            keybd_event((byte)code, 0, KEYEVENTF_KEYDOWN, 0);
-            keybd_event((byte)code, 0, KEYEVENTF_KEYUP, 0);
+            keybd_event((byte)VK_ESCAPE, 0, KEYEVENTF_KEYDOWN, 0);
+            keybd_event((byte)VK_ESCAPE, 0, KEYEVENTF_KEYUP, 0);
         }
         #endregion
 
