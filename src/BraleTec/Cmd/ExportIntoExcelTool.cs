@@ -228,25 +228,21 @@ namespace BraleTec.Cmd
                     }
                 }
                 int num = 0;
-                Format expr_AC = this.GetCagoryFormat();
-                expr_AC.setBorder(BorderStyle.BORDERSTYLE_THIN);
-                this.m_objSheet.writeStr(rownumber, num, key, expr_AC);
+                Format cellFormat = this.GetCagoryFormat();
+                cellFormat.setBorder(BorderStyle.BORDERSTYLE_THIN);
+                this.m_objSheet.writeStr(rownumber, num, key, cellFormat);
                 num++;
                 if (dbOpeningBase.m_strAxisX == null)
                 {
                     dbOpeningBase.m_strAxisX = "";
                 }
-                if (dbOpeningBase.m_strAxisX == null)
-                {
-                    dbOpeningBase.m_strAxisX = "";
-                }
-                this.m_objSheet.writeStr(rownumber, num, dbOpeningBase.m_strAxisX, expr_AC);
+                this.m_objSheet.writeStr(rownumber, num, dbOpeningBase.m_strAxisX, cellFormat);
                 num++;
                 if (dbOpeningBase.m_strAxisY == null)
                 {
                     dbOpeningBase.m_strAxisY = "";
                 }
-                this.m_objSheet.writeStr(rownumber, num, dbOpeningBase.m_strAxisY, expr_AC);
+                this.m_objSheet.writeStr(rownumber, num, dbOpeningBase.m_strAxisY, cellFormat);
                 num++;
                 // An enum value never equals a string, so this fallback never applies. The value
                 // is used as an index into the name table as it stands.
@@ -255,58 +251,58 @@ namespace BraleTec.Cmd
                     dbOpeningBase.m_eHostObject = HYOpeningCommon.DataEnum.EHostObject.其他物体;
                 }
                 int eHostObject = (int)dbOpeningBase.m_eHostObject;
-                string text = HYOpeningCommon.DataEnum.StrHostObj.m_strHostObj[eHostObject];
-                this.m_objSheet.writeStr(rownumber, num, text, expr_AC);
+                string hostObjectName = HYOpeningCommon.DataEnum.StrHostObj.m_strHostObj[eHostObject];
+                this.m_objSheet.writeStr(rownumber, num, hostObjectName, cellFormat);
                 num++;
                 if (dbOpeningBase.m_eCutObject.Equals(string.Empty))
                 {
                     dbOpeningBase.m_eCutObject = HYOpeningCommon.DataEnum.ECutObject.矩形矩形;
                 }
-                eHostObject = (int)dbOpeningBase.m_eCutObject;
-                string text2 = HYOpeningCommon.DataEnum.StrCutObj.m_strCutObj[eHostObject];
-                this.m_objSheet.writeStr(rownumber, num, text2, expr_AC);
+                int eCutObject = (int)dbOpeningBase.m_eCutObject;
+                string cutObjectName = HYOpeningCommon.DataEnum.StrCutObj.m_strCutObj[eCutObject];
+                this.m_objSheet.writeStr(rownumber, num, cutObjectName, cellFormat);
                 num++;
                 if (dbOpeningBase.m_strFloorPlan == null)
                 {
                     dbOpeningBase.m_strFloorPlan = "";
                 }
-                this.m_objSheet.writeStr(rownumber, num, dbOpeningBase.m_strFloorPlan, expr_AC);
+                this.m_objSheet.writeStr(rownumber, num, dbOpeningBase.m_strFloorPlan, cellFormat);
                 num++;
-                string text3 = string.Empty;
+                string cutSize = string.Empty;
                 // For these mixed shapes on a rectangular wall opening, only the cut height is
                 // shown, converted from feet to millimetres and rounded to a whole number.
                 if (dbOpeningBase.m_eCutObject == HYOpeningCommon.DataEnum.ECutObject.矩形异形 || dbOpeningBase.m_eCutObject == HYOpeningCommon.DataEnum.ECutObject.异形矩形 || dbOpeningBase.m_eCutObject == HYOpeningCommon.DataEnum.ECutObject.圆形异形)
                 {
                     if (dbOpeningBase is DbRectWallOpening)
                     {
-                        text3 = Assist.AssistFunc.feetToMM((dbOpeningBase.m_profile as OpeningProfileRect).m_cutHeight).ToString("0");
+                        cutSize = Assist.AssistFunc.feetToMM((dbOpeningBase.m_profile as OpeningProfileRect).m_cutHeight).ToString("0");
                     }
                     else
                     {
-                        text3 = dbOpeningBase.GetCutSize(false);
+                        cutSize = dbOpeningBase.GetCutSize(false);
                     }
                 }
                 else
                 {
-                    text3 = dbOpeningBase.GetCutSize(false);
+                    cutSize = dbOpeningBase.GetCutSize(false);
                 }
-                string text4 = dbOpeningBase.GetOpeningSize(false, dbOpeningBase.m_eHostObject);
-                if (Regex.IsMatch(text3, "^[0-9]+$"))
+                string openingSize = dbOpeningBase.GetOpeningSize(false, dbOpeningBase.m_eHostObject);
+                if (Regex.IsMatch(cutSize, "^[0-9]+$"))
                 {
-                    this.m_objSheet.writeNum(rownumber, num, Convert.ToDouble(text3), expr_AC);
+                    this.m_objSheet.writeNum(rownumber, num, Convert.ToDouble(cutSize), cellFormat);
                 }
                 else
                 {
-                    this.m_objSheet.writeStr(rownumber, num, text3, expr_AC);
+                    this.m_objSheet.writeStr(rownumber, num, cutSize, cellFormat);
                 }
                 num++;
-                if (Regex.IsMatch(text4, "^[0-9]+$"))
+                if (Regex.IsMatch(openingSize, "^[0-9]+$"))
                 {
-                    this.m_objSheet.writeNum(rownumber, num, Convert.ToDouble(text4), expr_AC);
+                    this.m_objSheet.writeNum(rownumber, num, Convert.ToDouble(openingSize), cellFormat);
                 }
                 else
                 {
-                    this.m_objSheet.writeStr(rownumber, num, text4, expr_AC);
+                    this.m_objSheet.writeStr(rownumber, num, openingSize, cellFormat);
                 }
                 num++;
                 if (dbOpeningBase.m_strRemark == null)
@@ -319,7 +315,7 @@ namespace BraleTec.Cmd
                 {
                     dbOpeningBase.m_strRemark = dicPipeRemark[key];
                 }
-                this.m_objSheet.writeStr(rownumber, num, dbOpeningBase.m_strRemark, expr_AC);
+                this.m_objSheet.writeStr(rownumber, num, dbOpeningBase.m_strRemark, cellFormat);
                 rownumber++;
             }
         }
@@ -331,37 +327,37 @@ namespace BraleTec.Cmd
         /// </summary>
         private string CheckFileName(ref string FileName)
         {
-            string text = Path.Combine(Product.UserDataLocation, FileName + ".xls");
-            FileInfo fileInfo = new FileInfo(text);
+            string filePath = Path.Combine(Product.UserDataLocation, FileName + ".xls");
+            FileInfo fileInfo = new FileInfo(filePath);
             int num = 0;
-            string a = fileInfo.Attributes.ToString();
+            string strAttributes = fileInfo.Attributes.ToString();
             if (fileInfo.Exists)
             {
                 // Any attribute set other than exactly Archive, such as ReadOnly, is replaced by
                 // Archive only, so the overwrite can go ahead.
-                if (a != "Archive")
+                if (strAttributes != "Archive")
                 {
                     fileInfo.Attributes = FileAttributes.Archive;
                 }
                 try
                 {
-                    this.m_objBook.save(text);
+                    this.m_objBook.save(filePath);
                 }
                 catch (Exception)
                 {
                     while (fileInfo.Exists)
                     {
                         num++;
-                        text = Path.Combine(Product.UserDataLocation, FileName + num.ToString() + ".xls");
-                        fileInfo = new FileInfo(text);
+                        filePath = Path.Combine(Product.UserDataLocation, FileName + num.ToString() + ".xls");
+                        fileInfo = new FileInfo(filePath);
                     }
-                    this.m_objBook.save(text);
-                    return text;
+                    this.m_objBook.save(filePath);
+                    return filePath;
                 }
-                return text;
+                return filePath;
             }
-            this.m_objBook.save(text);
-            return text;
+            this.m_objBook.save(filePath);
+            return filePath;
         }
     }
 }
