@@ -35,11 +35,6 @@ namespace BraleTec.Cmd
             {
                 return true;
             }
-
-                if (elem is Pipe || elem is Duct || elem is CableTray || elem is Conduit || elem is RevitLinkInstance)
-                {
-                     return true;
-                }
             // Elements without a category cannot be matched against the list, so they are
             // rejected.
             if (elem.Category is null) return false;
@@ -74,8 +69,7 @@ namespace BraleTec.Cmd
             var element = m_dDoc.GetElement(reference);
             if (element is RevitLinkInstance)
             {
-                var doc2 = (element as RevitLinkInstance).GetLinkDocument();
-                element = doc2.GetElement(reference.LinkedElementId);
+                element = (element as RevitLinkInstance).GetLinkDocument().GetElement(reference.LinkedElementId);
             }
 
             // The lookup in the link may yield null, so this check covers both that case and a
