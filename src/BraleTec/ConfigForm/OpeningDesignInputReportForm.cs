@@ -1050,7 +1050,7 @@ namespace BraleTec.ConfigForm
             }
         }
 
-        private void checkBox1_EnabledChanged(object sender, EventArgs e)
+        private void checkBox3_CheckedChanged(object sender, EventArgs e)
         {
             if (checkBox3.Checked)
             {
@@ -1167,7 +1167,7 @@ namespace BraleTec.ConfigForm
             }
         }
 
-        private void Update_Launage(object sender, EventArgs e)
+        private void OpeningDesignInputReportForm_Load(object sender, EventArgs e)
         {
             AdjustAllColumnWidth();
         }
@@ -1394,7 +1394,7 @@ namespace BraleTec.ConfigForm
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void checkAll(object sender, EventArgs e)
+        private void checkBox1_CheckedChanged(object sender, EventArgs e)
         {
             DataGridView dgv = dataGridLocationInformation;
             int opNum = LinkedRowCount();
@@ -1510,7 +1510,7 @@ namespace BraleTec.ConfigForm
             this.Close();
         }
         //增量开口
-        private void bt_addNew(object sender, EventArgs e)
+        private void btnAddNew_Click(object sender, EventArgs e)
         {
             // The static flag tells the command to pick further openings and append them to the
             // existing lists.
@@ -1688,7 +1688,7 @@ namespace BraleTec.ConfigForm
             this.btnAddNew.TabIndex = 2;
             this.btnAddNew.Text = "增量开口";
             this.btnAddNew.UseVisualStyleBackColor = true;
-            this.btnAddNew.Click += new System.EventHandler(this.bt_addNew);
+            this.btnAddNew.Click += new System.EventHandler(this.btnAddNew_Click);
             // 
             // btnSetting
             // 
@@ -1742,7 +1742,7 @@ namespace BraleTec.ConfigForm
             this.checkBox3.Size = new System.Drawing.Size(132, 16);
             this.checkBox3.TabIndex = 6;
             this.checkBox3.Text = "开口尺寸不小于(mm)";
-            this.checkBox3.CheckedChanged += new System.EventHandler(this.checkBox1_EnabledChanged);
+            this.checkBox3.CheckedChanged += new System.EventHandler(this.checkBox3_CheckedChanged);
             // 
             // checkBox2
             // 
@@ -1766,7 +1766,7 @@ namespace BraleTec.ConfigForm
             this.checkBox1.Size = new System.Drawing.Size(60, 16);
             this.checkBox1.TabIndex = 4;
             this.checkBox1.Text = "链接专业";
-            this.checkBox1.CheckedChanged += new System.EventHandler(this.checkAll);
+            this.checkBox1.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
             // 
             // dataGridLocationInformation
             // 
@@ -2007,7 +2007,7 @@ namespace BraleTec.ConfigForm
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
             this.Text = "开口设计信息";
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.OpeningDesignInputReport_FormClosed);
-            this.Load += new System.EventHandler(this.Update_Launage);
+            this.Load += new System.EventHandler(this.OpeningDesignInputReportForm_Load);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OpeningDesignInputReportForm_KeyDown);
             this.panel2.ResumeLayout(false);
             this.panel3.ResumeLayout(false);
