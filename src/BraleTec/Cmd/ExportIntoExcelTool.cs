@@ -67,9 +67,9 @@ namespace BraleTec.Cmd
                 this.ReportProgress(2, "开始添加Excel表头");
                 this.ReportProgress(2, "开始添加标题行");
                 this.WriteRowTitle(ref num, this.m_objSheet, 0, 8, text);
-                this.SetTitleDeatils(ref num);
+                this.SetTitleDetails(ref num);
                 this.ReportProgress(11, "开始添加孔洞明细");
-                this.WriteRaws(ref num, ExportIntoExcelTool.lstAllDbOpening);
+                this.WriteRows(ref num, ExportIntoExcelTool.lstAllDbOpening);
                 num++;
                 this.WriteRowRemark(num, this.m_objSheet, 0, 8);
                 // Saving happens inside CheckFileName, so the workbook must be complete before
@@ -111,7 +111,7 @@ namespace BraleTec.Cmd
             try
             {
                 sheet.setMerge(rownumber, rownumber, startcolumn, endcolumn);
-                sheet.writeStr(rownumber, startcolumn, strProjectTime, this.GetCagoryFormat());
+                sheet.writeStr(rownumber, startcolumn, strProjectTime, this.GetCategoryFormat());
             }
             catch (Exception)
             {
@@ -121,7 +121,7 @@ namespace BraleTec.Cmd
         private void WriteRowTitle(ref int rownumber, Sheet sheet, int startcolumn, int endcolumn, string text)
         {
             sheet.setMerge(rownumber, rownumber, startcolumn, endcolumn);
-            sheet.writeStr(rownumber, startcolumn, text, this.GettitleFormat());
+            sheet.writeStr(rownumber, startcolumn, text, this.GetTitleFormat());
             rownumber++;
         }
 
@@ -129,7 +129,7 @@ namespace BraleTec.Cmd
         /// Each call adds a new font and format to the book. Callers that set borders change only
         /// their own copy.
         /// </summary>
-        private Format GetCagoryFormat()
+        private Format GetCategoryFormat()
         {
             Font font = this.m_objBook.addFont();
             font.size = 12;
@@ -146,7 +146,7 @@ namespace BraleTec.Cmd
             return format;
         }
 
-        private Format GettitleFormat()
+        private Format GetTitleFormat()
         {
             Font font = this.m_objBook.addFont();
             font.size = 12;
@@ -161,9 +161,9 @@ namespace BraleTec.Cmd
         /// Leaves one blank row under the title before the header. The widths are in character
         /// units, and the width of the cut-size column is reset to 12.
         /// </summary>
-        private void SetTitleDeatils(ref int rownumber)
+        private void SetTitleDetails(ref int rownumber)
         {
-            Format cagoryFormat = this.GetCagoryFormat();
+            Format categoryFormat = this.GetCategoryFormat();
             rownumber++;
             this.m_objSheet.setRow(0, 30.0);
             this.m_objSheet.setCol(0, 9.0);
@@ -176,25 +176,25 @@ namespace BraleTec.Cmd
             this.m_objSheet.setCol(7, 11.0);
             this.m_objSheet.setCol(8, 8.0);
             int num = 0;
-            cagoryFormat.setBorder(BorderStyle.BORDERSTYLE_THIN);
-            this.m_objSheet.writeStr(rownumber, num, "编号", cagoryFormat);
+            categoryFormat.setBorder(BorderStyle.BORDERSTYLE_THIN);
+            this.m_objSheet.writeStr(rownumber, num, "编号", categoryFormat);
             num++;
-            this.m_objSheet.writeStr(rownumber, num, "X坐标", cagoryFormat);
+            this.m_objSheet.writeStr(rownumber, num, "X坐标", categoryFormat);
             num++;
-            this.m_objSheet.writeStr(rownumber, num, "Y坐标", cagoryFormat);
+            this.m_objSheet.writeStr(rownumber, num, "Y坐标", categoryFormat);
             num++;
-            this.m_objSheet.writeStr(rownumber, num, "洞口地点", cagoryFormat);
+            this.m_objSheet.writeStr(rownumber, num, "洞口地点", categoryFormat);
             num++;
-            this.m_objSheet.writeStr(rownumber, num, "明细", cagoryFormat);
+            this.m_objSheet.writeStr(rownumber, num, "明细", categoryFormat);
             num++;
-            this.m_objSheet.writeStr(rownumber, num, "楼层标高", cagoryFormat);
+            this.m_objSheet.writeStr(rownumber, num, "楼层标高", categoryFormat);
             num++;
-            this.m_objSheet.writeStr(rownumber, num, "砍洞尺寸", cagoryFormat);
+            this.m_objSheet.writeStr(rownumber, num, "砍洞尺寸", categoryFormat);
             this.m_objSheet.setCol(num, 12.0);
             num++;
-            this.m_objSheet.writeStr(rownumber, num, "换洞尺寸", cagoryFormat);
+            this.m_objSheet.writeStr(rownumber, num, "换洞尺寸", categoryFormat);
             num++;
-            this.m_objSheet.writeStr(rownumber, num, "备注", cagoryFormat);
+            this.m_objSheet.writeStr(rownumber, num, "备注", categoryFormat);
             rownumber++;
         }
 
@@ -202,7 +202,7 @@ namespace BraleTec.Cmd
         /// With dicRowsMark set, output stops after as many openings as it has entries. A key
         /// missing from dicRowsMark or dicPipeMark throws, which ends the whole export.
         /// </summary>
-        private void WriteRaws(ref int rownumber, LinkedList<DbOpeningBase> lstAllDbOpening)
+        private void WriteRows(ref int rownumber, LinkedList<DbOpeningBase> lstAllDbOpening)
         {
             List<DbOpeningBase> list = lstAllDbOpening.ToList<DbOpeningBase>();
 
@@ -228,7 +228,7 @@ namespace BraleTec.Cmd
                     }
                 }
                 int num = 0;
-                Format cellFormat = this.GetCagoryFormat();
+                Format cellFormat = this.GetCategoryFormat();
                 cellFormat.setBorder(BorderStyle.BORDERSTYLE_THIN);
                 this.m_objSheet.writeStr(rownumber, num, key, cellFormat);
                 num++;
