@@ -402,18 +402,18 @@ namespace BraleTec.Cmd
         /// 显示窗体设置开洞
         /// </summary>
         /// <param name="lstNeedOpening"></param>
-        /// <param name="uiDocument"></param>
-        private void ShowFormSetOpening(LinkedList<DbOpeningBase> lstNeedOpening, ExternalCommandData uiDocument, ref string messages, ElementSet elements, ESelectModel eSelectModel,
+        /// <param name="cmdData"></param>
+        private void ShowFormSetOpening(LinkedList<DbOpeningBase> lstNeedOpening, ExternalCommandData cmdData, ref string messages, ElementSet elements, ESelectModel eSelectModel,
              TransactionGroup tGroup, OpeningSelectForm openingSelectForm)
         {
-            UIDocument uIDocument = uiDocument.Application.ActiveUIDocument;
+            UIDocument uIDocument = cmdData.Application.ActiveUIDocument;
             Document document = uIDocument.Document;
             string specialtyStr = string.Empty;
             if (m_LinkedListOpeningAll.Count > 0)
             {
                 specialtyStr = m_LinkedListOpeningAll.ElementAt(0).m_strSpecialty;
             }
-            OpeningDesignInputReportForm openingDesignInputReportForm = new OpeningDesignInputReportForm(lstNeedOpening, uiDocument, ref messages, elements, m_hWndRevit, eSelectModel, specialtyStr);
+            OpeningDesignInputReportForm openingDesignInputReportForm = new OpeningDesignInputReportForm(lstNeedOpening, cmdData, ref messages, elements, m_hWndRevit, eSelectModel, specialtyStr);
             openingDesignInputReportForm.TranslateOpeningDataToForm(m_LinkedOpeningWithFloor, m_LinkedOpeningWithWall, m_LinkedListOpeningWithFloor, m_LinkedListOpeningWithWall);
 
             openingDesignInputReportForm.SetOpeningData2DataGridView();
@@ -936,7 +936,7 @@ namespace BraleTec.Cmd
         /// 获取建立链接得到进行选择的构件族实例对话框
         /// </summary>
         /// <returns></returns>
-        private List<Element> GetSelectElements(OpeningSelectForm form, ExternalCommandData uiDocument, Document document, FilteredElementCollector familyInstances, double MaxoptionHeight)
+        private List<Element> GetSelectElements(OpeningSelectForm form, ExternalCommandData cmdData, Document document, FilteredElementCollector collector, double maxOptionHeight)
         {
             //选择的构件族实例
             List<Element> selectEles = new List<Element>();
@@ -955,7 +955,7 @@ namespace BraleTec.Cmd
 
                 List<Document> lstDocument = new List<Document>();
 
-                Selection selection = uiDocument.Application.ActiveUIDocument.Selection;
+                Selection selection = cmdData.Application.ActiveUIDocument.Selection;
                 LocateElemsFilter filter = new LocateElemsFilter();
 
 
@@ -990,7 +990,7 @@ namespace BraleTec.Cmd
                     if (isHasLink)
                     {
                         ISelectionFilter linkCurveFilter = new GetCurves(document, lstDocument, builtIns);
-                        var linkRefs = uiDocument.Application.ActiveUIDocument.Selection.PickObjects(ObjectType.LinkedElement, linkCurveFilter, "选择参考管线");
+                        var linkRefs = cmdData.Application.ActiveUIDocument.Selection.PickObjects(ObjectType.LinkedElement, linkCurveFilter, "选择参考管线");
                         foreach (Reference linkRef in linkRefs)
                         {
                             refs.Add(linkRef);
@@ -1060,7 +1060,7 @@ namespace BraleTec.Cmd
                 // and document.
                 if (m_pickedBox == null)
                 {
-                    m_pickedBox = uiDocument.Application.ActiveUIDocument.Selection.PickBox(PickBoxStyle.Crossing, "框选视图");
+                    m_pickedBox = cmdData.Application.ActiveUIDocument.Selection.PickBox(PickBoxStyle.Crossing, "框选视图");
                 }
                 BoundingBoxXYZ boundingBoxXYZ = new BoundingBoxXYZ();
                 boundingBoxXYZ.Max = m_pickedBox.Max;
@@ -1073,14 +1073,14 @@ namespace BraleTec.Cmd
                 GetXYZMaxAndMin(boundingBoxXYZ, ref box_xmax, ref box_ymax, ref box_xmin, ref box_ymin);
                 boundingBoxXYZ.Max = new XYZ(box_xmax, box_ymax, 0);
                 boundingBoxXYZ.Min = new XYZ(box_xmin, box_ymin, 0);
-                Level level = uiDocument.Application.ActiveUIDocument.Document.ActiveView.GenLevel;
+                Level level = cmdData.Application.ActiveUIDocument.Document.ActiveView.GenLevel;
                 double LevelElevation = (level.ProjectElevation > level.Elevation ? level.ProjectElevation : level.Elevation);
                 //得到生成的实体
-                Solid solid = SolidGeometryHelper.CreateOpeningSolid(uiDocument.Application.ActiveUIDocument.Document, boundingBoxXYZ, MaxoptionHeight, LevelElevation);
+                Solid solid = SolidGeometryHelper.CreateOpeningSolid(cmdData.Application.ActiveUIDocument.Document, boundingBoxXYZ, maxOptionHeight, LevelElevation);
                 //得到高程之间的构件实例
-                familyInstances = SolidGeometryHelper.FilterBySolid(uiDocument.Application.ActiveUIDocument.Document, solid, familyInstances);
+                collector = SolidGeometryHelper.FilterBySolid(cmdData.Application.ActiveUIDocument.Document, solid, collector);
 
-                foreach (Element ele in familyInstances)
+                foreach (Element ele in collector)
                 {
                     if (!elementIdSet.Contains(ele.Id))
                     {
@@ -1091,7 +1091,7 @@ namespace BraleTec.Cmd
             else if (form.IsSelectLevel)
             {
                 //获取cropbox
-                BoundingBoxXYZ boundingBoxXYZ = uiDocument.Application.ActiveUIDocument.Document.ActiveView.CropBox;
+                BoundingBoxXYZ boundingBoxXYZ = cmdData.Application.ActiveUIDocument.Document.ActiveView.CropBox;
 
                 // Level mode uses a ±1,000,000 ft square so the whole plan is covered; only the
                 // level elevation and height limit the search.
@@ -1102,11 +1102,11 @@ namespace BraleTec.Cmd
 
                 boundingBoxXYZ.Max = new XYZ(box_xmax, box_ymax, 0);
                 boundingBoxXYZ.Min = new XYZ(box_xmin, box_ymin, 0);
-                Level level = uiDocument.Application.ActiveUIDocument.Document.ActiveView.GenLevel;
+                Level level = cmdData.Application.ActiveUIDocument.Document.ActiveView.GenLevel;
                 double LevelElevation = (level.ProjectElevation > level.Elevation ? level.ProjectElevation : level.Elevation);
 
-                familyInstances = SolidGeometryHelper.FilterBySolid(uiDocument.Application.ActiveUIDocument.Document, SolidGeometryHelper.CreateOpeningSolid(uiDocument.Application.ActiveUIDocument.Document, boundingBoxXYZ, MaxoptionHeight, LevelElevation), familyInstances);
-                foreach (Element ele in familyInstances)
+                collector = SolidGeometryHelper.FilterBySolid(cmdData.Application.ActiveUIDocument.Document, SolidGeometryHelper.CreateOpeningSolid(cmdData.Application.ActiveUIDocument.Document, boundingBoxXYZ, maxOptionHeight, LevelElevation), collector);
+                foreach (Element ele in collector)
                 {
                     if (!elementIdSet.Contains(ele.Id))
                     {
@@ -1117,7 +1117,7 @@ namespace BraleTec.Cmd
             //若为其他，则以临时用定视图
             else
             {
-                foreach (Element element in familyInstances)
+                foreach (Element element in collector)
                 {
                     if (!elementIdSet.Contains(element.Id))
                     {
@@ -1167,10 +1167,10 @@ namespace BraleTec.Cmd
         /// <summary>
         /// 创建实体洞口
         /// </summary>
-        /// <param name="m_HWndRevit">revit句柄。作用理论上在用户创建的时候可以回滚</param>
+        /// <param name="hWndRevit">revit句柄。作用理论上在用户创建的时候可以回滚</param>
         /// <param name="lstNeedOpening">需要创建洞口的链表</param>
         /// <returns></returns>
-        public bool Create3DOpening(Document document, HYCodeBase.WinForm.WindowHandle m_HWndRevit, LinkedList<DbOpeningBase> lstNeedOpening)
+        public bool Create3DOpening(Document document, HYCodeBase.WinForm.WindowHandle hWndRevit, LinkedList<DbOpeningBase> lstNeedOpening)
         {
             LinkedList<Element> lstOpening = new LinkedList<Element>(); //族实例链表
 
@@ -1178,7 +1178,7 @@ namespace BraleTec.Cmd
             WelviVio.ProgressBar.ProgressBarForm pf = new WelviVio.ProgressBar.ProgressBarForm(lstNeedOpening.Count, System.Windows.Forms.ProgressBarStyle.Blocks, true);
             pf.Text = ConstConfig.ProFormText;
             pf.ShowInTaskbar = false;
-            pf.Show(m_HWndRevit);
+            pf.Show(hWndRevit);
 
             ViewScene viewOpeningScene = new ViewScene();
             viewOpeningScene.m_viewOpening2D = document.ActiveView;
