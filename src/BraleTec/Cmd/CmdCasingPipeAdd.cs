@@ -226,11 +226,11 @@ namespace BraleTec.Cmd
         /// <summary>
         /// 以冲穿管方式
         /// </summary>
-        /// <param name="typePoreByDP"></param>
-        private void runPoraByDP(ECasingPipeType typePoreByDP, Dictionary<Pipe, bool> dicPickPipes)
+        /// <param name="casingPipeType"></param>
+        private void runPoraByDP(ECasingPipeType casingPipeType, Dictionary<Pipe, bool> dicPickPipes)
         {
             //矩形族名称
-            string strSymNameRec = GetCasingPipeTypeName(typePoreByDP);
+            string strSymNameRec = GetCasingPipeTypeName(casingPipeType);
             //Get FamilySymbol          
             m_familysymbolCircle = GetFamilySymbol(m_Doc, strSymNameRec);
             if (m_familysymbolCircle == null) return;
@@ -427,11 +427,11 @@ namespace BraleTec.Cmd
         /// <summary>
         /// 工具方法，将ECasingPipeType这种类型强制转化为string,ECasingPipeType定义好的
         /// </summary>
-        /// <param name="caseUI"></param>
+        /// <param name="casingPipeType"></param>
         /// <returns></returns>
-        private string GetCasingPipeTypeName(HYOpeningCommon.DataEnum.ECasingPipeType caseUI)
+        private string GetCasingPipeTypeName(HYOpeningCommon.DataEnum.ECasingPipeType casingPipeType)
         {
-            return HYOpeningCommon.DataEnum.StrCasingPipeType.m_strCasingPipeType[(int)caseUI];
+            return HYOpeningCommon.DataEnum.StrCasingPipeType.m_strCasingPipeType[(int)casingPipeType];
         }
 
         /// <summary>
