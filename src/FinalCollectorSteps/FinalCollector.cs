@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
+using BraleTec.OpeningCheck;
 using Assist;
 using BraleTec.Public;
 using HYCodeBase.WinForm;
@@ -18,11 +19,6 @@ namespace FinalCollectorSteps
     /// </summary>
     internal class FinalCollector : CrossingCollectorBase
     {
-        /// <summary>
-        /// 洞口族实例上记录开洞数据的扩展存储（CommonInterface.AddOpeningParameterOneElem）
-        /// </summary>
-        private static readonly Guid OpeningSchemaGuid = new Guid("e99a3035-b5cf-49ec-9913-fbe618eda24a");
-
         public FinalCollector(ref List<Document> documents, WindowHandle parentWindow)
             : base(ref documents, parentWindow)
         {
@@ -43,8 +39,10 @@ namespace FinalCollectorSteps
             // Openings placed earlier are generic models too (hosted, with the opening data
             // stored on them); nothing is cut for them.
             FamilyInstance instance = cutElement as FamilyInstance;
-            Schema schema = Schema.Lookup(OpeningSchemaGuid);
-            if ((instance != null && instance.Host != null) || (schema != null && cutElement.GetEntity(schema).SchemaGUID == OpeningSchemaGuid))
+            // The opening data's schema (CommonInterface.AddOpeningParameterOneElem) is the one the
+            // opening check reads.
+            Schema schema = Schema.Lookup(OpeningCheckReportForm.strOPGuid);
+            if ((instance != null && instance.Host != null) || (schema != null && cutElement.GetEntity(schema).SchemaGUID == OpeningCheckReportForm.strOPGuid))
             {
                 return hosts;
             }

@@ -68,7 +68,7 @@ namespace BraleTec.Tests
             Assert.Equal(new[] { 500, 300 }, new[] { SizeMm(openings[1], "洞口宽度"), SizeMm(openings[1], "洞口高度") });
             Assert.Equal(new[] { "200", "500X300" }, openings.Select(o => o.LookupParameter("开洞直径/宽度").AsString()).ToArray());
             Assert.Equal(new[] { "暖通开口1", "暖通开口2" }, openings.Select(o => o.LookupParameter("开洞名称").AsString()).ToArray());
-            Schema schema = Schema.Lookup(new Guid("e99a3035-b5cf-49ec-9913-fbe618eda24a"));
+            Schema schema = Schema.Lookup(BraleTec.OpeningCheck.OpeningCheckReportForm.strOPGuid);
             Assert.Equal(new[] { "圆形墙洞", "矩形板洞" }, openings.Select(o => o.GetEntity(schema).Get<string>("OPFamilyType1")).ToArray());
             DbOpeningBase[] made = { records[0], records[2] };
             Assert.Equal(openings.Select(o => o.UniqueId), made.Select(r => r.m_strGuid));
